@@ -73,7 +73,7 @@ namespace ActionGame
                 m_prevInput[i] = new bool[(int)InputKey.Max];
             }
         }
-        public abstract void update_action(float prevFrame, float curFrame, float elapsed);
+        public virtual void update_action(float prevFrame, float curFrame, float elapsed) { }
         public Actor Actor { set { m_actor = value; } get { return m_actor; } }
         public ActionNode ActiveAction { set { m_actor.ActiveAction = value; } get { return m_actor.ActiveAction; } }
         public GamePadControl GamePad { get { return m_actor.GamePad; } }

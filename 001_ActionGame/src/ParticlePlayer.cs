@@ -1,6 +1,6 @@
 using LaSys;
 using LaSys.Particle;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;

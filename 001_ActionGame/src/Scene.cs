@@ -5,7 +5,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using LaSys;
-using GameSound;
+using static ActionGame.GameSound;
 using LaSys.Device;
 
 namespace ActionGame

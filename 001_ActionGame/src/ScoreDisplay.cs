@@ -4,7 +4,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using LaSys;
 using LaSys.Device;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 
 namespace ActionGame
 {

@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using LaSys;
 using LaSys.Device;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 
 
 namespace ActionGame.Editor

@@ -1,5 +1,5 @@
 using LaSys;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

@@ -12,7 +12,7 @@ using Microsoft.Xna.Framework.Media;
 
 using LaSys;
 using LaSys.Device;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 
 namespace ActionGame.Editor
 {

@@ -1,5 +1,5 @@
 using System;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 using Microsoft.Xna.Framework;
 using LaSys;
 using LaSys.Particle;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using LaSys;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 
 namespace ActionGame.Editor
 {

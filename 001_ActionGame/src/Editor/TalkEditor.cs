@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using LaSys;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 
 namespace ActionGame.Editor
 {

@@ -1,7 +1,7 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
-using ActionGame.GameSound;
+using static ActionGame.GameSound;
 using SyriVo;
 
 namespace GameStateManagement

@@ -1,7 +1,7 @@
 using System;
 
 using Microsoft.Xna.Framework.Audio;
-using ActionGame.GameSound;
+using static ActionGame.GameSound;
 using LaSys;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using LaSys;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 using System.Globalization;
 using LaSys.Component;
 using ActionGame.Editor;

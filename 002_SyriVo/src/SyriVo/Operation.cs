@@ -4,7 +4,7 @@ using ActionGame;
 using LaSys;
 using LaSys.Composition;
 using LaSys.Device;
-using LaSys.WindowSys;
+using static LaSys.WindowSys;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;

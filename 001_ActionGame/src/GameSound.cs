@@ -1,0 +1,6 @@
+namespace ActionGame
+{
+    public static class GameSound
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace GameStateManagement
+{
+    public class InputState
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace SyriVo
+{
+    public class Application
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace LaSys.Composition
+{
+    public class LensFlareComponent
+    {
+    }
+}

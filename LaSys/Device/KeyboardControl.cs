@@ -1,0 +1,6 @@
+namespace LaSys.Device
+{
+    public class KeyboardControl
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace LaSys
+{
+    public class LaSkeleton
+    {
+        public enum SKELETON_INDEX
+        {
+        }
+    }
+}

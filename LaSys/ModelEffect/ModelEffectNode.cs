@@ -1,0 +1,6 @@
+namespace LaSys.ModelEffect
+{
+    public class ModelEffectNode
+    {
+    }
+}

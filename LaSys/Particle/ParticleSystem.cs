@@ -1,0 +1,6 @@
+namespace LaSys.Particle
+{
+    public class ParticleSystem
+    {
+    }
+}

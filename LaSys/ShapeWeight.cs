@@ -1,0 +1,6 @@
+namespace LaSys
+{
+    public class ShapeWeight
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Microsoft.Xna.Framework.GamerServices
+{
+    public class GamerServicesComponent
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Microsoft.Xna.Framework.Storage
+{
+    public class StorageDevice
+    {
+    }
+}
