@@ -2,5 +2,10 @@ namespace LaSys
 {
     public enum EXYZ
     {
+        X,
+        Y,
+        Z,
+        EX = X,
+        EY = Y,
     }
 }

@@ -13,6 +13,9 @@ namespace ActionGame
         public enum InputKey
         {
             A = 0,
+            // Pressed to close a menu: input_buf keeps it from counting as a new press in play
+            None = A,
+            ReservedClear = A,
             B,
             X,
             Y,
@@ -545,7 +548,7 @@ namespace ActionGame
         /// </summary>
         /// <param name="isEffect">エフェクトを出力するか</param>
         /// <returns>壊されたブロックのID</returns>
-        public int break_block(Microsoft.Xna.Framework.Vector3 pos, Actor actor, bool isEffect)
+        public int break_block(Microsoft.Xna.Framework.Vector3 pos, Actor actor, bool isEffect = true, bool isSetCurrentPosZ = false)
         {
             LaSys.StageMapDrawable stageMap = this.Actor.Scene.StageMap;
             // stageMin is the lower corner of cell 0, because Offset is a cell centre. With
@@ -554,7 +557,7 @@ namespace ActionGame
             const int breakID = (int)Block.ID.Block;
             int hitID = (int)Block.ID.Air;
             // Blocks are broken only in layer 2 of the map.
-            const int posZ = 2;
+            int posZ = isSetCurrentPosZ ? actor.CurrentPosZ : 2;
             // The cast to int truncates toward zero, so values just left of stageMin (such as
             // -0.4) land in cell 0. The range check below catches only cells further out.
             int posX = (int)((pos.X - stageMin.X) / stageMap.UnitSize.X);

@@ -13,7 +13,7 @@ namespace ActionGame
     {
         public override void init_after()
         {
-            AvatarID id = Actor.AvatarID;
+            int id = Actor.AvatarID;
         }
 
         public override void update_action(float prevFrame, float curFrame, float elapsed)

@@ -15,7 +15,7 @@ namespace ActionGame
         public override void init_after()
         {
             // 表示
-            AvatarID id = Actor.AvatarID;
+            int id = Actor.AvatarID;
             Actor.Visibility = false;
         }
 

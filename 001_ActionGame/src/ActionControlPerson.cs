@@ -12,7 +12,7 @@ namespace ActionGame
     /// Player-side control. It turns buffered input into action shifts and handles facing,
     /// collision response against stage and actors, block breaking and death.
     /// </summary>
-    public class ActionControlPerson : ActionControl
+    public partial class ActionControlPerson : ActionControl
     {
         public float NoMoveTime { get { return m_noMoveTime; } }
         public const float MAX_JUMP_SPEED_UP = 28.0f;

@@ -11,7 +11,7 @@ namespace ActionGame
     {
         public override void init_after()
         {
-            uint type = Actor.AvatarID;
+            int type = Actor.AvatarID;
 
             // Bounding box size used for this star.
             Actor.BBoxSize = 2.5f;

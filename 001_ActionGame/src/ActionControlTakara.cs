@@ -14,7 +14,7 @@ namespace ActionGame
         /// </summary>
         public override void init_after()
         {
-            uint type = Actor.AvatarID;
+            int type = Actor.AvatarID;
         }
 
         /// <summary>

@@ -10,8 +10,12 @@ namespace ActionGame
         STEP_B,
         TURN_DISABLE,
         DOWN_AO,
+        PoolOK = DOWN_AO,
         TURN_180,
+        MaliceTimerOK = TURN_180,
         DEAD,
-        FOWORD_ATTACK
+        DeadOK = DEAD,
+        FOWORD_ATTACK,
+        WandOK = FOWORD_ATTACK
     }
 }

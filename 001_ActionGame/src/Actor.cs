@@ -1384,7 +1384,6 @@ namespace ActionGame
         {
             // Pins the thread to the single core index picked in the constructor; m_useThread is
             // non-null here because init_thread only starts this thread when it is set.
-            m_updateThread.SetProcessorAffinity(m_useThread);
             while (true)
             {
                 while (!m_updateData.m_threadEnd &&
@@ -2444,7 +2443,7 @@ namespace ActionGame
 
             // Depth testing is off so the gizmos draw over the model; it is turned back on before
             // the editor overlays.
-            graphicsDevice.RenderState.DepthBufferEnable = false;
+            graphicsDevice.DepthStencilState = DepthStencilState.None;
             
 	        //軸の描画
             if (drawAxis)
@@ -2532,7 +2531,7 @@ namespace ActionGame
             }
             
             // 上記を元に戻す
-            graphicsDevice.RenderState.DepthBufferEnable = true;
+            graphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             #region ポーズコントロール
             if (m_poseControl != null)

@@ -5,15 +5,23 @@ namespace ActionGame {
     /// </summary>
     public enum AttackDir {
         ff,
+        forward = ff,
+        Default = ff,
+        NOMAL = ff,
+        SELF_MAX = ff,
         fr,
         rr,
         br,
         bb,
+        back = bb,
         bl,
         ll,
         fl,
         up,
+        BottomTop = up,
         down,
-        all
+        all,
+        All = all,
+        Mirror = all
     }
 }

@@ -32,7 +32,13 @@ namespace ActionGame
         public enum EffectType
         {
             None,
+            Default = None,
+            Normal = None,
+            Weak = None,
             BreakBlock,
+            Strong = BreakBlock,
+            LargeHit = BreakBlock,
+            HIT_HARD = BreakBlock,
         }
 
         public AttackInfo(int damege,
@@ -53,16 +59,16 @@ namespace ActionGame
         /// Same as above with an effect type; the earlier overload leaves Effect as None.
         /// </summary>
         public AttackInfo(int damege, EffectType effect,
-            YarareInfo groundFront, YarareInfo groundBack,
-            YarareInfo airFront, YarareInfo airBack)
+            YarareInfo yarare_front, YarareInfo yarare_back,
+            YarareInfo yarare_high_falldown, YarareInfo yarare_low_falldown)
         {
             Damage = damege;
             Effect = effect;
             YarareInfo = new YarareInfo[(int)YarareType.Max];
-            YarareInfo[(int)YarareType.GroundFront] = groundFront;
-            YarareInfo[(int)YarareType.GroundBack] = groundBack;
-            YarareInfo[(int)YarareType.AirFront] = airFront;
-            YarareInfo[(int)YarareType.AirBack] = airBack;
+            YarareInfo[(int)YarareType.GroundFront] = yarare_front;
+            YarareInfo[(int)YarareType.GroundBack] = yarare_back;
+            YarareInfo[(int)YarareType.AirFront] = yarare_high_falldown;
+            YarareInfo[(int)YarareType.AirBack] = yarare_low_falldown;
         }
 
         public AttackInfo(int damege, EffectType effect, AttackDir dir,

@@ -8,6 +8,7 @@ public class BoneData
     public enum EBodyType
     {
         EZ,
+        MpLlManly = EZ,
         AvatarGirl,
         Dolian,
         Max,

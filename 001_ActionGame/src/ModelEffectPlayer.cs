@@ -23,6 +23,7 @@ namespace ActionGame
          BreakRock,
          BrakeJaki,
          AppearKey,
+         PS_DECIDE = AppearKey,
          BrakeStar,
 
          BreakHeart,

@@ -35,6 +35,11 @@ namespace ActionGame
             m_actions.Add(name, act);
             return act;
         }
+
+        public ActionNode get_action(string name)
+        {
+            return m_actions[name];
+        }
     }
 
     public class SceneEvent
@@ -614,6 +619,56 @@ namespace ActionGame
             return false;
         }
         public LaSys.ColiRaySphere[] ColiRaySpheres;
+
+        public MissileCoin(Vector3 pos, Vector3 vel, float radius, int value)
+        {
+            m_pos = pos;
+            m_vel = vel;
+            m_radius = radius;
+            CoinValue = value;
+            ColiRaySpheres = new LaSys.ColiRaySphere[] { new LaSys.ColiRaySphere() };
+            ColiRaySpheres[0].m_radius = radius;
+        }
+
+        /// <summary>
+        /// Falls (GRAVITY a 60th of a second, at most MAX_SPEED) and ages; the sphere sweeps from
+        /// the last position to the new one for the stage checks.
+        /// </summary>
+        public override void update(float elapsed)
+        {
+            if (Exist)
+            {
+                m_time += elapsed;
+                m_vel -= GRAVITY * elapsed * 60;
+                if (m_vel.Length() > MAX_SPEED)
+                {
+                    m_vel = Vector3.Normalize(m_vel) * MAX_SPEED;
+                }
+                ColiRaySpheres[0].m_start = m_pos;
+                m_pos += m_vel * elapsed;
+                ColiRaySpheres[0].m_end = m_pos;
+                m_box.Min = m_pos - Vector3.One * m_radius;
+                m_box.Max = m_pos + Vector3.One * m_radius;
+            }
+        }
+
+        /// <summary>
+        /// Bounces off a block face at half speed and is pushed out to touch it.
+        /// </summary>
+        public void hit_plane(Plane plane, LaSys.ColiRaySphere coliRay, float elapsed)
+        {
+            float d = Vector3.Dot(m_vel, plane.Normal);
+            if (d < 0)
+            {
+                m_vel -= plane.Normal * d * 1.5f;
+            }
+            Vector3 push = plane.Normal * (coliRay.m_radius - plane.DotCoordinate(coliRay.m_end));
+            m_pos += push;
+            coliRay.m_end += push;
+            m_box.Min += push;
+            m_box.Max += push;
+        }
+
         public static void create(Actor owner, MissileCoin m, Vector3 pos, Vector3 vel, float radius, int value)
         {
             m.m_pos = pos;

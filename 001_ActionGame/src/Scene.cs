@@ -136,6 +136,41 @@ namespace ActionGame
             get { return m_playerActor; }
         }
 
+        /// <summary>
+        /// Adds an avatar girl (folder char/girl) to the scene, ready for AvatarControl.load.
+        /// </summary>
+        public Actor add_actor(int vramShellID, string name)
+        {
+            Actor actor = new Actor(name, this, vramShellID, -1, "char/girl", "");
+            actor.Skeleton = SkeletonAvatar.create_skeleton();
+            actor.init_avater(Content);
+            actor.AvatarControl.init_avatar_interface(Content);
+            m_actors.Add(actor);
+            return actor;
+        }
+
+        /// <summary>
+        /// Adds an actor built from the models folder/part, hung on a bare skeleton.
+        /// </summary>
+        public Actor add_actor(int vramShellID, string name, string folder, string[] parts, bool isAsync)
+        {
+            Actor actor = new Actor(name, this, vramShellID, -1, folder, "");
+            actor.Skeleton = Skeleton.create_skeleton_proto_only();
+            foreach (string part in parts)
+            {
+                if (isAsync)
+                {
+                    actor.AttachContext.add_model_async(Content, actor.Skeleton, folder + "/" + part, "PROTO");
+                }
+                else
+                {
+                    actor.AttachContext.add_model(Content, actor.Skeleton, folder + "/" + part, "PROTO");
+                }
+            }
+            m_actors.Add(actor);
+            return actor;
+        }
+
         //アクター削除
         public void remove_actor(Actor actor)
         {
@@ -275,10 +310,13 @@ namespace ActionGame
 		{
 			ActorCamera  = 0,
 			SiCamera     = 1,
+			SICamera     = SiCamera,
 			TopCamera    = 2,
 			FrontCamera  = 3,
 			RightCamera  = 4,
+			LightCamera  = RightCamera,
 			GameCamera   = 5,
+			ActionCamera = GameCamera,
 			BattleCamera = 6,
 			VS2DCamera   = 7,
 			FarCamera    = 8,
@@ -461,6 +499,7 @@ namespace ActionGame
 		int[] oneUpScore = new int[]{ 20000, 50000, 100000 };
 		private int m_score = 0;
 		public int SCORE { get { return m_score; } }
+		public int score { get { return m_score; } set { m_score = value; } }
 		public void add_score(int val)
 		{
 			if( m_score1UpEnable ) {

@@ -77,6 +77,8 @@ namespace ActionGame
 			et24,
 			et25,
 			etMax,			
+			YokoHaba = et4, TateHaba = et5, PupilW = et13, PupilZ = et14, PupilH = et15,
+			Reflection = et16, Specular = et17, OpenEye = et18, EyeSize = et19, Max = etMax,
 		};
 
 		/// <summary>眼球動作に対するトリミング用のスケール</summary>

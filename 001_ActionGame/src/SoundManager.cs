@@ -72,6 +72,7 @@ namespace ActionGame
         /// ダウン.
         /// </summary>
         Down,
+        PlayerMiss = Down,
 
         /// <summary>
         /// 生成（小）.
@@ -87,6 +88,7 @@ namespace ActionGame
         /// ビューン.
         /// </summary>
         Whoosh01,
+        Attack = Whoosh01,
 
         /// <summary>
         /// 直接攻撃.
@@ -112,6 +114,7 @@ namespace ActionGame
         /// ジャンプ_仮.
         /// </summary>
         Jump,
+        JUMP = Jump,
 
         /// <summary>
         /// ニードル攻撃.
@@ -145,11 +148,15 @@ namespace ActionGame
         /// ダウン.
         /// </summary>
         BossDown,
+        GIRL_FALLING_DOWN = BossDown,
+        SHOUT = BossDown,
 
         /// <summary>
         /// ビューン.
         /// </summary>
         BossWhoosh01,
+        HIT_MIDDLE_SLASH = BossWhoosh01,
+        SELECT = BossWhoosh01,
 
         /// <summary>
         /// 着地.
@@ -178,11 +185,16 @@ namespace ActionGame
         /// カーソル音.
         /// </summary>
         Cursor,
+        se_10 = Cursor,
 
         /// <summary>
         /// 決定音.
         /// </summary>
         Decide,
+        Se_ok = Decide,
+        SE_CHECK = Decide,
+        SE_WS_222_0001 = Decide,
+        se_04 = Decide,
 
         //===================================================//
         // Music.//
@@ -191,11 +203,13 @@ namespace ActionGame
         /// タイトルBGM.
         /// </summary>
         BGM_Title,
+        Bgm_title = BGM_Title,
 
         /// <summary>
         /// ステージBGM.
         /// </summary>
         BGM_Stage,
+        bgm_11 = BGM_Stage,
 
         /// <summary>
         /// ジングルBGM.
@@ -230,6 +244,7 @@ namespace ActionGame
         /// ギャラリーBGM.
         /// </summary>
         BGM_gallery,
+        bgm_05 = BGM_gallery,
 
         /// <summary>
         /// ベッキー音声（攻撃・声）.

@@ -8,12 +8,28 @@ namespace ActionGame
     public enum StageMode
     {
         tutorial,
+        Free = tutorial,
+        Practice = tutorial,
         easy,
+        NewGame = easy,
+        Easy = easy,
         normal,
+        ChallengeMode = normal,
+        Normal = normal,
         hard,
+        ShortApChallenge = hard,
+        Hard = hard,
         extra,
+        EditNum = extra,
+        ExtraMode = extra,
         vs,
+        VSBattle = vs,
+        VSMode = vs,
         gallery,
+        Gallery = gallery,
+        Edit = gallery,
+        DEMO = gallery,
+        StatusOpenSim = gallery,
         Count
     }
 }

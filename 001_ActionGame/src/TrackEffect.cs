@@ -16,8 +16,8 @@ namespace ActionGame
         /// Layout must match ColorVertex: a 12-byte Vector3 position followed by a Vector4 color.
         /// </summary>
         public readonly static VertexElement[] s_colorVertexElements = new VertexElement[]{
-	        new VertexElement( 0,  0, VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position, 0),
-	        new VertexElement( 0, 12, VertexElementFormat.Vector4, VertexElementMethod.Default, VertexElementUsage.Color, 0)
+	        new VertexElement( 0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+	        new VertexElement( 12, VertexElementFormat.Vector4, VertexElementUsage.Color, 0)
         };
 
         public struct ColorVertex
@@ -159,7 +159,7 @@ namespace ActionGame
                 m_nodes[i] = new Node();
                 m_nodes[i].Time = -1.0f;
             }
-            m_colorVD = new VertexDeclaration(LaGraphic.graphics_device, TrackEffect.s_colorVertexElements);
+            m_colorVD = new VertexDeclaration(TrackEffect.s_colorVertexElements);
             m_effVC = LaGraphic.ContentManager.Load<Effect>("Shader/VertexColor");
         }
         /// <summary>
@@ -219,18 +219,16 @@ namespace ActionGame
 
             // Blending on and culling off so both faces of the strip are drawn translucent;
             // culling is put back after drawing.
-            dev.VertexDeclaration = m_colorVD;
-            dev.RenderState.AlphaBlendEnable = true;
-            dev.RenderState.CullMode = CullMode.None;
+            dev.BlendState = BlendState.NonPremultiplied;
+            dev.RasterizerState = RasterizerState.CullNone;
 
            
             Effect e = m_effVC;
             e.Parameters["ViewProj"].SetValue(cam.View * cam.Projection);
-            e.Begin();
             for ( int i=0 ; i<e.CurrentTechnique.Passes.Count ; ++i )
             {
                 EffectPass pass = e.CurrentTechnique.Passes[i];
-                pass.Begin();
+                pass.Apply();
                 for (int j = 0; j < max; ++j)
                 {
                     if (m_nodes[j].Time > 0.0f)
@@ -241,18 +239,16 @@ namespace ActionGame
                         // Fewer than three updates give no triangle to draw.
                         if ( up>0 )
                         {
-                            dev.DrawUserPrimitives<ColorVertex>(PrimitiveType.TriangleStrip, m_nodes[j].ColorVertex, 0, up);
+                            dev.DrawUserPrimitives<ColorVertex>(PrimitiveType.TriangleStrip, m_nodes[j].ColorVertex, 0, up, m_colorVD);
                         }
                     }
                 }
-                pass.End();
 
             }
-            e.End();
 
             // Restores counter-clockwise culling, which is taken to be the state other drawing
             // expects.
-            dev.RenderState.CullMode = CullMode.CullCounterClockwiseFace;
+            dev.RasterizerState = RasterizerState.CullCounterClockwise;
       
 
         }

@@ -8,6 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 using LaSys;
 using LaSys.Device;
 using static LaSys.WindowSys;
+using static ActionGame.SkeletonAvatar;
 
 
 namespace ActionGame.Editor
@@ -1654,7 +1655,7 @@ namespace ActionGame.Editor
         }
       }
       // 読み込み処理を通常ルートに戻す
-      else if ( System.IO.File.Exists( "Content/" + filePath + ".xnb" ) )
+      else if ( System.IO.File.Exists( "Content/" + filePath + ".avb" ) )
       {
         var avatar = m_content.Load<AvtObject>( filePath );
 

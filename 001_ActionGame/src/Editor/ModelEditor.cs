@@ -440,7 +440,7 @@ namespace ActionGame.Editor
                     {
                         // The .xnb file is checked on disk first, because Content.Load would throw
                         // for a slot marked as existing whose file is gone.
-                        if (File.Exists("Content/" + folderFileName + ".xnb"))
+                        if (File.Exists("Content/" + folderFileName + ".avb"))
                         {
                             load(folderFileName, m_content);
                         }
@@ -630,19 +630,16 @@ namespace ActionGame.Editor
             m_skel.copy_for_render();
 
             GraphicsDevice device = LaGraphic.graphics_device;
-            RenderState rs = device.RenderState;
             // Culling is disabled and alpha blending and testing are enabled only around the
             // merged-mesh draw. Afterwards blending and testing are switched back off, so later
             // draws do not inherit them.
-            rs.CullMode = CullMode.None;
-            device.RenderState.AlphaBlendEnable = true;
-            device.RenderState.AlphaTestEnable = true;
+            device.RasterizerState = RasterizerState.CullNone;
+            device.BlendState = BlendState.NonPremultiplied;
 
             m_atContext.render_merge_mesh(cam, m_skel);
 
-            device.RenderState.AlphaBlendEnable = false;
-            device.RenderState.AlphaTestEnable = false;
-            rs.CullMode = CullMode.None;
+            device.BlendState = BlendState.Opaque;
+            device.RasterizerState = RasterizerState.CullNone;
         }
     }
 }

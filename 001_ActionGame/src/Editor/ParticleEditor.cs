@@ -109,8 +109,8 @@ namespace ActionGame.Editor
             wndSB.add_radio_button("DestinationColor", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.DestinationColor);
             wndSB.add_radio_button("InverseDestinationColor", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.InverseDestinationColor);
             wndSB.add_radio_button("SourceAlphaSaturation", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.SourceAlphaSaturation);
-            wndSB.add_radio_button("BothSourceAlpha", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.BothSourceAlpha);
-            wndSB.add_radio_button("BothInverseSourceAlpha", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.BothInverseSourceAlpha);
+            wndSB.add_radio_button("BothSourceAlpha", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.SourceAlpha);
+            wndSB.add_radio_button("BothInverseSourceAlpha", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.InverseSourceAlpha);
             wndSB.add_radio_button("BlendFactor", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.BlendFactor);
             wndSB.add_radio_button("InverseBlendFactor", m_sourceBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.InverseBlendFactor);
             Window wndDB = wnd.add_window("DestinationBlend");
@@ -126,8 +126,8 @@ namespace ActionGame.Editor
             wndDB.add_radio_button("DestinationColor", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.DestinationColor);
             wndDB.add_radio_button("InverseDestinationColor", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.InverseDestinationColor);
             wndDB.add_radio_button("SourceAlphaSaturation", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.SourceAlphaSaturation);
-            wndDB.add_radio_button("BothSourceAlpha", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.BothSourceAlpha);
-            wndDB.add_radio_button("BothInverseSourceAlpha", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.BothInverseSourceAlpha);
+            wndDB.add_radio_button("BothSourceAlpha", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.SourceAlpha);
+            wndDB.add_radio_button("BothInverseSourceAlpha", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.InverseSourceAlpha);
             wndDB.add_radio_button("BlendFactor", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.BlendFactor);
             wndDB.add_radio_button("InverseBlendFactor", m_destBlend, (int)Microsoft.Xna.Framework.Graphics.Blend.InverseBlendFactor);
 

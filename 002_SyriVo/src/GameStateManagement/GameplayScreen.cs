@@ -190,7 +190,7 @@ namespace GameStateManagement
         /// <summary>
         /// 再生するメインBGMのキューデータ
         /// </summary>
-        private Cue m_cueBGM;
+        private SoundEffectInstance m_cueBGM;
 
         private bool m_isHint;
         private float m_timeHint;
@@ -1004,7 +1004,7 @@ namespace GameStateManagement
             m_totalTime += elapsedTime;
             if (Application.Scene.Pause == false)
             {
-                if (m_cueBGM != null && m_cueBGM.IsPaused == true)
+                if (m_cueBGM != null && m_cueBGM.State == SoundState.Paused)
                     m_cueBGM.Resume();
 
                 if (Application.Scene.IsEditMode)
@@ -1858,14 +1858,11 @@ namespace GameStateManagement
 
                 if (Application.m_saturateEffectEnable.Value)
                 {
-                    sprite.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                    m_desaturateEffect.Begin();
-                    m_desaturateEffect.CurrentTechnique.Passes[0].Begin();
+                    sprite.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+                    m_desaturateEffect.CurrentTechnique.Passes[0].Apply();
                     sprite.Draw(m_renderRegion.Texture, LaGraphic.ScreenRect, Application.m_saturateColor.Value);
 
-                    m_desaturateEffect.CurrentTechnique.Passes[0].End();
                     sprite.End();
-                    m_desaturateEffect.End();
                 }
 
                 if (Application.m_refractionEffectEnable.Value)
@@ -1876,13 +1873,10 @@ namespace GameStateManagement
                     Texture2D savetex = m_renderRegion.Texture;            
 
                     m_renderRegion.start_draw_region(Application.Scene.ActiveCamera, Color.Black);
-                    sprite.Begin(SpriteBlendMode.None, SpriteSortMode.Deferred, SaveStateMode.SaveState);
-                    m_refractionEffect.Begin();
-                    m_refractionEffect.CurrentTechnique.Passes[0].Begin();
+                    sprite.Begin(SpriteSortMode.Deferred, BlendState.Opaque);
+                    m_refractionEffect.CurrentTechnique.Passes[0].Apply();
                     sprite.Draw(savetex, LaGraphic.ScreenRect, Color.White);
-                    m_refractionEffect.CurrentTechnique.Passes[0].End();
                     sprite.End();
-                    m_refractionEffect.End();
                     m_renderRegion.end_draw_region();
                 }
 
@@ -2090,7 +2084,7 @@ namespace GameStateManagement
 
             foreach (Actor actor in Application.Scene.Actors)
             {
-                ActionData data = actor.ActiveAction;
+                ActionNode data = actor.ActiveAction;
                 ActionControlPerson control = actor.ActionControl as ActionControlPerson;
                 if (control != null)
                 {
@@ -2372,17 +2366,13 @@ namespace GameStateManagement
         private void RestoreRenderStates()
         {
             GraphicsDevice device = LaGraphic.graphics_device;
-            var renderState = device.RenderState;
             // Depth on, alpha test and blending off, counter-clockwise culling and wrapping
             // sampler 0 are set before and after the scene is drawn so sprite drawing does not
             // leak state into it.
-            renderState.DepthBufferEnable = true;
-            renderState.AlphaTestEnable = false;
-            renderState.AlphaBlendEnable = false;
-            renderState.CullMode = CullMode.CullCounterClockwiseFace;
-            var sampleState = device.SamplerStates[0];
-            sampleState.AddressU = TextureAddressMode.Wrap;
-            sampleState.AddressV = TextureAddressMode.Wrap;
+            device.DepthStencilState = DepthStencilState.Default;
+            device.BlendState = BlendState.Opaque;
+            device.RasterizerState = RasterizerState.CullCounterClockwise;
+            device.SamplerStates[0] = SamplerState.LinearWrap;
         }
         public override void ExitScreen()
         {
@@ -2390,7 +2380,7 @@ namespace GameStateManagement
             {
                 // The music is stopped when the screen exits, so it does not keep playing into the
                 // next screen.
-                m_cueBGM.Stop(AudioStopOptions.AsAuthored);
+                m_cueBGM.Stop();
             }
             base.ExitScreen();
         }

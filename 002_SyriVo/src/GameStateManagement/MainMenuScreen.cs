@@ -88,7 +88,7 @@ namespace GameStateManagement
         static int[] m_actorThread3 = { 5, };
         Sprite m_spSAYING;
         float m_dispOperation;
-        Cue m_cueBGM;
+        SoundEffectInstance m_cueBGM;
         bool m_existUnlockMenu;
         bool m_storageSelect;
         int m_idCube;
@@ -446,7 +446,6 @@ namespace GameStateManagement
         public void load_actors()
         {
             // 読み込みスレッドの ProcessorAffinity を固定するのが大事だったりする
-            m_updateThread.SetProcessorAffinity(m_actorThread);
             
             m_stopWatch.Reset();
             m_stopWatch.Start();
@@ -487,7 +486,6 @@ namespace GameStateManagement
         public void load_actors3()
         {
             // 読み込みスレッドの ProcessorAffinity を固定するのが大事だったりする
-            m_updateThread3.SetProcessorAffinity(m_actorThread3);
 
             // モデルのロードが終わるまで増えたりしつづける可能性があるからwhile
             while (ModelLoadList.process() || m_isNowLoad4)
@@ -933,7 +931,7 @@ namespace GameStateManagement
 
                     menu_entry();
                 }
-                if (m_cueBGM == null || m_cueBGM.IsStopped)
+                if (m_cueBGM == null || m_cueBGM.State == SoundState.Stopped)
                 {
                     m_cueBGM = GameSound.Play(SoundTrack.Bgm_title);
                 }

@@ -240,10 +240,10 @@ namespace GameStateManagement
             Vector2 textSize = font.MeasureString(message);
             // The text is drawn at scale 2, so its doubled size is used for centring and for the
             // frame.
-            Vector2 textPosition = (m_viewportSize - textSize * 2) / 2;
+            Vector2 textPosition2 = (m_viewportSize - textSize * 2) / 2;
 
-            m_backgroundRectangle.X = (int)textPosition.X - 32;
-            m_backgroundRectangle.Y = (int)textPosition.Y - 16;
+            m_backgroundRectangle.X = (int)textPosition2.X - 32;
+            m_backgroundRectangle.Y = (int)textPosition2.Y - 16;
             m_backgroundRectangle.Width = (int)textSize.X * 2 + 32 * 2;
             m_backgroundRectangle.Height = (int)textSize.Y * 2 + 16 * 2;
 
@@ -256,7 +256,7 @@ namespace GameStateManagement
             m_spWindow.draw(ref s);
 
             // Draw the message box text.
-            s.DrawString(font, message, textPosition, m_color, 0f, Vector2.Zero, 2f, SpriteEffects.None, 0f);
+            s.DrawString(font, message, textPosition2, m_color, 0f, Vector2.Zero, 2f, SpriteEffects.None, 0f);
             s.End();
         }
 

@@ -139,7 +139,7 @@ namespace GameStateManagement
 
 			// Look up inputs for the active player profile.
 			PlayerIndex playerIndex = default(PlayerIndex);
-			if (Device.GamePadControlList.is_press(Buttons.A, ref playerIndex) || input.IsMenuSelect(null, out playerIndex))
+			if (LaSys.Device.GamePadControlList.is_press(Buttons.A, ref playerIndex) || input.IsMenuSelect(null, out playerIndex))
 			{
 				// loadingIsSlow is false, so no NOW_LOADING sprite appears during this load.
 				LoadingScreen.Load(ScreenManager, false, null, new BackgroundScreen(), new MainMenuScreen());

@@ -110,7 +110,6 @@ namespace SyriVo
 		{
 				//指定したスレッドでのみ実行されるように設定
 				//このクラスの機能が有効であれば必ず実行される
-				m_updateThread.SetProcessorAffinity(m_useThread);
 				while(true)
 				{
 						if(m_updateData.m_threadPause)

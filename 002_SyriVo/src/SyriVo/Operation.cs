@@ -774,12 +774,12 @@ namespace SyriVo
 
             LaSys.WindowSys.Window winCameras = m_generalWin.add_window("Cameras");
             winCameras.Head.DisplayName = "カメラ";
-            winCameras.add_radio_button("アクターカメラ", Application.Scene.m_activeCameraID, (int)Scene.ECameraID.ActorCamera);
-            winCameras.add_radio_button("ＳＩカメラ", Application.Scene.m_activeCameraID, (int)Scene.ECameraID.SICamera);
-            winCameras.add_radio_button("トップカメラ", Application.Scene.m_activeCameraID, (int)Scene.ECameraID.TopCamera);
-            winCameras.add_radio_button("フロントカメラ", Application.Scene.m_activeCameraID, (int)Scene.ECameraID.FrontCamera);
-            winCameras.add_radio_button("ライトカメラ", Application.Scene.m_activeCameraID, (int)Scene.ECameraID.LightCamera);
-            winCameras.add_radio_button("アクションカメラ", Application.Scene.m_activeCameraID, (int)Scene.ECameraID.ActionCamera);
+            winCameras.add_radio_button("アクターカメラ", Application.Scene.m_activeCameraID, (int)Scene.CameraID.ActorCamera);
+            winCameras.add_radio_button("ＳＩカメラ", Application.Scene.m_activeCameraID, (int)Scene.CameraID.SICamera);
+            winCameras.add_radio_button("トップカメラ", Application.Scene.m_activeCameraID, (int)Scene.CameraID.TopCamera);
+            winCameras.add_radio_button("フロントカメラ", Application.Scene.m_activeCameraID, (int)Scene.CameraID.FrontCamera);
+            winCameras.add_radio_button("ライトカメラ", Application.Scene.m_activeCameraID, (int)Scene.CameraID.LightCamera);
+            winCameras.add_radio_button("アクションカメラ", Application.Scene.m_activeCameraID, (int)Scene.CameraID.ActionCamera);
 
             foreach (Camera cam in Application.Scene.Cameras)
             {

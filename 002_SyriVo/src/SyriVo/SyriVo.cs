@@ -26,7 +26,7 @@ namespace SyriVo
         /// The longest frame step allowed: 333333 ticks is about 1/30 s. Longer frames are clamped
         /// to it in Update, so actors never advance more than one 30 fps step at once.
         /// </summary>
-        GameTime s_slowGameTime = new GameTime(TimeSpan.Zero, TimeSpan.Zero,
+        GameTime s_slowGameTime = new GameTime(
                                                TimeSpan.Zero, TimeSpan.FromTicks(333333));
 
         public SyriVo()
@@ -52,7 +52,7 @@ namespace SyriVo
             LaGraphic.ContentManagerBGCubemap = bgCM;
 
             // On exit, actors are released and the updater thread is ended (see SyriVoExit).
-            this.Exiting += new EventHandler(SyriVoExit);
+            this.Exiting += new EventHandler<EventArgs>(SyriVoExit);
             gdm.PreferredBackBufferWidth = 1280; // まずフルサイズを指定する
             gdm.PreferredBackBufferHeight = 720;
             gdm.IsFullScreen = true;
@@ -96,8 +96,7 @@ namespace SyriVo
         {
             // 2x MSAA を有効にする
             PresentationParameters pp = e.GraphicsDeviceInformation.PresentationParameters;
-            pp.MultiSampleQuality = 1;
-            pp.MultiSampleType = MultiSampleType.TwoSamples;
+            pp.MultiSampleCount = 2;
         }
         /// <summary>
         /// Stored actors are released before the updater thread is ended.

@@ -1,0 +1,8 @@
+namespace LaSys
+{
+    public enum EShapeInterp
+    {
+        Linear = 0,
+        Weight = 2,
+    }
+}

@@ -1,6 +1,0 @@
-namespace LaSys
-{
-    public class Projectile
-    {
-    }
-}

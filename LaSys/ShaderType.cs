@@ -1,0 +1,8 @@
+namespace LaSys
+{
+    public enum ShaderType
+    {
+        Skin,
+        SimpleShader,
+    }
+}

@@ -1,0 +1,7 @@
+namespace LaSys
+{
+    public enum ShadowType
+    {
+        None,
+    }
+}

@@ -1,0 +1,8 @@
+namespace LaSys
+{
+    public enum ShapeInterpType
+    {
+        Inear = 0,
+        Weight = 2,
+    }
+}
