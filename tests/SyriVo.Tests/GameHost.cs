@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using GameStateManagement;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+// The game and the engine keep their state in statics: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SyriVo.Tests
+{
+    /// <summary>
+    /// One SyriVo game for the tests that need the running program, on its own thread (the GL
+    /// context belongs to the thread that made it). Run frames with RunOneFrame; the game starts
+    /// at its title screen as Program starts it.
+    /// </summary>
+    public static class GameHost
+    {
+        static readonly BlockingCollection<Action> s_work = new BlockingCollection<Action>();
+        static global::SyriVo.SyriVo s_game;
+
+        static GameHost()
+        {
+            Thread thread = new Thread(() =>
+            {
+                foreach (Action action in s_work.GetConsumingEnumerable())
+                {
+                    action();
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        /// <summary>
+        /// Runs body on the game thread, making the game first.
+        /// </summary>
+        public static void Run(Action body)
+        {
+            ExceptionDispatchInfo error = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                s_work.Add(() =>
+                {
+                    try
+                    {
+                        if (s_game == null)
+                        {
+                            s_game = new global::SyriVo.SyriVo();
+                        }
+                        body();
+                    }
+                    catch (Exception e)
+                    {
+                        error = ExceptionDispatchInfo.Capture(e);
+                    }
+                    done.Set();
+                });
+                done.Wait();
+            }
+            error?.Throw();
+        }
+
+        public static ScreenManager Screens
+        {
+            get { return s_game.Components.OfType<ScreenManager>().Single(); }
+        }
+
+        public static GameScreen Top
+        {
+            get { return Screens.GetScreens().Last(); }
+        }
+
+        public static void frames_until(Func<bool> done, int maxFrames = 3000)
+        {
+            for (int i = 0; !done(); i++)
+            {
+                Assert.True(i < maxFrames, "the game did not get there in " + maxFrames + " frames");
+                s_game.RunOneFrame();
+            }
+        }
+
+        /// <summary>
+        /// Frames until the named screen is on top and in.
+        /// </summary>
+        public static GameScreen wait_for(string screenName)
+        {
+            frames_until(() => Top.GetType().Name == screenName && Top.ScreenState == ScreenState.Active);
+            return Top;
+        }
+
+        /// <summary>
+        /// The title menu with its entries, loading it again when play left it.
+        /// </summary>
+        public static MenuScreen main_menu()
+        {
+            s_game.RunOneFrame();
+            if (Top.GetType().Name != "MainMenuScreen")
+            {
+                Type loading = typeof(GameScreen).Assembly.GetType("GameStateManagement.LoadingScreen");
+                GameScreen background = (GameScreen)Activator.CreateInstance(typeof(GameScreen).Assembly.GetType("GameStateManagement.BackgroundScreen"));
+                GameScreen menu = (GameScreen)Activator.CreateInstance(typeof(GameScreen).Assembly.GetType("GameStateManagement.MainMenuScreen"));
+                loading.GetMethod("Load").Invoke(null, new object[] { Screens, false, null, new GameScreen[] { background, menu } });
+            }
+            MenuScreen main = (MenuScreen)wait_for("MainMenuScreen");
+            PropertyInfo entries = typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.Instance | BindingFlags.NonPublic);
+            frames_until(() => main.IsActive && ((ICollection)entries.GetValue(main)).Count > 0);
+            return main;
+        }
+
+        /// <summary>
+        /// Gives screen one frame of input with each key newly pressed, in turn.
+        /// </summary>
+        public static void press(GameScreen screen, params Keys[] keys)
+        {
+            foreach (Keys key in keys)
+            {
+                InputState input = new InputState();
+                for (int i = 0; i < input.CurrentKeyboardStates.Length; i++)
+                {
+                    input.CurrentKeyboardStates[i] = new KeyboardState(key);
+                }
+                screen.HandleInput(input);
+            }
+        }
+    }
+}
