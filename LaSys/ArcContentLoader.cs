@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -43,7 +44,10 @@ namespace LaSys
 
         string m_packedPath;
         Dictionary<string, Entry> m_index = new Dictionary<string, Entry>();
-        Dictionary<string, object> m_assets = new Dictionary<string, object>();
+        /// <summary>
+        /// Loads come from the title's loading threads as well as the main one.
+        /// </summary>
+        ConcurrentDictionary<string, object> m_assets = new ConcurrentDictionary<string, object>();
 
         public ArcContentLoader(IServiceProvider serviceProvider) : base(serviceProvider)
         {
@@ -96,14 +100,7 @@ namespace LaSys
             {
                 return (T)load_data(type, assetName);
             }
-            string key = type.Name + ":" + assetName;
-            object asset;
-            if (!m_assets.TryGetValue(key, out asset))
-            {
-                asset = load_art(type, read_packed(assetName));
-                m_assets[key] = asset;
-            }
-            return (T)asset;
+            return (T)m_assets.GetOrAdd(type.Name + ":" + assetName, key => load_art(type, read_packed(assetName)));
         }
 
         public override void Unload()

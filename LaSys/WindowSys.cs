@@ -1,15 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using LaSys.Device;
 
 namespace LaSys
 {
     /// <summary>
     /// The in-game editor windows: a tree under Root in which each window holds an ordered list of
-    /// nodes, values and child windows. Values edit the owners' value objects in place. update lays
-    /// the open windows out as an outline of rows from Root.Pos and drives them with the mouse.
+    /// nodes, values and child windows. Values edit the owners' value objects in place. The open
+    /// windows are laid out as an outline of rows from Root.Pos, which update drives with the mouse
+    /// and draw writes with a sprite font.
     /// </summary>
     public static class WindowSys
     {
@@ -96,6 +99,27 @@ namespace LaSys
                 s_dragX = fieldX;
                 mouse.drag = true;
                 v.slide(mx - fieldX);
+            }
+        }
+
+        /// <summary>
+        /// Draws the rows as update lays them out: a window's head with + or - for closed or open,
+        /// a value's name with its value beside it.
+        /// </summary>
+        public static void draw(SpriteFont font, SpriteBatch batch)
+        {
+            var rows = new List<(Value value, float x)>();
+            layout(Root, Root.Pos.X, rows);
+            for (int i = 0; i < rows.Count; i++)
+            {
+                Value v = rows[i].value;
+                Vector2 pos = new Vector2(rows[i].x, Root.Pos.Y + i * ROW_H);
+                bool head = v.Parent.Head == v;
+                batch.DrawString(font, (head ? (v.Parent.m_open ? "- " : "+ ") : "") + (v.DisplayName ?? v.Name), pos, v.Color);
+                if (!head)
+                {
+                    batch.DrawString(font, v.text(), pos + new Vector2(NAME_W, 0.0f), v.Color);
+                }
             }
         }
 
@@ -416,6 +440,20 @@ namespace LaSys
                     case Vector3Obj v: return v.Value;
                     case ColorObj c: return c.Value;
                     default: return m_value;
+                }
+            }
+
+            internal string text()
+            {
+                switch (Type)
+                {
+                    case EValType.Button:
+                    case EValType.SaveData:
+                        return "";
+                    case EValType.Int:
+                        return ((IntObj)m_value).Value == m_number ? "(*)" : "( )";
+                    default:
+                        return Convert.ToString(content(), CultureInfo.InvariantCulture);
                 }
             }
 

@@ -11,8 +11,9 @@ namespace ActionGame
         const float CREATE_BLOCK_FRAME = 30.0f;
 
         /// <summary>
-        /// One step of a person (player, rival or boss, whose AI presses the buttons): the action's
-        /// frame events, the input turned into shifts and free moves, then gravity and facing.
+        /// One step of a person (player, rival or boss, whose AI presses the buttons): the input
+        /// turned into shifts and free moves, the action's frame events (a fresh action's from the
+        /// next step on), then gravity and facing.
         /// </summary>
         public void update_first(float prevFrame, float curFrame, float elapsed)
         {
@@ -57,11 +58,14 @@ namespace ActionGame
                 }
                 move_x(dir, cancelable, elapsed);
             }
-            event_move(prevFrame, curFrame);
-            event_block(prevFrame, curFrame);
+            if (ActiveAction == action)
+            {
+                event_move(prevFrame, curFrame);
+                event_block(prevFrame, curFrame);
+            }
 
             float gravity = GRAVITY_ACCEL;
-            if (ActiveAction.check((int)FrameEventID.JUMP_SLOW_DOWN, curFrame))
+            if (ActiveAction.check((int)FrameEventID.JUMP_SLOW_DOWN, Actor.Frame))
             {
                 gravity *= 0.25f;
             }
@@ -71,7 +75,7 @@ namespace ActionGame
             }
             Actor.VelocityY = Math.Max(Actor.VelocityY - gravity * elapsed, -MAX_JUMP_SPEED_DOWN);
 
-            m_flarePower = ActiveAction.check((int)FrameEventID.FLASH_LOD, curFrame) ? Math.Min(1.0f, m_flarePower + elapsed) : 0.0f;
+            m_flarePower = ActiveAction.check((int)FrameEventID.FLASH_LOD, Actor.Frame) ? Math.Min(1.0f, m_flarePower + elapsed) : 0.0f;
             update_turn(elapsed);
             m_turnDirRatio += (m_turnDir - m_turnDirRatio) * Math.Min(1.0f, elapsed * 2.0f);
         }
@@ -125,6 +129,7 @@ namespace ActionGame
                     Actor.VelocityY = JUMP_POWER;
                     Actor.IsGround = false;
                     m_jumpNum = 1;
+                    input_buf(InputKey.X);
                 }
                 else if (is_press_attack_command(3))
                 {

@@ -1382,8 +1382,6 @@ namespace ActionGame
         /// </summary>
         public void update_thread()
         {
-            // Pins the thread to the single core index picked in the constructor; m_useThread is
-            // non-null here because init_thread only starts this thread when it is set.
             while (true)
             {
                 while (!m_updateData.m_threadEnd &&

@@ -74,12 +74,21 @@ namespace ActionGame
             }
 
             /// <summary>
-            /// A music track first stops the one playing.
+            /// A music track first stops the one playing. Without a sound device nothing plays
+            /// and null comes back.
             /// </summary>
             internal static SoundEffectInstance play(SoundTrack track)
             {
                 SoundCategory category = category_of(track);
-                SoundEffectInstance instance = LaGraphic.ContentManager.Load<SoundEffect>("Sound/" + track).CreateInstance();
+                SoundEffectInstance instance;
+                try
+                {
+                    instance = LaGraphic.ContentManager.Load<SoundEffect>("Sound/" + track).CreateInstance();
+                }
+                catch (NoAudioHardwareException)
+                {
+                    return null;
+                }
                 if (category == SoundCategory.Music)
                 {
                     StopSound(s_music);
@@ -112,13 +121,14 @@ namespace ActionGame
             }
 
             /// <summary>
-            /// Forgets the sounds that have finished.
+            /// Lets go of the sounds that have finished, which frees their voices.
             /// </summary>
             public static void Update()
             {
                 foreach (SoundEffectInstance instance in s_playing.Keys.Where(i => i.State == SoundState.Stopped).ToList())
                 {
                     s_playing.Remove(instance);
+                    instance.Dispose();
                 }
             }
 

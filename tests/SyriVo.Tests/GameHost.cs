@@ -23,6 +23,11 @@ namespace SyriVo.Tests
     {
         static readonly BlockingCollection<Action> s_work = new BlockingCollection<Action>();
         static global::SyriVo.SyriVo s_game;
+        /// <summary>
+        /// MonoGame's queue of GPU work from other threads (the title's loaders); only Game.Run
+        /// drains it, RunOneFrame does not.
+        /// </summary>
+        static readonly MethodInfo s_threadingRun = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
 
         static GameHost()
         {
@@ -76,12 +81,18 @@ namespace SyriVo.Tests
             get { return Screens.GetScreens().Last(); }
         }
 
+        public static void frame()
+        {
+            s_game.RunOneFrame();
+            s_threadingRun.Invoke(null, null);
+        }
+
         public static void frames_until(Func<bool> done, int maxFrames = 3000)
         {
             for (int i = 0; !done(); i++)
             {
                 Assert.True(i < maxFrames, "the game did not get there in " + maxFrames + " frames");
-                s_game.RunOneFrame();
+                frame();
             }
         }
 
@@ -99,7 +110,7 @@ namespace SyriVo.Tests
         /// </summary>
         public static MenuScreen main_menu()
         {
-            s_game.RunOneFrame();
+            frame();
             if (Top.GetType().Name != "MainMenuScreen")
             {
                 Type loading = typeof(GameScreen).Assembly.GetType("GameStateManagement.LoadingScreen");

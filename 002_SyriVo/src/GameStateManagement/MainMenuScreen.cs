@@ -445,8 +445,6 @@ namespace GameStateManagement
 
         public void load_actors()
         {
-            // 読み込みスレッドの ProcessorAffinity を固定するのが大事だったりする
-            
             m_stopWatch.Reset();
             m_stopWatch.Start();
 
@@ -485,7 +483,6 @@ namespace GameStateManagement
 
         public void load_actors3()
         {
-            // 読み込みスレッドの ProcessorAffinity を固定するのが大事だったりする
 
             // モデルのロードが終わるまで増えたりしつづける可能性があるからwhile
             while (ModelLoadList.process() || m_isNowLoad4)

@@ -108,8 +108,6 @@ namespace SyriVo
 		/// </summary>
 		static public void update_actor_thread()
 		{
-				//指定したスレッドでのみ実行されるように設定
-				//このクラスの機能が有効であれば必ず実行される
 				while(true)
 				{
 						if(m_updateData.m_threadPause)

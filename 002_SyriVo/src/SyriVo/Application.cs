@@ -100,13 +100,13 @@ namespace SyriVo
         public static BoolObj m_bloomEffectEnable = new BoolObj(true);
         public static ColorObj m_saturateColor = new ColorObj();
         public static IntObj m_bloomEffectType = new IntObj(0);
-        public static FloatObj m_bloomBloomPower = new FloatObj(1f);
-        public static FloatObj m_bloomBloomThreshold = new FloatObj(0f);
-        public static FloatObj m_bloomBlurAmount = new FloatObj(0f);
-        public static FloatObj m_bloomBloomIntensity = new FloatObj(1f);
-        public static FloatObj m_bloomBaseIntensity = new FloatObj(1f);
-        public static FloatObj m_bloomBloomSaturation = new FloatObj(1f);
-        public static FloatObj m_bloomBaseSaturation = new FloatObj(1f);
+        public static FloatObj m_bloomBloomPower = new FloatObj();
+        public static FloatObj m_bloomBloomThreshold = new FloatObj();
+        public static FloatObj m_bloomBlurAmount = new FloatObj();
+        public static FloatObj m_bloomBloomIntensity = new FloatObj();
+        public static FloatObj m_bloomBaseIntensity = new FloatObj();
+        public static FloatObj m_bloomBloomSaturation = new FloatObj();
+        public static FloatObj m_bloomBaseSaturation = new FloatObj();
 
         static float[][] per_stage()
         {
@@ -252,6 +252,14 @@ namespace SyriVo
                 actor.IsExist = false;
             }
             Scene.Actors.Clear();
+
+            // The editor's sliders start on the player's avatar; every costume's saved edit
+            // starts from those values.
+            EditMode.init_edit_param(Scene.PlayerActor);
+            foreach (float[] values in m_editParams)
+            {
+                EditMode.store_edit_params(values);
+            }
         }
 
         static Actor create_avatar_actor(string name, int vramShellID, string folder, ContentManager content)
@@ -435,10 +443,14 @@ namespace SyriVo
         }
 
         /// <summary>
-        /// The editor overlay, inside the caller's Begin/End.
+        /// The editor overlay (windows and operation help), inside the caller's Begin/End.
         /// </summary>
         public static void draw_sprite(SpriteBatch batch)
         {
+            if (Operation.Visibility)
+            {
+                WindowSys.draw(Font, batch);
+            }
             Operation.draw(Font, batch);
         }
 
