@@ -179,7 +179,8 @@ namespace LaSys
             }
             if (type == typeof(Model))
             {
-                return new Model(device, new List<ModelBone> { new ModelBone() }, new List<ModelMesh>()) { Tag = new MD_ModelExt() };
+                // One mesh without geometry: the program takes every model to have a material.
+                return new Model(device, new List<ModelBone> { new ModelBone() }, new List<ModelMesh>()) { Tag = new MD_ModelExt { Meshes = { new MD_MeshExt() } } };
             }
             if (type == typeof(InstancedModel))
             {

@@ -262,9 +262,14 @@ namespace SyriVo
             }
         }
 
+        /// <summary>
+        /// A person (player or boss): avatar skeleton and costume, and the human body that stands,
+        /// walks and is pushed by the blocks' faces.
+        /// </summary>
         static Actor create_avatar_actor(string name, int vramShellID, string folder, ContentManager content)
         {
             Actor actor = new Actor(name, Scene, vramShellID, -1, folder, "");
+            actor.ColiType = Actor.CollisionType.HumanType;
             actor.Skeleton = SkeletonAvatar.create_skeleton();
             actor.init_avater(content);
             actor.AvatarControl.init_avatar_interface(content);

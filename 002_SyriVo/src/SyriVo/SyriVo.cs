@@ -55,7 +55,7 @@ namespace SyriVo
             this.Exiting += new EventHandler<EventArgs>(SyriVoExit);
             gdm.PreferredBackBufferWidth = 1280; // まずフルサイズを指定する
             gdm.PreferredBackBufferHeight = 720;
-            gdm.IsFullScreen = true;
+            gdm.IsFullScreen = false;
             gdm.SynchronizeWithVerticalRetrace = true;
 
             // Variable time step: Update receives the real frame time, which is then clamped to
