@@ -1,5 +1,6 @@
 global using Sphere = Microsoft.Xna.Framework.BoundingSphere;
 using System.Collections.Generic;
+using System.Linq;
 using Microsoft.Xna.Framework;
 
 namespace LaSys
@@ -53,6 +54,10 @@ namespace LaSys
             m_rayCrouch = rays.GetValueOrDefault("ray_crouch")?.ToArray();
             m_rayYarare = rays.GetValueOrDefault("ray_yarare")?.ToArray();
             m_ray = m_rayNormal;
+            if (m_rayNormal != null)
+            {
+                skel.Bounds = BoundingBox.CreateFromPoints(m_rayNormal.SelectMany(r => new[] { r.m_local - new Vector3(r.m_radius), r.m_local + new Vector3(r.m_radius) }));
+            }
         }
 
         static void add<T>(Dictionary<string, List<T>> dic, string name, T item)

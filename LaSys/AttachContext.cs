@@ -26,6 +26,7 @@ namespace LaSys
         public BoolObj m_isStaticObject = new BoolObj(false);
         public BoolObj SingleTexture = new BoolObj(false);
         public bool visibility = true;
+        static readonly InstancedModel s_boundsBox = new InstancedModel();
 
         public AttachContext(string folderName)
         {
@@ -198,9 +199,20 @@ namespace LaSys
             MergeModel.material_copy();
         }
 
+        /// <summary>
+        /// Draws the costume, and the skeleton's Bounds as a box in a colour of its own per folder.
+        /// </summary>
         public void render_merge_mesh(Camera cam, Skeleton skel)
         {
-            if (visibility) MergeModel.draw(cam);
+            if (!visibility) return;
+            MergeModel.draw(cam);
+            BoundingBox b = skel.Bounds;
+            if (b.Min == b.Max) return;
+            s_boundsBox.clear_inst_matrix();
+            s_boundsBox.inst_matrix += Matrix.CreateScale(b.Max - b.Min) * Matrix.CreateTranslation((b.Min + b.Max) * 0.5f) * skel.CharScaling;
+            s_boundsBox.Diffuse = new Color(m_folderName.Aggregate(0u, (h, c) => h * 31 + c) | 0xFF000000).ToVector3();
+            s_boundsBox.Alpha = m_alpha.Value;
+            s_boundsBox.DrawInstances(cam);
         }
 
         /// <summary>

@@ -15,6 +15,11 @@ namespace LaSys
         FloatObj m_skelAllScale = new FloatObj(1);
         Matrix m_charScaling = Matrix.Identity;
 
+        /// <summary>
+        /// The body's box in skeleton space (its stage-collision spheres), drawn while the art is absent.
+        /// </summary>
+        public BoundingBox Bounds;
+
         public List<SkeletonNode> Nodes
         {
             get { return m_skeletonNode; }

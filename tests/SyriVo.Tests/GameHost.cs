@@ -106,22 +106,29 @@ namespace SyriVo.Tests
         }
 
         /// <summary>
-        /// The title menu with its entries, loading it again when play left it.
+        /// The title menu with its entries. Whatever a test left running is let finish its load,
+        /// then the title is loaded again over it (as Quit does), until the title is up.
         /// </summary>
         public static MenuScreen main_menu()
         {
-            frame();
-            if (Top.GetType().Name != "MainMenuScreen")
-            {
-                Type loading = typeof(GameScreen).Assembly.GetType("GameStateManagement.LoadingScreen");
-                GameScreen background = (GameScreen)Activator.CreateInstance(typeof(GameScreen).Assembly.GetType("GameStateManagement.BackgroundScreen"));
-                GameScreen menu = (GameScreen)Activator.CreateInstance(typeof(GameScreen).Assembly.GetType("GameStateManagement.MainMenuScreen"));
-                loading.GetMethod("Load").Invoke(null, new object[] { Screens, false, null, new GameScreen[] { background, menu } });
-            }
-            MenuScreen main = (MenuScreen)wait_for("MainMenuScreen");
+            Assembly program = typeof(GameScreen).Assembly;
             PropertyInfo entries = typeof(MenuScreen).GetProperty("MenuEntries", BindingFlags.Instance | BindingFlags.NonPublic);
-            frames_until(() => main.IsActive && ((ICollection)entries.GetValue(main)).Count > 0);
-            return main;
+            frames_until(() =>
+            {
+                GameScreen[] screens = Screens.GetScreens();
+                if (Top.GetType().Name == "MainMenuScreen")
+                {
+                    return Top.IsActive && Top.ScreenState == ScreenState.Active && ((ICollection)entries.GetValue(Top)).Count > 0;
+                }
+                if (!screens.Any(s => s.GetType().Name == "LoadingScreen"))
+                {
+                    GameScreen background = (GameScreen)Activator.CreateInstance(program.GetType("GameStateManagement.BackgroundScreen"));
+                    GameScreen menu = (GameScreen)Activator.CreateInstance(program.GetType("GameStateManagement.MainMenuScreen"));
+                    program.GetType("GameStateManagement.LoadingScreen").GetMethod("Load").Invoke(null, new object[] { Screens, false, null, new GameScreen[] { background, menu } });
+                }
+                return false;
+            });
+            return (MenuScreen)Top;
         }
 
         /// <summary>

@@ -298,7 +298,7 @@ namespace SyriVo
         public static void reflesh_boss_costume()
         {
             Actor boss = Scene.get_stored_actor("boss0");
-            if (boss != null && boss.HaveAvatar[boss.AvatarID])
+            if (boss.HaveAvatar[boss.AvatarID])
             {
                 boss.change_avatar(boss.AvatarID);
             }
