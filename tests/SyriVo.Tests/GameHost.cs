@@ -106,8 +106,8 @@ namespace SyriVo.Tests
         }
 
         /// <summary>
-        /// The title menu with its entries. Whatever a test left running is let finish its load,
-        /// then the title is loaded again over it (as Quit does), until the title is up.
+        /// The title menu with its entries, the first selected. Whatever a test left running is let
+        /// finish its load, then the title is loaded again over it (as Quit does), until it is up.
         /// </summary>
         public static MenuScreen main_menu()
         {
@@ -128,7 +128,9 @@ namespace SyriVo.Tests
                 }
                 return false;
             });
-            return (MenuScreen)Top;
+            MenuScreen main = (MenuScreen)Top;
+            main.GetType().GetMethod("menu_entry").Invoke(main, null);
+            return main;
         }
 
         /// <summary>

@@ -24,7 +24,6 @@ namespace GameStateManagement
 
         public MenuScreen(string menuTitle)
         {
-            TransitionOnTime = TimeSpan.FromSeconds(0.5);
             TransitionOffTime = TimeSpan.FromSeconds(0.5);
         }
 

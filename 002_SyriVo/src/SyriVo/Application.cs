@@ -379,6 +379,7 @@ namespace SyriVo
             Scene.ActiveActor = Scene.PlayerActor;
             Scene.GameCamera.Target = Scene.PlayerActor;
             Scene.StageMap.merge_mesh();
+            Scene.Pause = false;
             Scene.m_sceneEventStageStart.start();
         }
 

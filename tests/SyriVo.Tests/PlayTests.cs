@@ -1,0 +1,124 @@
+using ActionGame;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace SyriVo.Tests
+{
+    /// <summary>
+    /// Play in easy stage 1 (a floor on row 0, bricks on row 3 from X 30 to 45, the pot at X 20,
+    /// the dango at X 45, the star over the blocks at X 65), the player driven by replayed input
+    /// as the demo drives it: four floats a frame, stick X, stick Y, A (Space), X (Z).
+    /// </summary>
+    public class PlayTests
+    {
+        const int Attack = 2, Jump = 3;
+
+        static Actor play_easy_at(float x, float y)
+        {
+            GameHost.press(GameHost.main_menu(), Keys.Enter);
+            GameHost.press(GameHost.wait_for("StageSelectMenuScreen"), Keys.Down, Keys.Enter);
+            GameHost.wait_for("GameplayScreen");
+            GameHost.frames_until(() => !Application.Scene.IsActiveSceneEvent);
+            Actor player = Application.Scene.PlayerActor;
+            player.Position = new Vector3(x, y, 0);
+            return player;
+        }
+
+        /// <summary>
+        /// Gives the player input for count frames: the stick at stickX for the first stickFrames,
+        /// and each (frame, button) pair held on that frame.
+        /// </summary>
+        static void play(Actor player, int count, float stickX, int stickFrames, params (int frame, int button)[] held)
+        {
+            float[] input = new float[4 * count];
+            for (int i = 0; i < stickFrames; i++)
+            {
+                input[4 * i] = stickX;
+            }
+            foreach ((int frame, int button) in held)
+            {
+                input[4 * frame + button] = 1;
+            }
+            player.ReplayInput = input;
+            for (int i = 0; i < count; i++)
+            {
+                GameHost.frame();
+            }
+        }
+
+        [Fact]
+        public void PlayerStandsOffACellCentreAndJumpsUnderABrickToBreakIt()
+        {
+            GameHost.Run(() =>
+            {
+                Actor player = play_easy_at(31, 2.5f);
+                Scene scene = Application.Scene;
+                int score = scene.SCORE;
+
+                play(player, 30, 0, 0);
+                Assert.Equal(31, player.Position.X, 3);
+                Assert.Equal(2.5f, player.Position.Y, 3);
+                Assert.True(player.IsGround);
+
+                play(player, 60, 0, 0, (0, Jump), (1, Jump));
+                Assert.Equal(0, scene.StageMap.get(6, 3, 2));
+                Assert.Equal(1, scene.StageMap.get(7, 3, 2));
+                Assert.Equal(score + 5, scene.SCORE);
+                Assert.Equal(2.5f, player.Position.Y, 3);
+                Assert.True(player.IsGround);
+            });
+        }
+
+        [Fact]
+        public void WandHitsAndBeatsTheDango()
+        {
+            GameHost.Run(() =>
+            {
+                Actor player = play_easy_at(37, 2.5f);
+                Actor dango = Application.Scene.find_actor("dango0");
+                int beaten = Application.Scene.EnemyCount;
+
+                play(player, 60, 1, 2, (20, Attack), (21, Attack));
+
+                Assert.Equal(beaten + 1, Application.Scene.EnemyCount);
+                Assert.NotEqual(2, dango.CurrentPosZ);
+                Assert.True(player.HP > 0);
+            });
+        }
+
+        [Fact]
+        public void TouchingTheStarTakesIt()
+        {
+            GameHost.Run(() =>
+            {
+                Actor player = play_easy_at(65, 13);
+
+                play(player, 10, 0, 0);
+
+                Assert.False(Application.Scene.find_actor("star0").Visibility);
+                Assert.True(Application.Scene.m_sceneEventGetStar.IsActive);
+            });
+        }
+
+        /// <summary>
+        /// Falling out of the stage with the last life: game over, then the title, from which a
+        /// new game plays again.
+        /// </summary>
+        [Fact]
+        public void LosingTheLastLifeLeadsToGameOverAndBackToTheTitle()
+        {
+            GameHost.Run(() =>
+            {
+                play_easy_at(5, -20);
+                Application.Scene.NumBecky = 1;
+
+                GameHost.wait_for("GameOverMenuScreen");
+                GameHost.wait_for("MainMenuScreen");
+                Actor player = play_easy_at(5, 2.5f);
+                play(player, 20, 1, 20);
+                Assert.True(player.Position.X > 8);
+            });
+        }
+    }
+}
