@@ -179,8 +179,9 @@ namespace LaSys
             }
             if (type == typeof(Model))
             {
-                // One mesh without geometry: the program takes every model to have a material.
-                return new Model(device, new List<ModelBone> { new ModelBone() }, new List<ModelMesh>()) { Tag = new MD_ModelExt { Meshes = { new MD_MeshExt() } } };
+                // One mesh without geometry and six blank shapes: the program takes every model to
+                // have a material, and the logo and the gate set shape weights up to the fifth.
+                return new Model(device, new List<ModelBone> { new ModelBone() }, new List<ModelMesh>()) { Tag = new MD_ModelExt { Meshes = { new MD_MeshExt() }, m_shapeNum = 6 } };
             }
             if (type == typeof(InstancedModel))
             {

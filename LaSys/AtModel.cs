@@ -57,6 +57,7 @@ namespace LaSys
                     m_model.Meshes.Add(new MD_MeshExt { Name = mesh.Name, m_mesh = mesh });
                 }
             }
+            for (int i = m_shapeWeight.m_weight.Count; i < m_model.m_shapeNum; i++) m_shapeWeight.m_weight.Add(new FloatObj(0));
             m_materials = new MD_MaterialData[m_model.Meshes.Count];
             for (int i = 0; i < m_materials.Length; i++)
             {

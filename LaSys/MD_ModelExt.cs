@@ -9,5 +9,6 @@ namespace LaSys
     {
         public List<MD_MeshExt> Meshes = new List<MD_MeshExt>();
         public Dictionary<string, int> m_boneIndex = new Dictionary<string, int>();
+        public int m_shapeNum;
     }
 }

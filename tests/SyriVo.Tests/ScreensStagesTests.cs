@@ -64,7 +64,7 @@ namespace SyriVo.Tests
                 Assert.Same(scene.PlayerActor, scene.find_actor("actor0"));
                 Assert.NotNull(scene.find_actor("dango0"));
 
-                scene.m_sceneEventThroughGate.start();
+                scene.PlayerActor.Position = scene.find_actor("tobira0").Position;
                 GameHost.frames_until(() => Application.m_clearedStage[(int)StageMode.easy] == 1);
                 Assert.Equal(2, Application.CurrentStage);
             });

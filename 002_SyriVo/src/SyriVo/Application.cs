@@ -287,6 +287,7 @@ namespace SyriVo
                 Actor actor = new Actor(prefix + i, Scene, -1, -1, folder, "");
                 actor.Skeleton = Skeleton.create_skeleton_proto_only();
                 actor.load_collision(content, folder + "/collision");
+                if (prefix == "tobira") actor.AttachContext.add_model(content, actor.Skeleton, "model/tobiraA");
                 Scene.StoredActors.Add(actor);
                 s_kinds[actor.Name] = kind;
             }
