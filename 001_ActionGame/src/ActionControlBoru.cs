@@ -78,6 +78,53 @@ namespace ActionGame
 
 
 		/// <summary>
+		/// 行動
+		/// </summary>
+		public override void update_action(float prevFrame, float curFrame, float elapsed)
+		{
+			switch (m_action)
+			{
+				case 0:
+					// 壁から出てくる間は壁を抜けて進み、1秒で打ち出す
+					m_time += elapsed * AttackSpeed;
+					if (m_time > 1.0f)
+					{
+						m_action = 1;
+						m_isAttack = true;
+						if (ActiveAction != get_action(EActionID.Attack))
+						{
+							Actor.shift(get_action(EActionID.Attack));
+						}
+					}
+					break;
+				case 1:
+					// 打ち出し中：m_dir へ転がり、重力で跳ねる
+					Actor.VelocityX = m_dir * 20.0f * AttackSpeed;
+					Actor.VelocityY = System.Math.Max(-50, Actor.Velocity.Y - elapsed * 70);
+					update_collide();
+					// ステージの下へ落ちたら消す
+					if (Actor.Position.Y < Actor.Scene.StageMap.Offset.Y - 15)
+					{
+						dead_flag(true);
+					}
+					break;
+				case 2:
+					// 死亡状態：落ちながら消える
+					m_isAttack = false;
+					Actor.VelocityY = System.Math.Max(-50, Actor.Velocity.Y - elapsed * 70);
+					m_removeCount++;
+					Actor.AttachContext.Alpha = 1f - (float)m_removeCount / 30;
+					if (m_removeCount > 30 || !Actor.Scene.ActiveCamera.BoundingFrustum.Intersects(Actor.BBox))
+					{
+						Actor.IsActionControl = false;
+						Actor.Visibility = false;
+						Actor.IsCollide = false;
+					}
+					break;
+			}
+		}
+
+		/// <summary>
 		/// 他のOBJとの衝突処理
 		/// </summary>
 		public void update_collide()

@@ -76,6 +76,73 @@ namespace ActionGame
         }
 
         float[] s_afAttackTime = new float[7] { 0.1f, 0.1f, 0.1f, 0.1f, 0.1f, 0.1f, 0.1f };
+
+        /// <summary>
+        /// m_action 0 walks the way the AI holds the pad; X crouches for AttackTime, then hops
+        /// forward breaking the brick ahead (1); once dead it falls and fades out (2).
+        /// </summary>
+        public override void update_action(float prevFrame, float curFrame, float elapsed)
+        {
+            // Falls at 70 per second squared; hit_plane bounces it off the floor.
+            Actor.VelocityY -= elapsed * 70.0f;
+            float dir = Actor.Skeleton.DirectionScaled.X > 0.0f ? 1.0f : -1.0f;
+
+            switch (m_action)
+            {
+                case 0:
+                    if (is_hold(InputKey.DPadRight))
+                    {
+                        dir = 1.0f;
+                    }
+                    else if (is_hold(InputKey.DPadLeft))
+                    {
+                        dir = -1.0f;
+                    }
+                    // Rot Y -90 faces +X, 90 faces -X.
+                    Actor.Rot = Vector3.Up * -90.0f * dir;
+                    Actor.VelocityX = dir * 10.0f;
+
+                    if (is_press(InputKey.X))
+                    {
+                        m_action = 1;
+                        m_attackTime = 0.0f;
+                        m_isAttack = true;
+                        Actor.shift(get_action(EActionID.Attack));
+                    }
+                    break;
+                case 1:
+                    m_attackTime += elapsed;
+                    if (m_attackTime < AttackTime)
+                    {
+                        Actor.VelocityX = 0.0f;
+                    }
+                    else if (m_attackTime - elapsed < AttackTime)
+                    {
+                        Actor.Velocity = new Vector3(dir * 10.0f, 30.0f, 0.0f);
+                        break_block(Actor.Position + Vector3.Right * dir * 5.0f + Vector3.Up * 2.5f, Actor);
+                    }
+                    // Up at 30 and down at 70 per second squared: back on the floor after 2 * 30 / 70 s.
+                    else if (m_attackTime > AttackTime + 2.0f * 30.0f / 70.0f)
+                    {
+                        m_action = 0;
+                        m_isAttack = false;
+                        Actor.shift(get_action(EActionID.Stand));
+                    }
+                    break;
+                case 2:
+                    // Fades out over 30 frames, then leaves the stage.
+                    m_removeCount++;
+                    Actor.AttachContext.Alpha = 1.0f - m_removeCount / 30.0f;
+                    if (m_removeCount > 30)
+                    {
+                        Actor.IsActionControl = false;
+                        Actor.Visibility = false;
+                        Actor.IsCollide = false;
+                    }
+                    break;
+            }
+        }
+
         public override void update_scene()
         {
             if (m_shapeWeight != null)

@@ -91,6 +91,74 @@ namespace ActionGame
         int m_removeCount;
         float m_coliPos;
 
+        /// <summary>
+        /// m_action 0 walks the way the AI holds the pad; X on the ground crouches for AttackTime,
+        /// then leaps high to come down on the target, until it lands (1); once dead it falls and
+        /// fades out (2).
+        /// </summary>
+        public override void update_action(float prevFrame, float curFrame, float elapsed)
+        {
+            Actor.VelocityY -= elapsed * GRAVITY_POWER;
+
+            switch (m_action)
+            {
+                case 0:
+                    if (is_hold(InputKey.DPadRight))
+                    {
+                        m_dir = 1;
+                    }
+                    else if (is_hold(InputKey.DPadLeft))
+                    {
+                        m_dir = -1;
+                    }
+                    // Rot Y -90 faces +X, 90 faces -X.
+                    Actor.Rot = Vector3.Up * -90.0f * m_dir;
+                    Actor.VelocityX = m_dir * 5.0f;
+
+                    if (is_press(InputKey.X) && Actor.IsGround)
+                    {
+                        m_action = 1;
+                        m_attackTime = 0.0f;
+                        m_isAttack = true;
+                        Actor.shift(get_action(EActionID.Attack));
+                    }
+                    break;
+                case 1:
+                    m_attackTime += elapsed;
+                    if (m_attackTime < AttackTime)
+                    {
+                        Actor.VelocityX = 0.0f;
+                    }
+                    else if (m_attackTime - elapsed < AttackTime)
+                    {
+                        Actor.Velocity = new Vector3(m_dir * 5.0f * AttackSpeed, JUMP_POWER, 0.0f);
+                    }
+                    // The leap's first step took it off the floor, so ground now means it landed.
+                    else if (Actor.IsGround)
+                    {
+                        m_action = 0;
+                        m_isAttack = false;
+                        Actor.shift(get_action(EActionID.Stand));
+                    }
+                    if (m_shapeWeightValue != null)
+                    {
+                        m_shapeWeightValue[1] = m_isAttack ? 1.0f : 0.0f;
+                    }
+                    break;
+                case 2:
+                    // Fades out over 30 frames, then leaves the stage.
+                    m_removeCount++;
+                    Actor.AttachContext.Alpha = 1.0f - m_removeCount / 30.0f;
+                    if (m_removeCount > 30)
+                    {
+                        Actor.IsActionControl = false;
+                        Actor.Visibility = false;
+                        Actor.IsCollide = false;
+                    }
+                    break;
+            }
+        }
+
         public override void update_scene()
         {
             // m_shapeWeightValue is only allocated when m_shapeWeight was found, so this null

@@ -160,6 +160,99 @@ namespace ActionGame
 		}
 
 		/// <summary>
+		/// Turns to the player as the AI steers; every ShotInterval seconds it opens its mouth and
+		/// spits a hidden Feito (avatar 0) at the player. Avatar 2 holds no map cell and flies
+		/// after the player. Once dead it falls and fades out.
+		/// </summary>
+		public override void update_action(float prevFrame, float curFrame, float elapsed)
+		{
+			if (m_action == 5)
+			{
+				// Falls like Feito and fades out over 30 frames, then hides.
+				Actor.VelocityY = MathHelper.Max(-50, Actor.Velocity.Y - elapsed * 70);
+				m_removeCount++;
+				Actor.AttachContext.Alpha = 1f - m_removeCount / 30f;
+				if (m_removeCount > 30)
+				{
+					Actor.IsActionControl = false;
+					Actor.Visibility = false;
+					Actor.IsCollide = false;
+				}
+				return;
+			}
+
+			m_playerPos = Actor.Scene.ActiveActor.Position;
+			// Rot Y -90 faces +X, 90 faces -X.
+			Actor.Rot = Vector3.Up * (is_hold(InputKey.DPadRight) ? -90 : 90);
+
+			if (Actor.AvatarID == 2)
+			{
+				// Heads for the player at the speed that would get there in m_targetTime seconds.
+				m_targetPos = m_playerPos;
+				Actor.Velocity = (m_targetPos - Actor.Position) / m_targetTime;
+			}
+			else
+			{
+				// Rests on its map cell.
+				Actor.Velocity = Vector3.Zero;
+			}
+
+			if (!m_isAttack)
+			{
+				m_timeShot += elapsed;
+				if (m_timeShot > ShotInterval)
+				{
+					// The ball is a hidden Feito (avatar 0); with none free, it looks again after
+					// ShotIntervalFast.
+					m_actorShot = null;
+					foreach (Actor actor in Actor.Scene.Actors)
+					{
+						if (actor.ActionControl is ActionControlFeito && actor.AvatarID == 0 && !actor.Visibility)
+						{
+							m_actorShot = actor;
+							break;
+						}
+					}
+					if (m_actorShot == null)
+					{
+						m_timeShot = ShotInterval - ShotIntervalFast;
+					}
+					else
+					{
+						m_isAttack = true;
+						m_attackTime = 0;
+						m_timeShot = 0;
+						Actor.shift(get_action(EActionID.Attack));
+						GameSound.PlayCue(SoundTrack.OpenKiba);
+					}
+				}
+			}
+			else
+			{
+				float prevTime = m_attackTime;
+				m_attackTime += elapsed * AttackSpeed;
+				// Half way, with the mouth wide open, it spits the ball at the player.
+				if (prevTime < 0.5f && m_attackTime >= 0.5f && !m_actorShot.Visibility)
+				{
+					m_actorShot.ActionControl.appear(Actor.Position, Vector3.Normalize(m_playerPos - Actor.Position) * FeitoSpeed);
+					m_actorShot.ActiveAction = m_actorShot.ActionControl.get_action(EActionID.Attack);
+					GameSound.PlayCue(SoundTrack.Spit);
+				}
+				if (m_attackTime >= 1)
+				{
+					m_isAttack = false;
+					Actor.shift(get_action(EActionID.Stand));
+				}
+			}
+
+			if (m_shapeWeight != null)
+			{
+				// The mouth opens and closes again over the attack.
+				m_shapeWeight.m_weight[1].Value = m_isAttack ? MathHelper.Min(m_attackTime, 1 - m_attackTime) * 2 : 0;
+			}
+		}
+
+		/// <summary>
 		/// やっつけられた処理
 		/// </summary>
 		/// <param name="m"></param>

@@ -103,6 +103,54 @@ namespace ActionGame
             this.Actor.Collision.start(this.Actor.Position, this.Actor.Matrix);
         }
 
+        public override void update_action(float prevFrame, float curFrame, float elapsed)
+        {
+            if (m_isDead)
+            {
+                // Falls at 70 per second squared, capped at 50, fading out over 30 frames.
+                this.Actor.VelocityY = Math.Max(-50, this.Actor.Velocity.Y - (elapsed * 70));
+                m_removeCount++;
+
+                int vanishStartCount = 30;
+                this.Actor.AttachContext.Alpha = 1.0f - (float)m_removeCount / vanishStartCount;
+                if (m_removeCount > vanishStartCount)
+                {
+                    this.Actor.IsActionControl = false;
+                    this.Actor.Visibility = false;
+                    this.Actor.IsCollide = false;
+                }
+                return;
+            }
+
+            if (!this.Actor.Visibility)
+            {
+                // With the stage it comes out to wait behind the gate, past the back of the
+                // stage; appear starts the clock.
+                m_tobiraAC = this.Actor.Scene.Actors.Select(a => a.ActionControl).OfType<ActionControlTobira>().First();
+                this.appear(m_tobiraAC.Actor.Position + Vector3.Backward * 10, Vector3.Zero);
+            }
+
+            m_time += elapsed;
+
+            if (this.LeftTime <= 0)
+            {
+                // Time is up: it swims at the player through blocks, at 10 units per second and
+                // one faster each second over the limit, up to 30. The first frame plays its cue.
+                if (m_count == 0)
+                {
+                    GameSound.PlayCue(SoundTrack.Same);
+                }
+                m_count++;
+
+                Vector3 dir = m_target.Position + Vector3.Up * 2.5f - this.Actor.Position;
+                dir.Normalize();
+                this.Actor.Velocity = dir * Math.Min(30, 10 + (m_time - this.TimeLimit));
+
+                // Faces the way it swims.
+                this.Skeleton.RootTransformObj.m_rot.Y = this.Actor.Velocity.X > 0 ? 90 : 270;
+            }
+        }
+
 
         public override void dead()
         {

@@ -156,6 +156,84 @@ namespace ActionGame
             }
         }
 
+        public override void update_action(float prevFrame, float curFrame, float elapsed)
+        {
+            if (m_action == 5)
+            {
+                // Falls at 70 per second squared, capped at 50, fading out over 30 frames.
+                Actor.VelocityY = System.Math.Max(-50.0f, Actor.Velocity.Y - elapsed * 70.0f);
+                m_removeCount++;
+                Actor.AttachContext.Alpha = 1.0f - m_removeCount / 30.0f;
+                if (m_removeCount > 30)
+                {
+                    Actor.IsActionControl = false;
+                    Actor.Visibility = false;
+                    Actor.IsCollide = false;
+                }
+                return;
+            }
+
+            switch (Actor.AvatarID)
+            {
+                case 1:
+                    {
+                        // Floats to its target cell at 10 units per second.
+                        Vector3 move = m_targetPos - Actor.Position;
+                        if (move.Length() > elapsed * 10.0f)
+                        {
+                            move = Vector3.Normalize(move) * elapsed * 10.0f;
+                        }
+                        Actor.Position += move;
+
+                        int digX, digY, digZ;
+                        Actor.Scene.StageMap.get_position(Actor.Position, out digX, out digY, out digZ);
+                        Actor.CurrentPosZ = digZ;
+                    }
+                    break;
+                case 2:
+                    // All five spikes stay out.
+                    if (ActiveAction != Actor.get_action("Attack2"))
+                    {
+                        Actor.shift(Actor.get_action("Attack2"));
+                        m_isAttack = true;
+                        m_action = 1;
+                    }
+                    break;
+            }
+
+            switch (m_action)
+            {
+                case 0:
+                    // Rests 2 seconds times IntervalRatio, then the spikes run along the row.
+                    m_time += elapsed * AttackSpeed;
+                    if (m_time > 2.0f * IntervalRatio)
+                    {
+                        Actor.shift(get_action(ActionControl.EActionID.Attack));
+                        GameSound.PlayCue(SoundTrack.Needle);
+                        m_isAttack = true;
+                        m_action = 1;
+                    }
+                    break;
+                case 1:
+                    // The Attack motion hands back to Kamae when it ends.
+                    if (ActiveAction == get_action(ActionControl.EActionID.Stand))
+                    {
+                        m_isAttack = false;
+                        m_time = 0.0f;
+                        m_action = 0;
+                    }
+                    break;
+            }
+
+            if (m_shapeWeightValue != null)
+            {
+                // Spikes open at 20 per second while attacking and close at 1 per second.
+                m_shapeWeightValue[1] = m_isAttack ?
+                    System.Math.Min(1.0f, m_shapeWeightValue[1] + elapsed * 20.0f * AttackSpeed) :
+                    System.Math.Max(0.0f, m_shapeWeightValue[1] - elapsed * 1.0f);
+            }
+        }
+
         public override bool hit_missile(Missile m)
         {
             ModelEffect.ModelEffectNode effect = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);

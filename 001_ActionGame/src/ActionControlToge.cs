@@ -199,6 +199,128 @@ namespace ActionGame
             }
         }
 
+        public override void update_action(float prevFrame, float curFrame, float elapsed)
+        {
+            if (m_action == 5)
+            {
+                //やられ：落ちながら消える
+                m_isAttack = false;
+                Actor.VelocityY = Math.Max(-50, Actor.Velocity.Y - elapsed * 70);
+                m_removeCount++;
+                Actor.AttachContext.Alpha = 1.0f - (float)m_removeCount / 30;
+                if (m_removeCount > 30 || !Actor.Scene.ActiveCamera.BoundingFrustum.Intersects(Actor.BBox))
+                {
+                    Actor.IsActionControl = false;
+                    Actor.Visibility = false;
+                    Actor.IsCollide = false;
+                }
+                return;
+            }
+
+            m_time += elapsed * AttackSpeed;
+            float speed = 10.0f * AttackSpeed;
+
+            switch (Actor.AvatarID)
+            {
+                case (int)ToGeManager.ToGeType.ToGeCW1:
+                case (int)ToGeManager.ToGeType.ToGeCW4:
+                    {
+                        //ブロックの中で休んでは、1秒トゲを出す
+                        if (m_time > 2.0f * IntervalRatio + 1.0f)
+                        {
+                            m_time = 0.0f;
+                        }
+                        m_isAttack = m_time > 2.0f * IntervalRatio;
+                    }
+                    break;
+                case (int)ToGeManager.ToGeType.ToGeCW2:
+                    {
+                        switch (m_action)
+                        {
+                            case 2:     //出てくるまで待つ
+                                m_isAttack = false;
+                                if (m_time > IntervalRatio)
+                                {
+                                    m_action = 0;
+                                }
+                                break;
+                            case 0:     //m_dirへ進む（壁に当たると hit_plane / osiai が 1 にする）
+                                m_isAttack = true;
+                                Actor.Velocity = m_dir * speed;
+                                break;
+                            case 1:     //m_moveRotだけ回って、上を次の進行方向にする
+                                {
+                                    m_isAttack = false;
+                                    Vector3 rot = Actor.Rot;
+                                    if (m_time < 0.5f)
+                                    {
+                                        rot.Z += m_moveRot * 2.0f * elapsed * AttackSpeed;
+                                        Actor.Rot = rot;
+                                    }
+                                    else
+                                    {
+                                        rot.Z = (float)Math.Round(rot.Z / 90.0f) * 90.0f;
+                                        Actor.Rot = rot;
+                                        Vector3 up = Actor.Matrix.Up;
+                                        m_dir = new Vector3((float)Math.Round(up.X), (float)Math.Round(up.Y), 0.0f);
+                                        m_action = 0;
+                                    }
+                                }
+                                break;
+                        }
+                    }
+                    break;
+                case (int)ToGeManager.ToGeType.ToGeCW5:
+                    {
+                        switch (m_action)
+                        {
+                            case 3:     //元の位置で待つ
+                                m_isAttack = false;
+                                Actor.Velocity = Vector3.Zero;
+                                if (m_time > 2.0f * IntervalRatio)
+                                {
+                                    m_action = 0;
+                                }
+                                break;
+                            case 0:     //落ちる（床に着くと hit_plane が 1 にする）
+                                m_isAttack = true;
+                                Actor.VelocityY = Math.Max(-50, Actor.Velocity.Y - elapsed * 70);
+                                break;
+                            case 1:     //床で待つ
+                                Actor.Velocity = Vector3.Zero;
+                                if (m_time > IntervalRatio)
+                                {
+                                    m_action = 2;
+                                }
+                                break;
+                            case 2:     //元の位置へ戻る（天井に当たると hit_plane が 3 にする）
+                                m_isAttack = false;
+                                Actor.Velocity = Vector3.Up * speed;
+                                if (Actor.Position.Y >= m_targetPos.Y)
+                                {
+                                    Actor.Position = m_targetPos;
+                                    m_action = 3;
+                                    m_time = 0.0f;
+                                }
+                                break;
+                        }
+                    }
+                    break;
+            }
+
+            if (m_shapeWeight != null)
+            {
+                //トゲの出し入れ
+                m_shapeWeightValue[1] = MathHelper.Clamp(m_shapeWeightValue[1] + (m_isAttack ? 10.0f : -2.0f) * elapsed, 0.0f, 1.0f);
+            }
+
+            ActionNode action = get_action(m_isAttack ? ActionControl.EActionID.Attack : ActionControl.EActionID.Stand);
+            if (ActiveAction != action)
+            {
+                Actor.shift(action);
+            }
+        }
+
         public override void hit_plane(Plane plane, Vector3 hitPos, ColiRaySphere coliRay, float elapsed, Vector3 planeVel, Vector3 targetPos)
         {
             float ratio = 0.6f;

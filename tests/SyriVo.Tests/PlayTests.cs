@@ -1,4 +1,7 @@
+using System;
+using System.Reflection;
 using ActionGame;
+using GameStateManagement;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -23,6 +26,21 @@ namespace SyriVo.Tests
             Actor player = Application.Scene.PlayerActor;
             player.Position = new Vector3(x, y, 0);
             return player;
+        }
+
+        /// <summary>
+        /// Easy stage number stage, loaded as the game loads the next stage: a new GameplayScreen
+        /// through the loading screen.
+        /// </summary>
+        static void play_easy_stage(int stage)
+        {
+            play_easy_at(5, 2.5f);
+            Application.CurrentStage = stage;
+            Assembly program = typeof(GameScreen).Assembly;
+            GameScreen play = (GameScreen)Activator.CreateInstance(program.GetType("GameStateManagement.GameplayScreen"), StageMode.easy);
+            program.GetType("GameStateManagement.LoadingScreen").GetMethod("Load").Invoke(null, new object[] { GameHost.Screens, true, PlayerIndex.One, new GameScreen[] { play } });
+            GameHost.wait_for("GameplayScreen");
+            GameHost.frames_until(() => !Application.Scene.IsActiveSceneEvent);
         }
 
         /// <summary>
@@ -77,6 +95,9 @@ namespace SyriVo.Tests
             {
                 Actor player = play_easy_at(37, 2.5f);
                 Actor dango = Application.Scene.find_actor("dango0");
+                // Held where it stands, so the swing does not depend on its walk.
+                dango.IsActionControl = false;
+                dango.Velocity = Vector3.Zero;
                 int beaten = Application.Scene.EnemyCount;
 
                 play(player, 60, 1, 2, (20, Attack), (21, Attack));
@@ -98,6 +119,38 @@ namespace SyriVo.Tests
 
                 Assert.False(Application.Scene.find_actor("star0").Visibility);
                 Assert.True(Application.Scene.m_sceneEventGetStar.IsActive);
+            });
+        }
+
+        /// <summary>
+        /// Stage 1: the dango walks its floor, the toge puts its spikes out and the stage clock
+        /// (the chaser's) counts. Stage 3: the iwao walks and the kiba spits its ball. Stage 7:
+        /// the tgee's spikes run along its row.
+        /// </summary>
+        [Fact]
+        public void EnemiesActInTheirStages()
+        {
+            GameHost.Run(() =>
+            {
+                Scene scene = Application.Scene;
+                play_easy_at(5, 2.5f);
+                Actor dango = scene.find_actor("dango0");
+                ActionControlSame clock = (ActionControlSame)scene.find_actor("same0").ActionControl;
+                float dangoX = dango.Position.X, time = clock.Time;
+                GameHost.frames_until(() => Math.Abs(dango.Position.X - dangoX) > 5, 120);
+                Assert.Equal(2.4f, dango.Position.Y, 1);
+                GameHost.frames_until(() => scene.find_actor("toge1").ActionControl.isAttack(), 300);
+                Assert.True(clock.Time > time + 1);
+                Assert.True(clock.LeftTime < clock.TimeLimit - 1);
+
+                play_easy_stage(3);
+                Actor iwao = scene.find_actor("iwao1");
+                float iwaoX = iwao.Position.X;
+                GameHost.frames_until(() => scene.find_actor("feito3").Visibility, 300);
+                Assert.NotEqual(iwaoX, iwao.Position.X);
+
+                play_easy_stage(7);
+                GameHost.frames_until(() => scene.find_actor("tgee0").ActionControl.isAttack(), 300);
             });
         }
 
