@@ -146,9 +146,9 @@ namespace ActionGame
                     }
                     break;
                 case 2:
-                    // Fades out over 30 frames, then leaves the stage.
+                    // Falls for 30 frames, then leaves the stage (init_after keeps its alpha, so
+                    // it does not fade).
                     m_removeCount++;
-                    Actor.AttachContext.Alpha = 1.0f - m_removeCount / 30.0f;
                     if (m_removeCount > 30)
                     {
                         Actor.IsActionControl = false;
