@@ -16,7 +16,7 @@ namespace SyriVo.Tests
 {
     /// <summary>
     /// One SyriVo game for the tests that need the running program, on its own thread (the GL
-    /// context belongs to the thread that made it). Run frames with RunOneFrame; the game starts
+    /// context belongs to the thread that made it). Run frames with frame(); the game starts
     /// at its title screen as Program starts it.
     /// </summary>
     public static class GameHost
@@ -28,6 +28,13 @@ namespace SyriVo.Tests
         /// drains it, RunOneFrame does not.
         /// </summary>
         static readonly MethodInfo s_threadingRun = typeof(Microsoft.Xna.Framework.Game).Assembly.GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public);
+        /// <summary>
+        /// Game's own update and draw of one frame, given the game time to run it with: every
+        /// frame after the first runs 1/60 s, however fast the machine runs it.
+        /// </summary>
+        static readonly MethodInfo s_doUpdate = typeof(Microsoft.Xna.Framework.Game).GetMethod("DoUpdate", BindingFlags.Instance | BindingFlags.NonPublic);
+        static readonly MethodInfo s_doDraw = typeof(Microsoft.Xna.Framework.Game).GetMethod("DoDraw", BindingFlags.Instance | BindingFlags.NonPublic);
+        static Microsoft.Xna.Framework.GameTime s_time;
 
         static GameHost()
         {
@@ -83,7 +90,19 @@ namespace SyriVo.Tests
 
         public static void frame()
         {
-            s_game.RunOneFrame();
+            if (s_time == null)
+            {
+                // The first frame initializes the game and loads its content.
+                s_game.RunOneFrame();
+                s_time = new Microsoft.Xna.Framework.GameTime();
+            }
+            else
+            {
+                s_time.ElapsedGameTime = TimeSpan.FromTicks(TimeSpan.TicksPerSecond / 60);
+                s_time.TotalGameTime += s_time.ElapsedGameTime;
+                s_doUpdate.Invoke(s_game, new object[] { s_time });
+                s_doDraw.Invoke(s_game, new object[] { s_time });
+            }
             s_threadingRun.Invoke(null, null);
         }
 

@@ -95,9 +95,10 @@ namespace SyriVo.Tests
             {
                 Actor player = play_easy_at(37, 2.5f);
                 Actor dango = Application.Scene.find_actor("dango0");
-                // Held where it stands, so the swing does not depend on its walk.
+                // Held at its stage place, so the swing does not depend on its walk.
                 dango.IsActionControl = false;
                 dango.Velocity = Vector3.Zero;
+                dango.Position = new Vector3(45, dango.Position.Y, dango.Position.Z);
                 int beaten = Application.Scene.EnemyCount;
 
                 play(player, 60, 1, 2, (20, Attack), (21, Attack));
