@@ -32,6 +32,37 @@ namespace SyriVo.Tests
             Assert.Equal(2.0f, scale.Value);
         }
 
+        /// <summary>
+        /// The editor's key table runs only while the operations are on: Ctrl+Z then undoes.
+        /// </summary>
+        [Fact]
+        public void CtrlZUndoesOnlyWhileTheOperationsAreOn()
+        {
+            GameHost.Run(() =>
+            {
+                GameHost.main_menu();
+                FloatObj scale = new FloatObj(1.0f);
+                CommandExecuter.start(new ModifyObjCommand(scale));
+                scale.Value = 2.0f;
+                CommandExecuter.end();
+                try
+                {
+                    foreach (bool valid in new[] { false, true })
+                    {
+                        Operation.Valid = valid;
+                        KeyboardControl.update(new KeyboardState());
+                        KeyboardControl.update(new KeyboardState(Keys.LeftControl, Keys.Z));
+                        Operation.update(1 / 60f);
+                        Assert.Equal(valid ? 1.0f : 2.0f, scale.Value);
+                    }
+                }
+                finally
+                {
+                    Operation.Valid = false;
+                }
+            });
+        }
+
         [Fact]
         public void WindowSliderStaysWithinItsRange()
         {

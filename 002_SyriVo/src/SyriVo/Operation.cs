@@ -1397,7 +1397,14 @@ namespace SyriVo
 
         public static void update(float elapsed)
         {
-         
+            if (!Valid)
+            {
+                return;
+            }
+            m_keyCommand.update();
+            actor_camera_proc();
+            update_operation(elapsed);
+            update_command(elapsed);
         }
 
         #region カメラ処理
