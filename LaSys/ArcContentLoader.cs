@@ -100,7 +100,7 @@ namespace LaSys
             {
                 return (T)load_data(type, assetName);
             }
-            return (T)m_assets.GetOrAdd(type.Name + ":" + assetName, key => load_art(type, read_packed(assetName)));
+            return (T)m_assets.GetOrAdd(type.Name + ":" + assetName, key => load_art(type, read_packed(assetName), assetName));
         }
 
         public override void Unload()
@@ -158,7 +158,7 @@ namespace LaSys
             return Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").FirstOrDefault() : null;
         }
 
-        object load_art(Type type, byte[] packed)
+        object load_art(Type type, byte[] packed, string assetName)
         {
             GraphicsDevice device = ((IGraphicsDeviceService)ServiceProvider.GetService(typeof(IGraphicsDeviceService))).GraphicsDevice;
             if (packed != null && type == typeof(Texture2D))
@@ -179,9 +179,18 @@ namespace LaSys
             }
             if (type == typeof(Model))
             {
-                // One mesh without geometry and six blank shapes: the program takes every model to
-                // have a material, and the logo and the gate set shape weights up to the fifth.
-                return new Model(device, new List<ModelBone> { new ModelBone() }, new List<ModelMesh>()) { Tag = new MD_ModelExt { Meshes = { new MD_MeshExt() }, m_shapeNum = 6 } };
+                // A mesh without geometry for each name the file RootDirectory/asset lists, one a
+                // line (one unnamed mesh where it lists none), and six blank shapes: the program
+                // takes every model to have a material, the editors bind meshes by name, and the
+                // logo and the gate set shape weights up to the fifth.
+                string path = Path.Combine(RootDirectory, assetName);
+                MD_ModelExt model = new MD_ModelExt { m_shapeNum = 6 };
+                model.Meshes.AddRange((File.Exists(path) ? File.ReadAllLines(path) : new string[0]).Select(name => new MD_MeshExt { Name = name }));
+                if (model.Meshes.Count == 0)
+                {
+                    model.Meshes.Add(new MD_MeshExt());
+                }
+                return new Model(device, new List<ModelBone> { new ModelBone() }, new List<ModelMesh>()) { Tag = model };
             }
             if (type == typeof(InstancedModel))
             {

@@ -32,6 +32,15 @@ namespace LaSys
         {
             m_folderName = folderName;
             MergeModel = new MergeModel(m_CharAmbience, m_alpha, m_ShadowFactor);
+            // The shells the shell editor saved for this folder (folder/shell/name.xsi).
+            var loader = LaGraphic.ContentManager as ArcContentLoader;
+            if (loader != null)
+            {
+                foreach (string file in loader.FindFiles(folderName + "/shell").Where(f => f.EndsWith(".xsi")))
+                {
+                    Shells.Add(loader.Load<LaShell>(file));
+                }
+            }
         }
 
         public string FolderName

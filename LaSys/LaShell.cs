@@ -202,6 +202,38 @@ namespace LaSys
             File.WriteAllLines(path, lines);
         }
 
+        /// <summary>
+        /// A shell as save_shell writes it, named after its file.
+        /// </summary>
+        public static LaShell load(string path)
+        {
+            var shell = new LaShell { Name = Path.GetFileNameWithoutExtension(path) };
+            string[] lines = File.ReadAllLines(path);
+            shell.m_vertex = lines.Where(l => l.StartsWith("v ")).Select(vector).ToArray();
+            shell.m_runVertex = (Vector3[])shell.m_vertex.Clone();
+            int i = 0;
+            foreach (string line in lines)
+            {
+                if (line == "shape")
+                {
+                    shell.add_shape();
+                    i = 0;
+                }
+                else if (line.StartsWith("d "))
+                {
+                    shell.m_shape[shell.m_shape.Count - 1][i++] = vector(line);
+                }
+            }
+            return shell;
+        }
+
+        static Vector3 vector(string line)
+        {
+            var c = System.Globalization.CultureInfo.InvariantCulture;
+            string[] w = line.Split(' ');
+            return new Vector3(float.Parse(w[1], c), float.Parse(w[2], c), float.Parse(w[3], c));
+        }
+
         static string text(Vector3 v)
         {
             var c = System.Globalization.CultureInfo.InvariantCulture;

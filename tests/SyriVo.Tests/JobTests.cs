@@ -2,6 +2,8 @@ using System.IO;
 using System.Reflection;
 using ActionGame;
 using GameStateManagement;
+using LaSys;
+using LaSys.Device;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
@@ -64,6 +66,44 @@ namespace SyriVo.Tests
                 Assert.Equal("Enbu", girl.ActiveAction.Name);
                 float turn = girl.Rot.Y;
                 GameHost.frames_until(() => girl.Rot.Y > turn, 60);
+            });
+        }
+
+        /// <summary>
+        /// Character Edit opens on the girl with its sliders bound to her parts: the stick moves
+        /// from the waist up to the body's boldness and pushes it, which moves the body shell's
+        /// shape; Y stores the edit and goes back to the title.
+        /// </summary>
+        [Fact]
+        public void CharacterEditMovesABoundShapeAndYStoresIt()
+        {
+            GameHost.Run(() =>
+            {
+                GameHost.press(GameHost.main_menu(), Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Down, Keys.Enter);
+                GameScreen play = GameHost.wait_for("GameplayScreen");
+                Actor girl = Application.Scene.find_actor("actor0");
+                FloatObj shape = (FloatObj)girl.ActorWindow.find_window("AvatarSystem").find_window("Body").find_window("gai_girl_body").find_value("Shape4").m_value;
+                float[] stored = (float[])Application.m_editParams[girl.AvatarID].Clone();
+                float before = shape.Value;
+                GamePadControl pad = GamePadControlList.get_game_pad(PlayerIndex.One);
+                try
+                {
+                    foreach (Buttons button in new[] { Buttons.LeftThumbstickUp, Buttons.LeftThumbstickRight, Buttons.LeftThumbstickRight })
+                    {
+                        pad.update(new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, button));
+                        Application.EditMode.update_edit_mode(girl, pad);
+                    }
+                    Assert.True(shape.Value > before);
+
+                    pad.update(new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Y));
+                    play.HandleInput(new InputState());
+                    Assert.Equal(shape.Value, Application.m_editParams[girl.AvatarID][(int)EditMode.EditItem.BodyBoldness]);
+                    GameHost.wait_for("MainMenuScreen");
+                }
+                finally
+                {
+                    stored.CopyTo(Application.m_editParams[girl.AvatarID], 0);
+                }
             });
         }
 

@@ -248,6 +248,13 @@ namespace SyriVo
         {
             foreach (Actor actor in Scene.StoredActors)
             {
+                // The avatars' part models are loaded now: their windows, and those of the
+                // shells, go under the avatar's part windows.
+                if (actor.AvatarControl != null)
+                {
+                    actor.AvatarControl.create_interface();
+                    actor.init_shell_editor();
+                }
                 actor.AttachContext.merge_mesh(actor.Skeleton);
                 actor.IsExist = false;
             }
