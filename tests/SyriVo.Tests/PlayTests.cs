@@ -110,16 +110,58 @@ namespace SyriVo.Tests
         }
 
         [Fact]
-        public void TouchingTheStarTakesIt()
+        public void TouchingTheStarTakesItAndPutsHerInItsCostume()
         {
             GameHost.Run(() =>
             {
                 Actor player = play_easy_at(65, 13);
+                player.AvatarID = 0;
 
                 play(player, 10, 0, 0);
 
                 Assert.False(Application.Scene.find_actor("star0").Visibility);
                 Assert.True(Application.Scene.m_sceneEventGetStar.IsActive);
+                GameHost.frames_until(() => !Application.Scene.m_sceneEventGetStar.IsActive, 300);
+                Assert.Equal(1, player.AvatarID);
+                Assert.Equal(-1, player.ModifyAvatarID);
+            });
+        }
+
+        /// <summary>
+        /// A red heart (as a broken pot drops it) makes her Red; an enemy's hit then turns her back
+        /// to the costume she had, and she keeps her life.
+        /// </summary>
+        [Fact]
+        public void ARedHeartMakesHerRedAndAnEnemysHitTurnsHerBack()
+        {
+            GameHost.Run(() =>
+            {
+                Actor player = play_easy_at(37, 2.5f);
+                Scene scene = Application.Scene;
+                int costume = player.AvatarID, lives = scene.NumBecky;
+                scene.find_actor("redheart0").ActionControl.appear(player.Position + Vector3.Up * 5, Vector3.Zero);
+
+                GameHost.frames_until(() => player.AvatarID == 8, 300);
+                // The heart's hint, shown the first time, waits for a button.
+                GameHost.frames_until(() =>
+                {
+                    if (GameHost.Top.GetType().Name == "MessageBoxScreen" && GameHost.Top.ScreenState == ScreenState.Active)
+                    {
+                        GameHost.press(GameHost.Top, Keys.Enter);
+                    }
+                    return !scene.IsActiveSceneEvent;
+                }, 300);
+                Actor dango = scene.find_actor("dango0");
+                dango.Position = new Vector3(41, dango.Position.Y, dango.Position.Z);
+                GameHost.frames_until(() => scene.m_sceneEventRedDead.IsActive, 300);
+                Assert.Equal(8, player.AvatarID);
+                GameHost.frames_until(() => !scene.m_sceneEventRedDead.IsActive, 300);
+                play(player, 60, 0, 0);
+
+                Assert.Equal(costume, player.AvatarID);
+                Assert.True(player.HP > 0);
+                Assert.Equal(lives, scene.NumBecky);
+                Assert.False(scene.m_sceneEventDead.IsActive);
             });
         }
 

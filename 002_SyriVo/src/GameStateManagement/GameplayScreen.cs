@@ -1018,6 +1018,20 @@ namespace GameStateManagement
                 Application.update_scene(elapsedTime, elapsedEffectTime, elapsedCameraTime);
                 fpsCounter.Update(gameTime);
 
+                // A costume change left pending by a scene event (a star, a red heart, Red hit or
+                // through the gate) is applied as a trigger change is.
+                Actor player = Application.Scene.PlayerActor;
+                if (player.ModifyAvatarID != -1)
+                {
+                    player.change_avatar(player.ModifyAvatarID);
+                    player.ModifyAvatarID = -1;
+                    Application.EditMode.calc_default_diff(player);
+                    Application.make_becky_face_icon(player.AvatarID);
+                    Application.has_weapon(player, Application.StageMode != StageMode.Gallery);
+                    Application.EditMode.load_edit_params(Application.m_editParams[player.AvatarID]);
+                    Application.EditMode.apply_edit_mode(player, false);
+                }
+
                 // The time attack clock starts once, on the first frame after the stage start
                 // event ends.
                 if (Application.Scene.m_sceneEventStageStart!=null && m_isSceneStart == false && ((SceneEventStageStart)Application.Scene.m_sceneEventStageStart).IsActive == false)
