@@ -543,6 +543,8 @@ namespace ActionGame
                     m.m_actorGroundCollisionLocal[1].Direction = Vector3.Down * 5f;
                     break;
             }
+            // The edges stand at the block from its first frame, not where its last use left them.
+            m.update_actor_ground_collision();
         }
         private bool m_isPowerful = false;
         public bool IsPowerful { get { return m_isPowerful; } set { m_isPowerful = value; } }

@@ -166,6 +166,55 @@ namespace SyriVo.Tests
         }
 
         /// <summary>
+        /// A block the wand sends flying sideways: falling onto it, she stands on its top and is
+        /// carried along.
+        /// </summary>
+        [Fact]
+        public void SheLandsOnABlockFlyingSidewaysAndIsCarried()
+        {
+            GameHost.Run(() =>
+            {
+                Actor player = play_easy_at(10, 13);
+                Application.Scene.add_missile(player, new Vector3(10, 10, player.Position.Z), Vector3.Right * 50, 2.5f, false, MissileBlock.CollisionType.Holizontal);
+
+                play(player, 10, 0, 0);
+
+                Assert.True(player.IsGround);
+                Assert.Equal(12.5f, player.Position.Y, 1);
+                Assert.True(player.Position.X > 15);
+            });
+        }
+
+        /// <summary>
+        /// Stage 3: the rock comes to rest on the end of the bricks of row 3 and stands in the map
+        /// as blocks (columns 9 and 10); jumping up beside those blocks, under the rock's own
+        /// outline, she lives.
+        /// </summary>
+        [Fact]
+        public void JumpingUpUnderARockAtRestLeavesHerAlive()
+        {
+            GameHost.Run(() =>
+            {
+                play_easy_stage(3);
+                Scene scene = Application.Scene;
+                Actor kiba = scene.find_actor("kiba0");
+                kiba.IsActionControl = false;
+                kiba.Position = new Vector3(90, kiba.Position.Y, kiba.Position.Z);
+                Actor rock = scene.find_actor("rock0");
+                rock.Position = new Vector3(49, 25, rock.Position.Z);
+                GameHost.frames_until(() => rock.Position.Y < 25 && !rock.IsActorCollisionEnable, 120);
+                Actor player = scene.PlayerActor;
+                player.Position = new Vector3(55, 2.5f, player.Position.Z);
+
+                play(player, 60, 0, 0, (0, Jump), (1, Jump));
+
+                Assert.Equal((int)LaSys.EMapColor.Block, scene.StageMap.get(10, 3, 2));
+                Assert.True(player.HP > 0);
+                Assert.False(scene.m_sceneEventDead.IsActive);
+            });
+        }
+
+        /// <summary>
         /// Stage 1: the dango walks its floor, the toge puts its spikes out and the stage clock
         /// (the chaser's) counts. Stage 3: the iwao walks and the kiba spits its ball. Stage 7:
         /// the tgee's spikes run along its row.
