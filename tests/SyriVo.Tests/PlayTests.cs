@@ -166,6 +166,35 @@ namespace SyriVo.Tests
         }
 
         /// <summary>
+        /// A score that crosses 20,000 makes the next broken pot drop the stage's hidden one-up
+        /// (with no heart to drop instead); taking it adds a life.
+        /// </summary>
+        [Fact]
+        public void AScoreOf20000MakesTheNextPotDropAOneUpThatAddsALife()
+        {
+            GameHost.Run(() =>
+            {
+                Actor player = play_easy_at(14, 2.5f);
+                Scene scene = Application.Scene;
+                Actor oneUp = scene.find_actor("oneup0");
+                scene.RatioHeart = 0;
+                scene.score = 19990;
+                scene.add_score(20);
+                int lives = scene.NumBecky;
+
+                // The swing's placeholder motion runs 100 frames.
+                play(player, 130, 1, 2, (20, Attack), (21, Attack));
+                Assert.False(scene.find_actor("pot0").Visibility);
+                Assert.True(oneUp.Visibility);
+                Assert.False(scene.Next1UpItem);
+
+                play(player, 30, 1, 30);
+                GameHost.frames_until(() => !oneUp.Visibility && !scene.m_sceneEventGetOneUp.IsActive, 300);
+                Assert.Equal(lives + 1, scene.NumBecky);
+            });
+        }
+
+        /// <summary>
         /// A block the wand sends flying sideways: falling onto it, she stands on its top and is
         /// carried along.
         /// </summary>
