@@ -141,6 +141,71 @@ namespace ActionGame
 		}
 
 		/// <summary>
+		/// 更新処理
+		/// </summary>
+		public override void update_proc(float elapsed)
+		{
+			// Runs on a fixed 1/60 s step, as SceneEventGetKey does.
+			elapsed = LaSys.LaDef.FRAME_SEC_60;
+			m_time += elapsed;
+
+			// The pot hiding the key breaks once, with no drops; its key then shows.
+			if (!m_isBreakBlock)
+			{
+				m_isBreakBlock = true;
+				foreach (Actor actor in Scene.Actors)
+				{
+					if (actor.Visibility && actor.AvatarID == (int)EPlayerAvatarID.Key1 && actor.ActionControl is ActionControlPot)
+					{
+						actor.ActionControl.dead_flag(true);
+					}
+				}
+			}
+
+			// The key flies from its spawn pose to the gate (pattern 1 takes no time), turning
+			// twice and shrinking to half, as in SceneEventGetKey.
+			IsFocusKey = m_time <= m_timeKeyToTobira;
+			IsFocusTobira = !IsFocusKey && m_time <= m_timeKeyToTobira + 1;
+			if (IsFocusKey)
+			{
+				float ratio = m_time / m_timeKeyToTobira;
+				Vector3 p = m_actorTobira.Center + Vector3.Up * 5;
+				p.Z = m_keyPrevPos.Z;
+				m_actorKey.Position = m_keyPrevPos + Vector3.Backward * Math.Min(5, (float)Math.Sin(ratio * Math.PI) * 10) + (p - m_keyPrevPos) * ratio;
+				m_actorKey.Rot = m_keyPrevRot + Vector3.UnitZ * ratio * 720;
+				m_actorKey.Scale = m_keyPrevScl - Vector3.One * ratio * 0.5f;
+			}
+			else
+			{
+				ActionControlTobira actionTobira = m_actorTobira.ActionControl as ActionControlTobira;
+				if (!actionTobira.isAttack())
+				{
+					actionTobira.m_isAttack = true;
+					actionTobira.m_attackTime = 0;
+					this.Scene.CameraSpeed = 0;
+					GameSound.PlayCue(SoundTrack.OpenGate);
+				}
+				m_actorKey.Visibility = false;
+			}
+
+			// One second after the key arrives the camera goes back to the active actor (over at
+			// most 2 seconds, as pattern 1 has no flight time), and the event ends half a second
+			// later.
+			ActionGameCamera camera = this.Scene.GameCamera;
+			if (!IsFocusKey && !IsFocusTobira && camera != null && camera.Target != Scene.ActiveActor)
+			{
+				float time = 2 / Math.Max(1, m_timeKeyToTobira);
+				camera.change_target(time, 0, time, 0, time, 0, time, 0);
+				this.Scene.CameraSpeed = 1;
+				camera.Target = Scene.ActiveActor;
+			}
+			if (m_time > m_timeKeyToTobira + 1.5f)
+			{
+				end();
+			}
+		}
+
+		/// <summary>
 		/// 終了時処理
 		/// </summary>
 		protected override void end_proc()

@@ -195,6 +195,59 @@ namespace SyriVo.Tests
         }
 
         /// <summary>
+        /// Stage 7, where the pot hides the key: touching the bone freezes the stage, breaks the
+        /// pot and flies the key to the gate, which opens; then the stage moves again.
+        /// </summary>
+        [Fact]
+        public void TouchingTheBoneShowsTheHiddenKeyAndOpensTheGate()
+        {
+            GameHost.Run(() =>
+            {
+                play_easy_stage(7);
+                Scene scene = Application.Scene;
+                Actor key = scene.find_actor("key0");
+                Assert.False(key.Visibility);
+                Actor player = scene.PlayerActor;
+                player.Position = new Vector3(70, 2.5f, 0);
+
+                GameHost.frames_until(() => scene.m_sceneEventGetSkull.IsActive, 10);
+                GameHost.frames_until(() => key.Visibility && key.Position.X > 40, 120);
+                Assert.False(scene.find_actor("pot0").Visibility);
+                Assert.True(scene.m_sceneEventGetSkull.IsFocusKey);
+                Assert.Equal(0, player.TimeSpeed);
+                GameHost.frames_until(() => !scene.m_sceneEventGetSkull.IsActive, 600);
+
+                Assert.True(scene.find_actor("tobira0").ActionControl.isAttack());
+                Assert.False(key.Visibility);
+                play(player, 20, 1, 20);
+                Assert.True(player.Position.X > 73);
+            });
+        }
+
+        /// <summary>
+        /// Stage 3, where the key shows from the start: the bone opens the gate at once, takes the
+        /// key away, and gives the camera back to her.
+        /// </summary>
+        [Fact]
+        public void TouchingTheBoneWithTheKeyShowingOpensTheGateAtOnce()
+        {
+            GameHost.Run(() =>
+            {
+                play_easy_stage(3);
+                Scene scene = Application.Scene;
+                Actor player = scene.PlayerActor;
+                player.Position = new Vector3(70, 2.5f, 0);
+
+                GameHost.frames_until(() => scene.m_sceneEventGetSkull.IsActive, 10);
+                GameHost.frame();
+                Assert.True(scene.find_actor("tobira0").ActionControl.isAttack());
+                Assert.False(scene.find_actor("key0").Visibility);
+                GameHost.frames_until(() => !scene.m_sceneEventGetSkull.IsActive, 120);
+                GameHost.frames_until(() => Math.Abs(scene.ActiveCamera.Interest.X - player.Center.X) < 5, 120);
+            });
+        }
+
+        /// <summary>
         /// A block the wand sends flying sideways: falling onto it, she stands on its top and is
         /// carried along.
         /// </summary>
