@@ -248,6 +248,28 @@ namespace SyriVo.Tests
         }
 
         /// <summary>
+        /// Stage 3, past the bone: running right into the key takes it, and it flies to the gate,
+        /// which opens.
+        /// </summary>
+        [Fact]
+        public void RunningIntoTheKeyTakesItAndOpensTheGate()
+        {
+            GameHost.Run(() =>
+            {
+                play_easy_stage(3);
+                Scene scene = Application.Scene;
+                Actor player = scene.PlayerActor;
+                player.Position = new Vector3(90, 2.5f, 0);
+
+                play(player, 30, 1, 30);
+                Assert.True(scene.m_sceneEventGetKey.IsActive);
+                GameHost.frames_until(() => !scene.m_sceneEventGetKey.IsActive, 600);
+                Assert.True(scene.find_actor("tobira0").ActionControl.isAttack());
+                Assert.False(scene.find_actor("key0").Visibility);
+            });
+        }
+
+        /// <summary>
         /// A block the wand sends flying sideways: falling onto it, she stands on its top and is
         /// carried along.
         /// </summary>
