@@ -1,10 +1,17 @@
 namespace LaSys
 {
     /// <summary>
-    /// Cloth on a shell cluster: its vertices at the time it was set, which reset restores.
+    /// Cloth on a shell cluster: its settings, and its vertices at the time it was set, which
+    /// reset restores.
     /// </summary>
     public class ShellCloth
     {
+        public FloatObj m_influence = new FloatObj(0);
+        public FloatObj m_amplitudeH = new FloatObj(0);
+        public FloatObj m_amplitudeV = new FloatObj(0);
+        public FloatObj m_spring = new FloatObj(0);
+        public FloatObj m_attenuation = new FloatObj(0);
+        public FloatObj m_maxSpeed = new FloatObj(0);
         LaShell m_shell;
         ShellCluster m_cluster;
         Microsoft.Xna.Framework.Vector3[] m_rest;

@@ -737,6 +737,7 @@ namespace ActionGame
                 LaSys.ModelEffect.ModelEffectNode modelEffect = null;
                 if (hitID == (int)Block.ID.Block || hitID == (int)Block.ID.Temporary)
                 {
+                    modelEffect = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
                     GameSound.PlayCue(SoundTrack.BrakeEnemy01);
                 }
                 else

@@ -163,7 +163,7 @@ namespace ActionGame
 									if (len < 2.5f + 1.1f)
 									{
 										// 打ち出し中同士の場合強い方が勝つ
-										if (boru.m_boundCoundH > m_boundCoundH)
+										if (m_boundCoundH > boru.m_boundCoundH)
 										{
 											boru.dead_flag(true);
 										}
@@ -338,7 +338,7 @@ namespace ActionGame
 				if (boru.m_action == 1 && m_action==1)
 				{
 					// 打ち出し中同士の場合強い方が勝つ
-					if (boru.m_boundCoundH > m_boundCoundH)
+					if (m_boundCoundH > boru.m_boundCoundH)
 					{
 						boru.dead_flag(true);
 					}

@@ -50,7 +50,7 @@ namespace ActionGame
             m_itemActor = Actor.Scene.find_actor("key0");
             if (m_itemActor != null)
             {
-                // The key stays hidden until the boss dies; yarare then places it above the boss.
+                // The key stays hidden until the boss dies; yarare then shows it above the boss.
                 m_itemActor.Visibility = false;
             }
             m_itemTime = 0.0f;
@@ -393,6 +393,7 @@ namespace ActionGame
                     if (m_itemActor != null)
                     {
                         m_itemActor.Position = hitp;
+                        m_itemActor.Visibility = true;
                     }
 
                     foreach (Actor t in Actor.Scene.Actors)

@@ -4,8 +4,8 @@ using LaSys;
 namespace ActionGame
 {
     /// <summary>
-    /// Small enemy on depth layer 2 that dies only when hit from above or by a downward attack;
-    /// missiles kill AvatarID 0 or 1.
+    /// Small enemy on depth layer 2 that dies when hit from its side or below, or by a downward
+    /// attack (as the toge and kiba do); missiles kill AvatarID 0 or 1.
     /// </summary>
     public class ActionControlDango : ActionControl
     {

@@ -116,10 +116,12 @@ namespace ActionGame
             }
 
             int digX, digY, digZ;
-            // map is dereferenced here without the null check used above, so a scene without a
-            // StageMap fails at this line.
-            map.get_position(Actor.Position, out digX, out digY, out digZ);
-            Actor.CurrentPosZ = digZ;
+            // Without a StageMap, as above, no cell is read and the layer stays as it is.
+            if (map != null)
+            {
+                map.get_position(Actor.Position, out digX, out digY, out digZ);
+                Actor.CurrentPosZ = digZ;
+            }
 
             AtModel Model = Actor.AttachContext.find_model("model/teki_y01");
             if (Model != null)

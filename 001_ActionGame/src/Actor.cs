@@ -2230,8 +2230,9 @@ namespace ActionGame
                 m_attachContext.update_connect();
                 // update_shell blocks here until release_patch_update_wait sets m_updatePatch, so
                 // the patch step runs only after the main thread allows it. On the no-thread path
-                // the flag is set before update_shell is called, so this loop exits at once.
-                while (!m_updateData.m_updatePatch)
+                // the flag is set before update_shell is called, so this loop exits at once; an
+                // exit_thread also ends the wait.
+                while (!m_updateData.m_updatePatch && !m_updateData.m_threadEnd)
                 {
                     Thread.Sleep(0);
                 }

@@ -457,6 +457,7 @@ namespace ActionGame
             m.m_radius = radius;
             m.m_time = 0;
             m.Exist = true;
+            m.m_owner = owner;
         }
     }
 

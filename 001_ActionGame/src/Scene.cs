@@ -1381,7 +1381,7 @@ namespace ActionGame
 					if( actor1.ActiveAction == null || actor1.ActionControl == null ) continue;
 					// The target's invincible frames block the attack unless the attacker is in a
 					// KI_ATTACK frame.
-					if( actor1.ActiveAction.check( (int)ActorAction.Frame.INVINCIBLE, actor0.Frame ) && !actor0.ActiveAction.check( (int)ActorAction.Frame.KI_ATTACK, actor0.Frame ) ) continue;//無敵中
+					if( actor1.ActiveAction.check( (int)ActorAction.Frame.INVINCIBLE, actor1.Frame ) && !actor0.ActiveAction.check( (int)ActorAction.Frame.KI_ATTACK, actor0.Frame ) ) continue;//無敵中
 
 					//キャラの判定枠から判定
 					if( !actor0.BBox.Intersects( actor1.BBox ) ) continue;
@@ -1396,7 +1396,7 @@ namespace ActionGame
 						//攻撃アクターと握られアクターの位置Z違い弾き
 						if( atkFrEvent.AttackInfo.Dir != AttackDir.all && actor0.CurrentPosZ != actor1.CurrentPosZ ) continue;
 						//後ろの攻撃なのに、敵がプレイヤーの前にいたら押さない
-						if( 0 > Vector3.Dot( actor0.Skeleton.DirectionScaled, actor1.Position - actor0.Position ) && atkFrEvent.AttackInfo.Dir == AttackDir.back ) continue;
+						if( 0 < Vector3.Dot( actor0.Skeleton.DirectionScaled, actor1.Position - actor0.Position ) && atkFrEvent.AttackInfo.Dir == AttackDir.back ) continue;
 						//攻撃アクターの攻撃可能判定集団
 						ColiGroup atkGroup = actor0.Collision.find_group( atkFrEvent.AttackGroup );
 						//握られアクターの被攻撃判定集団

@@ -67,7 +67,6 @@ namespace ActionGame
                         player.PrevAvatarID = player.AvatarID;
                         player.ModifyAvatarID = 8;
                     }
-                    GameSound.PlayCue(SoundTrack.GetAvatar);
                     m_actorHeart.Visibility = false;
                     ModelEffectNode node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakHeart);
                     if (node != null)

@@ -112,8 +112,9 @@ namespace ActionGame
                 // elapsed time.
                 Velocity = Vector3.Lerp(Velocity , DestVelocity, 0.1f);
 
-                // Only as many points as have been written so far, capped at the buffer size.
-                int max = Math.Min( UseCursor , trackmax );
+                // Only as many points as have been written so far, this one included, capped at
+                // the buffer size.
+                int max = Math.Min( UseCursor + 1 , trackmax );
 
                 for ( int i=0 ; i<max ; ++i )
                 {
@@ -235,8 +236,8 @@ namespace ActionGame
                     {
                         // A strip of n vertices has n - 2 triangles; the cap of TRACK_MAX_SIZE * 2
                         // - 2 keeps the count within the vertex array.
-                        int up = Math.Min( (m_nodes[j].UseCursor-2)*2 , TRACK_MAX_SIZE*2 - 2 ); 
-                        // Fewer than three updates give no triangle to draw.
+                        int up = Math.Min( (m_nodes[j].UseCursor-1)*2 , TRACK_MAX_SIZE*2 - 2 ); 
+                        // Fewer than two updates give no triangle to draw.
                         if ( up>0 )
                         {
                             dev.DrawUserPrimitives<ColorVertex>(PrimitiveType.TriangleStrip, m_nodes[j].ColorVertex, 0, up, m_colorVD);

@@ -319,6 +319,48 @@ namespace SyriVo.Tests
         }
 
         /// <summary>
+        /// Stage 7's ball and a second one, both launched, meet: the one that has bounced off more
+        /// side walls wins, whether its roll or their push finds the meeting.
+        /// </summary>
+        [Fact]
+        public void OfTwoBallsThatMeetTheOneWithMoreBouncesWins()
+        {
+            GameHost.Run(() =>
+            {
+                play_easy_stage(7);
+                Scene scene = Application.Scene;
+                Actor strong = scene.find_actor("boru1");
+                Actor weak = scene.get_stored_actor("boru0");
+                weak.ActionTables["Local"] = strong.ActionTables["Local"];
+                weak.ActionControl = new ActionControlBoru();
+                weak.ActionControl.init(weak);
+                scene.Actors.Add(weak);
+                FieldInfo bounces = typeof(ActionControlBoru).GetField("m_boundCoundH", BindingFlags.Instance | BindingFlags.NonPublic);
+
+                foreach (bool push in new[] { false, true })
+                {
+                    strong.ActionControl.appear(new Vector3(40, 20, 0), Vector3.Right);
+                    weak.ActionControl.appear(new Vector3(43, 20, 0), Vector3.Left);
+                    strong.ActionControl.update_action(0, 0, 3);
+                    weak.ActionControl.update_action(0, 0, 3);
+                    bounces.SetValue(strong.ActionControl, 2);
+
+                    if (push)
+                    {
+                        weak.ActionControl.osiai(strong, new Plane(Vector3.Right, 0), 0, 0);
+                    }
+                    else
+                    {
+                        ((ActionControlBoru)weak.ActionControl).update_collide();
+                    }
+
+                    Assert.Equal(2, strong.CurrentPosZ);
+                    Assert.Equal(1, weak.CurrentPosZ);
+                }
+            });
+        }
+
+        /// <summary>
         /// Stage 1: the dango walks its floor, the toge puts its spikes out and the stage clock
         /// (the chaser's) counts. Stage 3: the iwao walks and the kiba spits its ball. Stage 7:
         /// the tgee's spikes run along its row.

@@ -440,7 +440,7 @@ namespace ActionGame.Editor
     public void push_button_set_default_dark( object o, EventArgs e )
     {
       m_actor.AttachContext.visibility = false;
-      load( m_actor.FolderName + "/savedata/default", false );
+      load( "default", false );
     }
 
     public void push_button_set_default( object o, EventArgs e )
@@ -1241,9 +1241,8 @@ namespace ActionGame.Editor
 
     public Window init_model_color_window( AtModel atModel, Window parentWin, bool duplicate )
     {
-      // The window is named from atModel before the null check, so a missing model still gets an
-      // empty window.
-      var win = parentWin.add_window( atModel.Name );
+      // A missing model still gets an empty window, named "NoName" as a nameless mesh is.
+      var win = parentWin.add_window( atModel != null ? atModel.Name : "NoName" );
       win.EventModifyParam += modify_param_object;
       win.Tag = atModel;
 
@@ -1376,7 +1375,11 @@ namespace ActionGame.Editor
       if ( atModel != null )
       {
         int boneId = (int)val.m_value;
-        atModel.modify_parent( m_actor.Skeleton, m_actor.Skeleton.Nodes[ boneId ].Name );
+        // Negative ids mean no bone, and the parent is left unchanged, as in modify_parent_skel.
+        if ( boneId >= 0 )
+        {
+          atModel.modify_parent( m_actor.Skeleton, m_actor.Skeleton.Nodes[ boneId ].Name );
+        }
       }
     }
 

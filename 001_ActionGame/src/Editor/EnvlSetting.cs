@@ -163,6 +163,8 @@ namespace ActionGame.Editor
       }
 
       private EnvlSet[] m_envlSet;
+      // Whether any mesh had envelopes before init_window_system filled every mesh's list.
+      private bool m_isSkinning;
 
       public EnvlSetting(Actor actor)
       {
@@ -178,6 +180,12 @@ namespace ActionGame.Editor
          m_envlWin.add_value("EditWeight", m_editWeight);
          m_envlWin.add_value("ApplyWeight", m_applyWeight, 0, 100);
 
+         foreach (var ctr in m_actor.AttachContext.ControlMeshes) {
+            if (ctr.m_shellEnvl.Count() > 0) {
+               m_isSkinning = true;
+               break;
+            }
+         }
          // Needs one EnvlSet per control mesh, in the same order the mesh list is walked in
          // update_envl_setting.
          m_envlSet = new EnvlSet[m_actor.AttachContext.ControlMeshes.Count];
@@ -208,18 +216,11 @@ namespace ActionGame.Editor
                   break;
                }
 
-               var isSkinning = false;
-               foreach (var ctr in m_actor.AttachContext.ControlMeshes) {
-                  // When no mesh has any envelope yet, set_first_matrix is called before the first
-                  // paint.
-                  if (ctr.m_shellEnvl.Count() > 0) {
-                     isSkinning = true;
-                     break;
-                  }
-               }
-
-               if(!isSkinning) {
+               // When no mesh had any envelope at the start, set_first_matrix is called before
+               // the first paint.
+               if(!m_isSkinning) {
                   m_actor.Skeleton.set_first_matrix();
+                  m_isSkinning = true;
                }
 
                // The slider runs from 0 to 100, so 100 paints a full weight of 1.

@@ -631,15 +631,15 @@ namespace ActionGame.Editor
 
             GraphicsDevice device = LaGraphic.graphics_device;
             // Culling is disabled and alpha blending and testing are enabled only around the
-            // merged-mesh draw. Afterwards blending and testing are switched back off, so later
-            // draws do not inherit them.
+            // merged-mesh draw. Afterwards blending is switched back off and counter-clockwise
+            // culling restored, so later draws do not inherit them.
             device.RasterizerState = RasterizerState.CullNone;
             device.BlendState = BlendState.NonPremultiplied;
 
             m_atContext.render_merge_mesh(cam, m_skel);
 
             device.BlendState = BlendState.Opaque;
-            device.RasterizerState = RasterizerState.CullNone;
+            device.RasterizerState = RasterizerState.CullCounterClockwise;
         }
     }
 }

@@ -559,9 +559,9 @@ namespace ActionGame.Editor
 			{
 				foreach (LaShell s in m_actor.AttachContext.Shells)
 				{
-					// Every shell is moved when a CommonShape exists, keeping category layouts
-					// aligned across shells.
-					if (idCate < shell.ShapeCategoryWindows.Count)
+					// Every shell that shares the CommonShape is moved, keeping category layouts
+					// aligned across those shells.
+					if (shell.CommonShape == s.CommonShape && idCate < shell.ShapeCategoryWindows.Count)
 					{
 						move_category(idCate, shapeID, s);
 					}
@@ -772,10 +772,11 @@ namespace ActionGame.Editor
 			LaShell shell = winClusterList.Tag as LaShell;
 			if (shell != null)
 			{
-				// Replaces any earlier jiggle settings on this cluster with a freshly initialised
-				// one.
+				// Replaces any earlier jiggle settings on this cluster, and their window, with a
+				// freshly initialised one.
 				cluster.m_puru = new ShellPuruPuru();
 				cluster.m_puru.init(shell, cluster);
+				wincluster.window -= "PuruPuru";
 
 				make_purupuru_window(wincluster, cluster);
 			}
@@ -853,6 +854,7 @@ namespace ActionGame.Editor
 			{
 				cluster.m_cloth = new ShellCloth();
 				cluster.m_cloth.init(shell, cluster);
+				wincluster.window -= "Cloth";
 
 				make_cloth_window(wincluster, cluster);
 			}
@@ -873,22 +875,22 @@ namespace ActionGame.Editor
 				value.EventModifyParam += push_button_remove_cloth;
 			}
 			{
-				winCloth.add_value("Influence", clus.m_puru.m_influence, 0, 500).DisplayName = "動きの影響";
+				winCloth.add_value("Influence", clus.m_cloth.m_influence, 0, 500).DisplayName = "動きの影響";
 			}
 			{
-				winCloth.add_value("AmplitudeH", clus.m_puru.m_amplitudeH, 0, 2).DisplayName = "振幅横";
+				winCloth.add_value("AmplitudeH", clus.m_cloth.m_amplitudeH, 0, 2).DisplayName = "振幅横";
 			}
 			{
-				winCloth.add_value("AmplitudeV", clus.m_puru.m_amplitudeV, 0, 2).DisplayName = "振幅縦";
+				winCloth.add_value("AmplitudeV", clus.m_cloth.m_amplitudeV, 0, 2).DisplayName = "振幅縦";
 			}
 			{
-				winCloth.add_value("Spring", clus.m_puru.m_spring, 0, 1000).DisplayName = "振幅速度";
+				winCloth.add_value("Spring", clus.m_cloth.m_spring, 0, 1000).DisplayName = "振幅速度";
 			}
 			{
-				winCloth.add_value("Attenuation", clus.m_puru.m_attenuation, 0, 10).DisplayName = "減衰";
+				winCloth.add_value("Attenuation", clus.m_cloth.m_attenuation, 0, 10).DisplayName = "減衰";
 			}
 			{
-				winCloth.add_value("MaxSpeed", clus.m_puru.m_maxSpeed, 0, 100).DisplayName = "最大速度";
+				winCloth.add_value("MaxSpeed", clus.m_cloth.m_maxSpeed, 0, 100).DisplayName = "最大速度";
 			}
 
 			return winCloth;

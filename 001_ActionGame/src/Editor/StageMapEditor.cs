@@ -215,10 +215,9 @@ namespace ActionGame.Editor
                     // Cells are centered on Offset plus index times UnitSize, so the lower edge is
                     // half a unit before the center.
                     Vector3 orgin = map.Offset - map.UnitSize * 0.5f;
-                    // The cast truncates toward zero, so points up to one cell before the origin
-                    // also give index 0.
-                    int indX = (int)((point.X - orgin.X) / map.UnitSize.X);
-                    int indY = (int)((point.Y - orgin.Y) / map.UnitSize.Y);
+                    // Floor, so points before the origin give a negative index, outside the map.
+                    int indX = (int)System.Math.Floor((point.X - orgin.X) / map.UnitSize.X);
+                    int indY = (int)System.Math.Floor((point.Y - orgin.Y) / map.UnitSize.Y);
 
                     if (0 <= indX && indX < map.CountX &&
                         0 <= indY && indY < map.CountY &&
