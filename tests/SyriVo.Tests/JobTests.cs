@@ -98,6 +98,17 @@ namespace SyriVo.Tests
                     pad.update(new GamePadState(Vector2.Zero, Vector2.Zero, 0, 0, Buttons.Y));
                     play.HandleInput(new InputState());
                     Assert.Equal(shape.Value, Application.m_editParams[girl.AvatarID][(int)EditMode.EditItem.BodyBoldness]);
+
+                    // A costume whose body lies off the default: what is stored loads back as it was.
+                    shape.Value += 0.1f;
+                    Application.EditMode.calc_default_diff(girl);
+                    float[] values = new float[stored.Length];
+                    Application.EditMode.store_edit_params(values);
+                    Application.EditMode.load_edit_params(values);
+                    float shown = shape.Value;
+                    Application.EditMode.store_edit_params(values);
+                    Application.EditMode.load_edit_params(values);
+                    Assert.Equal(shown, shape.Value);
                     GameHost.wait_for("MainMenuScreen");
                 }
                 finally

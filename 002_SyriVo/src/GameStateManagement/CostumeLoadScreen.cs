@@ -44,6 +44,11 @@ namespace GameStateManagement
         /// Set by SelectDeviceUsing and acted on in a later Update.
         /// </summary>
         bool m_storageSelect;
+        /// <summary>
+        /// Set while the box offering a new storage device waits for SelectDeviceUsing; Update
+        /// then leaves the storage and the screen to it.
+        /// </summary>
+        bool m_storageAsking;
 
         #endregion
 
@@ -110,6 +115,7 @@ namespace GameStateManagement
                 list.Add("Yes. Select new device.");
                 list.Add("No. Continue without device.");
 
+                m_storageAsking = true;
                 Guide.BeginShowMessageBox("Error", message, list, 0, MessageBoxIcon.Warning, SelectDeviceUsing, null);
                 return false;
             }
@@ -132,6 +138,7 @@ namespace GameStateManagement
                 list.Add("Yes. Select new device.");
                 list.Add("No. Continue without device.");
 
+                m_storageAsking = true;
                 Guide.BeginShowMessageBox("Error", message, list, 0, MessageBoxIcon.Warning, SelectDeviceUsing, null);
                 return false;
             }
@@ -260,11 +267,20 @@ namespace GameStateManagement
                 if (stageID >= 0)
                 {
                     // On the first pass only: load the save and refresh the boss costume. A failed
-                    // load drops the storage and leaves the screen.
+                    // load drops the storage and leaves the screen, unless it offered another
+                    // storage device: then the screen waits for SelectDeviceUsing.
                     if (stageID == 0)
                     {
+                        if (m_storageAsking)
+                        {
+                            return;
+                        }
                         if (!load_data())
                         {
+                            if (m_storageAsking)
+                            {
+                                return;
+                            }
                             if (Application.Storage != null)
                             {
                                 Application.Storage.Dispose();
@@ -350,6 +366,7 @@ namespace GameStateManagement
         {
             // A null choice, with no button picked, takes the same path as "No".
             int? choice = Guide.EndShowMessageBox(iaSR);
+            m_storageAsking = false;
             if (choice == 0)
             {
                 m_storageSelect = true;

@@ -815,10 +815,10 @@ namespace GameStateManagement
 
             Texture2D tilma = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.GroundTex);
             Texture2D normg = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.GroundBump);
-            modify_texture(muro0, tilma, null, envStage);
-            modify_texture(muro1, tilma, null, envStage);
-            modify_texture(muro2, tilma, null, envStage);
-            modify_texture(muro3, tilma, null, envStage);
+            modify_texture(muro0, tilma, normg, envStage);
+            modify_texture(muro1, tilma, normg, envStage);
+            modify_texture(muro2, tilma, normg, envStage);
+            modify_texture(muro3, tilma, normg, envStage);
 
 
             Texture2D tileImage = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.RengaTex);

@@ -1047,13 +1047,14 @@ namespace GameStateManagement
 
             LaGraphic.graphics_device.Clear(LaGraphic.ClearColor);
 
-            // Drawing touches m_logoActor.AvatarID here, in the branch where m_logoActor is null.
+            // Before create_logo has made the logo actor, the logo model is shown through the
+            // model editor; create_logo gives the actor its AvatarID.
             if (m_logoActor == null)
             {
                 AtModel l_cba01 = SyriVo.Application.ModelEditor.AttachContext.find_model("gameobj/CBA_00");
                 if (l_cba01 != null)
                 {
-                    m_logoActor.AvatarID = 1;
+                    m_logoActor?.AvatarID = 1;
                     SyriVo.Application.ModelEditor.load("model/savedata/save0001", LaGraphic.ContentManager);
                     l_scene.Actors.Clear();
                     foreach (Actor actor in Application.Scene.StoredActors)

@@ -109,10 +109,10 @@ namespace GameStateManagement
 					if (Special && screen.TransitionPosition == 0.0f)
 					{
 						Color starColor = Color.White;
-						starColor.R = (byte)((1.0f - screen.TransitionAlpha) * 255.0f);
-						starColor.G = (byte)((1.0f - screen.TransitionAlpha) * 255.0f);
-						starColor.B = (byte)((1.0f - screen.TransitionAlpha) * 255.0f);
-						starColor.A = (byte)((1.0f - screen.TransitionAlpha) * 255.0f);
+						starColor.R = (byte)((1.0f - screen.TransitionPosition) * 255.0f);
+						starColor.G = (byte)((1.0f - screen.TransitionPosition) * 255.0f);
+						starColor.B = (byte)((1.0f - screen.TransitionPosition) * 255.0f);
+						starColor.A = (byte)((1.0f - screen.TransitionPosition) * 255.0f);
 						spriteBatch.DrawString(font, "★", position - Vector2.UnitX * 32.0f - Vector2.UnitY * 4.0f, starColor, 0.0f, m_origin, 1.0f, SpriteEffects.None, 0.0f);
 					}
 					// Alpha runs from 0.5 unselected to 1.0 selected, times the transition alpha.

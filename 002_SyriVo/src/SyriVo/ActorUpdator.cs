@@ -67,7 +67,9 @@ namespace SyriVo
 				m_updateData.m_updatePatch	= false;//アップデート停止 
 				m_updateData.m_threadEnd	= true;//終了
 
-				// The worker leaves its loop on its own once it sees m_threadEnd.
+				// Waits for the worker to leave its loop on m_threadEnd, so a start_update that
+				// follows cannot clear the flag before it is seen.
+				m_updateThread?.Join();
 				m_updateThread	= null;
 		}
 

@@ -96,6 +96,14 @@ namespace SyriVo
 				get { return m_name; }
 			}
 
+			/// <summary>
+			/// The slider value, without m_diff.
+			/// </summary>
+			public float Edit
+			{
+				get { return m_edit; }
+			}
+
 			public string EnglishName
 			{
 				get { return m_englishName; }
@@ -893,7 +901,7 @@ namespace SyriVo
 
 		/// <summary>
 		/// Does nothing unless the array has exactly one slot per slider. Slots for unbound sliders
-		/// are left as they were. Stored values include m_diff.
+		/// are left as they were. Stored values are the sliders', without m_diff.
 		/// </summary>
 		public void store_edit_params(float[] values)
 		{
@@ -903,15 +911,14 @@ namespace SyriVo
 				{
 					if (m_editParams[i].Param != null)
 					{
-						values[i] = m_editParams[i].Param.Value;
+						values[i] = m_editParams[i].Edit;
 					}
 				}
 			}
 		}
 		/// <summary>
-		/// Same length rule as store. Values go through set, so they are clamped and m_diff is
-		/// added on top; loading values stored with a different diff shifts the model by the
-		/// difference.
+		/// Same length rule as store. Values go through set, so they are clamped and the current
+		/// m_diff is added on top.
 		/// </summary>
 		public void load_edit_params(float[] values)
 		{
@@ -1700,7 +1707,7 @@ namespace SyriVo
 						{
 							SpriteFontUtil.DrawStringBorder(
 								spriteBatch, Application.EditParamFont, m_editItemName[i],
-								pos, Vector2.One * 0.8f, 2f, (byte)255, 0f );
+								pos, Vector2.One * 0.8f, 2f, (byte)( alpha * 255 ), 0f );
 						}
 						pos.Y += 32f;
 					}

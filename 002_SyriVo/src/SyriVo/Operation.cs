@@ -94,7 +94,7 @@ namespace SyriVo
             actor.AvatarControl.set_default();
 
             // Next(36) yields 0 to 35, formatted to four digits, for example "avatar0007".
-            actor.AvatarControl.load("char/girl/savedata/" + string.Format("avatar{0:0000}", LaSys.LaGraphic.random.Next(36)), false);
+            actor.AvatarControl.load(string.Format("avatar{0:0000}", LaSys.LaGraphic.random.Next(36)), false);
 
             actor.init_shell_editor();
 
@@ -907,8 +907,8 @@ namespace SyriVo
 
             // The default avatar data is loaded first with the flag set to true. Avatar 0000 is
             // then loaded over it with the flag false.
-            actor.AvatarControl.load("char/girl/savedata/default",true);
-            actor.AvatarControl.load("char/girl/savedata/avatar0000",false);
+            actor.AvatarControl.load("default",true);
+            actor.AvatarControl.load("avatar0000",false);
             actor.init_shell_editor();
 
             GpuMemory.init(Application.Scene.Actors.Count);
