@@ -129,7 +129,7 @@ namespace ActionGame
                 {
                     Vector3 hitp = Actor.Position;
                     hitp.Y += 12.0f;
-                    LaSys.StageMapDrawable stage = (LaSys.StageMapDrawable)Actor.Scene.StageMap;
+                    LaSys.StageMapDrawable stage = Actor.Scene.StageMap;
                     // Offset marks tile centres; subtracting half a unit puts the origin at the
                     // tile corner, so dividing by UnitSize gives the index. Example: unit 8,
                     // offset 0, y 12 gives (12+4)/8 = tile 2.
@@ -159,7 +159,7 @@ namespace ActionGame
                     if (effect)
                     {
                         GameSound.PlayCue(SoundTrack.BossBrakeBlock);
-                        LaSys.ModelEffect.ModelEffectNode node = (LaSys.ModelEffect.ModelEffectNode)ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
+                        LaSys.ModelEffect.ModelEffectNode node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
                         if (node != null)
                         {
                             for (int i = 0; i < 1; i++)
@@ -238,7 +238,7 @@ namespace ActionGame
         public override bool hit_missile(Missile m)
         {
             GameSound.PlayCue(SoundTrack.BrakeBlock);
-            var effect = (LaSys.ModelEffect.ModelEffectNode)ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
+            var effect = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
             effect.AddParticle(m.Position, Vector3.Zero);
             yarare(m.Owner, m.Position, m.AttackInfo);
             return true;
@@ -456,7 +456,7 @@ namespace ActionGame
 
                 Vector3 hitCoin2 = hitPoint;
                 GameSound.PlayCue(SoundTrack.BossBrakeBlock);
-                var node = (LaSys.ModelEffect.ModelEffectNode)ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
+                var node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
                 if (node != null)
                 {
                     for (int i = 0; i < 1; i++)

@@ -171,7 +171,7 @@ namespace ActionGame
 
         public override bool hit_missile(Missile m)
         {
-            LaSys.ModelEffect.ModelEffectNode effect = (LaSys.ModelEffect.ModelEffectNode)ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
+            LaSys.ModelEffect.ModelEffectNode effect = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
             GameSound.PlayCue(SoundTrack.BrakeBlock);
             effect.AddParticle(m.Position, Vector3.Zero);
             switch (Actor.AvatarID)

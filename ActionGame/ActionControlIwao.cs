@@ -195,7 +195,7 @@ namespace ActionGame
         public override bool hit_missile(Missile m)
         {
             // The effect is used without a null check, so the BrakeStar effect must be registered.
-            LaSys.ModelEffect.ModelEffectNode effect = (LaSys.ModelEffect.ModelEffectNode)ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
+            LaSys.ModelEffect.ModelEffectNode effect = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
             GameSound.PlayCue(SoundTrack.BrakeBlock);
             effect.AddParticle(m.Position, Vector3.Zero);
             switch (Actor.AvatarID)

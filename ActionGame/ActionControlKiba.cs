@@ -112,7 +112,7 @@ namespace ActionGame
 			Vector3 pos = Actor.Position;
 			StageMapDrawable stageMap = Actor.Scene.StageMap;
 			int keyX, keyY, keyZ;
-			((StageMap)stageMap).get_position(Actor.Position, out keyX, out keyY, out keyZ);
+			stageMap.get_position(Actor.Position, out keyX, out keyY, out keyZ);
 			// The Z layer comes from the map cell, so the layer-based coin drop depends on where
 			// the enemy is placed.
 			Actor.CurrentPosZ = keyZ;
@@ -125,9 +125,9 @@ namespace ActionGame
 				case 0:
 				case 1:
 					// 通常はダイヤ
-					if (((StageMap)stageMap).get(pos) == 0)
+					if (stageMap.get(pos) == 0)
 					{
-						((StageMap)stageMap).set(pos, 4);
+						stageMap.set(pos, 4);
 					}
 					// 最初はすぐに打たない
 					m_timeShot = ShotInterval - 3;

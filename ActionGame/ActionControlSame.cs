@@ -41,7 +41,7 @@ namespace ActionGame
         {
             get
             {
-                return (float)s_afTimeLimit[(int)this.Actor.Scene.StageMode];
+                return s_afTimeLimit[(int)this.Actor.Scene.StageMode];
             }
         }
 

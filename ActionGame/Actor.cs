@@ -912,7 +912,7 @@ namespace ActionGame
         /// </summary>
         public void change_avatar(int avatarID)
         {
-            (AvatarControl as Editor.AvatarControl).set_default();
+            AvatarControl.set_default();
             string szAssetName = AvatarControl.SaveData.Units[avatarID].Name;
 
             MergeModel mm;
@@ -1408,7 +1408,7 @@ namespace ActionGame
         {
             if (!Pause || absStep)
             {
-                float elapsed = (float)m_updateData.m_elapsed;
+                float elapsed = m_updateData.m_elapsed;
                 m_gimmick.update(m_updateData.m_camera, elapsed);
 
                 if (m_attachContext != null)
@@ -1598,7 +1598,7 @@ namespace ActionGame
         /// </summary>
         public void update_motion(bool absStep)
         {
-            float elapsed = (float)m_updateData.m_elapsed;
+            float elapsed = m_updateData.m_elapsed;
             
             // Applies TimeSpeed once here; frame_step, play_motion, update_action and
             // calc_skeleton all receive this scaled value.
@@ -2509,7 +2509,7 @@ namespace ActionGame
                 m_envlSetting.get_select_node() != null)
             {
                 SkeletonNode snode =
-                    m_envlSetting.get_select_node() as SkeletonNode;
+                    m_envlSetting.get_select_node();
 
                 draw_model(
                         modelAxis,

@@ -28,7 +28,7 @@ namespace ActionGame
             {
                 // Lifetime scales with score: a score of 10 lasts 10 * 0.1 * 0.3 = 0.3 s, a score
                 // of 20 lasts 0.6 s.
-                get { return Time / ((float)Score * 0.1f * DISP_TIME); }
+                get { return Time / (Score * 0.1f * DISP_TIME); }
             }
 
             public void start(Vector3 pos , int s, float colorPower)

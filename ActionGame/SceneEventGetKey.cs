@@ -113,7 +113,7 @@ namespace ActionGame
 				Vector3 rotPlus = Vector3.Zero;
 				// The key turns twice (720) and shrinks to half its starting scale over the
 				// flight.
-				rotPlus.Z = (float)(ratio * 720);
+				rotPlus.Z = ratio * 720;
 
 				Vector3 sclPlus = Vector3.One * (-ratio * 0.5f);
 

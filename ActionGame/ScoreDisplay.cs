@@ -130,7 +130,7 @@ namespace ActionGame
 
                 // The bounce height is |sin(8a)| times 60(1 - a), clamped at zero, so it dies away
                 // at a = 1.
-                Vector2 posVol = -Vector2.UnitY * Math.Abs(FloatUtil.sinf(a * 8)) * (Math.Max(0, 1 - a / (float)(1)) * 60);
+                Vector2 posVol = -Vector2.UnitY * Math.Abs(FloatUtil.sinf(a * 8)) * (Math.Max(0, 1 - a) * 60);
                 int num = loopVal % 10;
                 m_sp[num].pos = pos + posVol;
                 m_sp[num].color = color;

@@ -299,7 +299,7 @@ namespace ActionGame
 			Matrix matSkSe = default(Matrix);
 			// This rotates π about X and π/2 about Z, then expresses the result in the matKao
 			// frame. That gives the base frame for the face chain.
-			LaSys.MatrixUtil.rotation_xyz(ref matSkSe, new Vector3((float)(MathHelper.Pi), 0, (float)(Math.PI * 0.5)));
+			LaSys.MatrixUtil.rotation_xyz(ref matSkSe, new Vector3(MathHelper.Pi, 0, (float)(Math.PI * 0.5)));
 			matSkSe = matSkSe * matKao;
 
 			//顔座標系

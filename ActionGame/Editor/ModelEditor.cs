@@ -288,7 +288,7 @@ namespace ActionGame.Editor
         public void modify_param_transform(object o, EventArgs e)
         {
             Window win = o as Window;
-            Window winModel = win.Parent as Window;
+            Window winModel = win.Parent;
             AtModel model = m_atContext.find_model(winModel.Name);
 
             if (model != null)
@@ -479,7 +479,7 @@ namespace ActionGame.Editor
             if (valTexture != null )
             {
                 Window winMesh = win;
-                Window winModel = winMesh.Parent as Window;
+                Window winModel = winMesh.Parent;
                 AtModel model = m_atContext.find_model(winModel.Name);
 
                 if (model != null)

@@ -172,7 +172,7 @@ namespace ActionGame.Editor
         {
             m_particleSystem.settings.MinColor = m_minColor.Value;
             m_particleSystem.settings.MaxColor = m_maxColor.Value;
-            m_particleSystem.settings.Duration = TimeSpan.FromSeconds((double)m_duration.Value);
+            m_particleSystem.settings.Duration = TimeSpan.FromSeconds(m_duration.Value);
             m_particleSystem.settings.DurationRandomness = m_durationRandomness.Value;
             m_particleSystem.settings.EmitterVelocitySensitivity = m_emitterVelocitySensitivity.Value;
             m_particleSystem.settings.Gravity = m_gravity.Value;

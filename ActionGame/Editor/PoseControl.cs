@@ -227,8 +227,8 @@ namespace ActionGame.Editor
 
         public void draw_pose_control(GraphicsDeviceManager gDevice, SpriteBatch batch, ref Camera cam )
         {
-            float width = (float)gDevice.PreferredBackBufferWidth;
-            float height = (float)gDevice.PreferredBackBufferHeight;
+            float width = gDevice.PreferredBackBufferWidth;
+            float height = gDevice.PreferredBackBufferHeight;
 
             //  2D表示
             for ( int i=0 ; i<(int)EMoveBone.Max ; ++i )

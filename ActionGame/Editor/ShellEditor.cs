@@ -371,7 +371,7 @@ namespace ActionGame.Editor
 		private void modify_local_id(object sender, EventArgs e)
 		{
 			Value localID = sender as Value;
-			Window win = localID.Parent as Window;
+			Window win = localID.Parent;
 			CE_Node node = win.Tag as CE_Node;
 
 			node.LocalID = (int)localID.m_value;
@@ -385,7 +385,7 @@ namespace ActionGame.Editor
 		private void modify_reference_id(object sender, EventArgs e)
 		{
 			Value reference = sender as Value;
-			Window win = reference.Parent as Window;
+			Window win = reference.Parent;
 			CE_Node node = win.Tag as CE_Node;
 
 			node.ReferenceID = (int)reference.m_value;
@@ -833,7 +833,7 @@ namespace ActionGame.Editor
 		{
 			Value emitter = o as Value;
 			Window winPuruPuru = emitter.Parent;
-			var winCluster = winPuruPuru.Parent as Window;
+			var winCluster = winPuruPuru.Parent;
 			var cluster = winCluster.Tag as ShellCluster;
 			cluster.m_puru = null;
 			winCluster.node -= winPuruPuru;
@@ -908,7 +908,7 @@ namespace ActionGame.Editor
 		{
 			Value emitter = o as Value;
 			Window winCloth = emitter.Parent;
-			Window winCluster = winCloth.Parent as Window;
+			Window winCluster = winCloth.Parent;
 			var cluster = winCluster.Tag as ShellCluster;
 			cluster.m_cloth = null;
 			winCluster.node -= winCloth;
