@@ -205,7 +205,7 @@ namespace GameStateManagement
                 // 特殊データの調整
                 m_isDisplayModeWide = saveData.DisplayModeWide;
 
-                m_avatarID = (int)saveData.AvatarID;
+                m_avatarID = saveData.AvatarID;
 
                 return true;
             }
@@ -313,7 +313,7 @@ namespace GameStateManagement
                     // アバターアクターを選ぶ
                     if (stageID >= 10)
                     {
-                        int avatar_id = (int)stageID;
+                        int avatar_id = stageID;
 
                         // ボスのアバターへ
                         avatarActor = Application.Scene.get_stored_actor("boss0");
@@ -325,7 +325,7 @@ namespace GameStateManagement
                     }
                     else
                     {
-                        int avatar_id = (int)stageID;
+                        int avatar_id = stageID;
 
                         // 主のアバターへ
                         if (avatar_id >= 0 && avatarActor.HaveAvatar[avatar_id])

@@ -1034,13 +1034,13 @@ namespace GameStateManagement
 
                 // The time attack clock starts once, on the first frame after the stage start
                 // event ends.
-                if (Application.Scene.m_sceneEventStageStart!=null && m_isSceneStart == false && ((SceneEventStageStart)Application.Scene.m_sceneEventStageStart).IsActive == false)
+                if (Application.Scene.m_sceneEventStageStart!=null && m_isSceneStart == false && Application.Scene.m_sceneEventStageStart.IsActive == false)
                 {
                     Application.m_timeAttack.Start();
                     m_isSceneStart = true;
                 }
 
-                if (Application.Scene.m_sceneEventGetStar != null && ((SceneEventGetStar)Application.Scene.m_sceneEventGetStar).IsActive == true)
+                if (Application.Scene.m_sceneEventGetStar != null && Application.Scene.m_sceneEventGetStar.IsActive == true)
                 {
                     // The star for this stage is taken only once; the face icon is rebuilt to show
                     // it.
@@ -2087,7 +2087,7 @@ namespace GameStateManagement
                                 MatrixUtil.set_scale(ref heartMat, 0.9f * scale, 1.8f * scale, 1.8f * scale);
                                 // Each side's hearts start 6 units out on its own side and step
                                 // 0.5 units toward the middle per heart.
-                                heartMat.Translation = Vector3.Up * 6.5f + -offset * 6 + offset * (float)j * 0.5f;
+                                heartMat.Translation = Vector3.Up * 6.5f + -offset * 6 + offset * j * 0.5f;
                                 m_heartInst.inst_matrix += heartMat;
                             }
                         }

@@ -1081,9 +1081,9 @@ namespace GameStateManagement
                 foreach (AtModel model in m_logoActor.AttachContext.m_aModel)
                 {
                     model.ShapeWeight.m_weight[1].Value = -Math.Abs(gamepad.CurrentState.ThumbSticks.Right.Y) * 1.7f;
-                    model.ShapeWeight.m_weight[3].Value = (float)gamepad.CurrentState.ThumbSticks.Left.Y * 0.1f;
+                    model.ShapeWeight.m_weight[3].Value = gamepad.CurrentState.ThumbSticks.Left.Y * 0.1f;
                     model.ShapeWeight.m_weight[4].Value = Math.Abs(gamepad.CurrentState.ThumbSticks.Left.X);
-                    model.ShapeWeight.m_weight[5].Value = ((float)gamepad.CurrentState.ThumbSticks.Right.X + 1) * 0.5f;
+                    model.ShapeWeight.m_weight[5].Value = (gamepad.CurrentState.ThumbSticks.Right.X + 1) * 0.5f;
                 }
             }
             else

@@ -175,7 +175,7 @@ namespace GameStateManagement
 			// Draw the text.
 			Vector2 position = Vector2.Zero;
 			// Centres "RESULT" drawn at scale 2: measured width times 2, halved.
-			position.X = (float)(LaSys.LaGraphic.graphics_device_manager.PreferredBackBufferWidth / 2 - SyriVo.Application.Font.MeasureString("RESULT").X * 2 / 2);
+			position.X = LaSys.LaGraphic.graphics_device_manager.PreferredBackBufferWidth / 2 - SyriVo.Application.Font.MeasureString("RESULT").X * 2 / 2;
 			position.Y = 186.0f;
 			LaSys.SpriteFontUtil.DrawStringBorder(sprite,
 				SyriVo.Application.Font, "RESULT", position, 2.0f);

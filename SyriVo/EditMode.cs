@@ -1038,7 +1038,7 @@ namespace SyriVo
 					if (state.is_press(Buttons.X))
 					{
 						m_faceDetailEdit = 0;
-						m_editParams[(int)m_editItem].set((float)m_faceDetailEdit);
+						m_editParams[(int)m_editItem].set(m_faceDetailEdit);
 					}
 
 					if (state.is_press(Buttons.LeftThumbstickLeft))
@@ -1046,12 +1046,12 @@ namespace SyriVo
 						// Stepped by whole indices and clamped to the texture table, so the value
 						// stays a valid index into s_face_name.
 						m_faceDetailEdit = System.Math.Max(m_faceDetailEdit - 1, 0);
-						m_editParams[(int)m_editItem].set((float)m_faceDetailEdit);
+						m_editParams[(int)m_editItem].set(m_faceDetailEdit);
 					}
 					else if (state.is_press(Buttons.LeftThumbstickRight))
 					{
 						m_faceDetailEdit = System.Math.Min(m_faceDetailEdit + 1, s_face_name.Length - 1);
-						m_editParams[(int)m_editItem].set((float)m_faceDetailEdit);
+						m_editParams[(int)m_editItem].set(m_faceDetailEdit);
 					}
 				}
 				else if (m_editItem == EditItem.RamdomNormal)
@@ -1116,7 +1116,7 @@ namespace SyriVo
 					m_editItem = (EditItem)System.Math.Max(0, (int)m_editItem - 1);
 					// The camera follows the skeleton node listed for the newly selected row.
 					Application.Scene.ViewCamera.Target = actor.Skeleton.Nodes[m_editParams[(int)m_editItem].SkeletonIndex];
-					((InterpCamera)Application.Scene.ViewCamera).change_target(2f, 0f,
+					Application.Scene.ViewCamera.change_target(2f, 0f,
 																2f, 0f,
 																2f, 0f,
 																2f, 0f);
@@ -1130,7 +1130,7 @@ namespace SyriVo
 				{
 					m_editItem = (EditItem)System.Math.Min((int)EditItem.Max - 1, (int)m_editItem + 1);
 					Application.Scene.ViewCamera.Target = actor.Skeleton.Nodes[m_editParams[(int)m_editItem].SkeletonIndex];
-					((InterpCamera)Application.Scene.ViewCamera).change_target(2f, 0f,
+					Application.Scene.ViewCamera.change_target(2f, 0f,
 																2f, 0f,
 																2f, 0f,
 																2f, 0f);

@@ -1483,7 +1483,7 @@ namespace SyriVo
                                 }
                                 CommandExecuter.start(com);
 
-                                m_activeCom = com as UniteCommand;
+                                m_activeCom = com;
 
                                 MouseControl.Instance.drag = true;
                             }
@@ -1526,7 +1526,7 @@ namespace SyriVo
                             {
                                 CommandExecuter.start(com);
 
-                                m_activeCom = com as UniteCommand;
+                                m_activeCom = com;
 
                                 MouseControl.Instance.drag = true;
                             }
@@ -1552,7 +1552,7 @@ namespace SyriVo
                             UniteCommand com = new UniteCommand();
                             CommandExecuter.start(com);
 
-                            m_activeCom = com as UniteCommand;
+                            m_activeCom = com;
 
                             MouseControl.Instance.drag = true;
                         }
@@ -1591,7 +1591,7 @@ namespace SyriVo
 
                             CommandExecuter.start(com);
 
-                            m_activeCom = com as UniteCommand;
+                            m_activeCom = com;
 
                             MouseControl.Instance.drag = true;
                         }

@@ -49,7 +49,7 @@ namespace SyriVo
 
 		public void draw(ref Skeleton skel, ref Matrix matView, ref Matrix matProj)
 		{
-			Matrix mworld = skel.get_global_matrix((int)m_skelID);
+			Matrix mworld = skel.get_global_matrix(m_skelID);
 
 			// Nodes not yet loaded draw nothing.
 			if (m_model != null)

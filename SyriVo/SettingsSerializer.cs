@@ -13,7 +13,7 @@ namespace SyriVo
 			using(FileStream stream = File.Open(filename, FileMode.Create))
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(StrageSaveData));
-				serializer.Serialize(stream, (StrageSaveData)saveData);
+				serializer.Serialize(stream, saveData);
 				stream.Flush();
 			}
 		}
