@@ -454,14 +454,13 @@ namespace ActionGame
                     Actor.Scene.add_dead_effect(15, hitPoint, 1.0f, 8, 0.0f, 1.0f);
                 }
 
-                Vector3 hitCoin2 = hitPoint;
                 GameSound.PlayCue(SoundTrack.BossBrakeBlock);
                 var node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
                 if (node != null)
                 {
                     for (int i = 0; i < 1; i++)
                     {
-                        node.AddParticle(hitCoin2, Vector3.Zero);
+                        node.AddParticle(hitPoint, Vector3.Zero);
                     }
                 }
                 return true;

@@ -13,7 +13,6 @@ namespace ActionGame
     {
         public override void init_after()
         {
-            int id = Actor.AvatarID;
         }
 
         public override void update_action(float prevFrame, float curFrame, float elapsed)

@@ -17,7 +17,6 @@ namespace ActionGame
             // Stores the spawn pose so others can read it through InitMatrix after the key moves.
             m_initMatrix = Actor.Matrix;
 
-            int ID = Actor.AvatarID;
             Actor.Velocity = Vector3.Zero;
 
         }
@@ -44,8 +43,6 @@ namespace ActionGame
 
             if (Actor.Scene.VSMode)
             {
-                Vector3 jumpVel = Vector3.Up * 5.0f;
-
                 if (Actor.Visibility)
                 {
                     foreach (Actor target in Actor.Scene.VSModeActors)
@@ -63,8 +60,6 @@ namespace ActionGame
             else
             {
                 Actor target = Actor.Scene.PlayerActor;
-
-                Vector3 jumpVel = Vector3.Up * 5.0f;
 
                 if (Actor.Visibility && hit_check(target) && (target.Scene.IsActiveSceneEvent == false))
                 {

@@ -117,7 +117,6 @@ namespace ActionGame
 			// the enemy is placed.
 			Actor.CurrentPosZ = keyZ;
 
-			int key;
 			if (stageMap != null)
 			{
 				switch (Actor.AvatarID)
@@ -134,8 +133,7 @@ namespace ActionGame
 					break;
 				case 2:
 					// Avatar 2 only sets a hit-block flag and keeps the default shot timer.
-					key = 0x0000004C;
-					Actor.HitBlockFlag = key;
+					Actor.HitBlockFlag = 0x0000004C;
 					break;
 				}
 			}

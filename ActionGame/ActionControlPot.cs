@@ -91,8 +91,7 @@ namespace ActionGame
 
             }
 
-            int hit_flag = 126;
-            Actor.HitBlockFlag = hit_flag;
+            Actor.HitBlockFlag = 126;
             switch (m_type)
             {
                 case ObjectType.Pot:

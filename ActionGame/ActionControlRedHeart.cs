@@ -15,7 +15,6 @@ namespace ActionGame
         public override void init_after()
         {
             // 表示
-            int id = Actor.AvatarID;
             Actor.Visibility = false;
         }
 

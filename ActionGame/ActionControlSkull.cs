@@ -16,13 +16,6 @@ namespace ActionGame
 		/// </summary>
 		public override void init_after()
 		{
-			// Only avatar 0 is listed, and it does nothing extra, so every avatar starts with the
-			// base setup.
-			switch (Actor.AvatarID)
-			{
-			case 0:
-				break;
-			}
 		}
 
 		/// <summary>

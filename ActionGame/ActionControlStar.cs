@@ -11,8 +11,6 @@ namespace ActionGame
     {
         public override void init_after()
         {
-            int type = Actor.AvatarID;
-
             // Bounding box size used for this star.
             Actor.BBoxSize = 2.5f;
         }
@@ -37,8 +35,6 @@ namespace ActionGame
             Actor.Collision.update_actor_collision(Actor.Matrix);
 
             Actor player = Actor.Scene.PlayerActor;
-            // offset is not read.
-            Vector3 offset = Vector3.Up * 5.0f;
 
             // The pickup event starts only when the star is visible and no other scene event is
             // running, so it cannot start twice at once.

@@ -10,11 +10,10 @@ namespace ActionGame
     public class ActionControlTakara : ActionControl
     {
         /// <summary>
-        /// Reads the avatar ID without using it; no other setup.
+        /// No setup of its own.
         /// </summary>
         public override void init_after()
         {
-            int type = Actor.AvatarID;
         }
 
         /// <summary>

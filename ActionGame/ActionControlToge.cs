@@ -363,7 +363,6 @@ namespace ActionGame
                                 }
 
                                 m_action = 1;
-                                StageMapDrawable stageMap = Actor.Scene.StageMap;
                                 Actor.HitBlockFlag &= ~0x10;
                                 Actor.Velocity = Vector3.Zero;
                                 m_time = 0.0f;
@@ -482,10 +481,9 @@ namespace ActionGame
             m_removeCount = 0;
             m_time = 0.0f;
 
-            Vector3 v = Actor.Position;
             // Clears this actor's map cell so a block it turned into MAP_BLOCK_4 no longer blocks.
             // The draw flag makes the map rebuild its instances.
-            Actor.Scene.StageMap.set_remove(v, 0);
+            Actor.Scene.StageMap.set_remove(Actor.Position, 0);
             Actor.Scene.StageMap.ModifyInstanceDrawPart = true;
 
             Actor.HP = 0;
@@ -561,7 +559,6 @@ namespace ActionGame
                                 }
 
                                 m_action = 1;
-                                StageMapDrawable stageMap = Actor.Scene.StageMap;
                                 Actor.HitBlockFlag &= ~0x10;
                                 Actor.Velocity = Vector3.Zero;
                                 m_time = 0.0f;

@@ -180,7 +180,6 @@ namespace ActionGame
                     Actor.shift(Actor.get_action(yarare.ActionName));
                     Actor.PrevYarareInfo = yarare;
                 }
-                Vector3 hit_pos = hitPoint;
 
                 GameSound.PlayCue(SoundTrack.BossBrakeBlock);
 
@@ -192,7 +191,7 @@ namespace ActionGame
                             ModelEffectNode node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
                             if (node != null)
                             {
-                                node.AddParticle(hit_pos, Vector3.Zero);
+                                node.AddParticle(hitPoint, Vector3.Zero);
                             }
                         }
                         break;

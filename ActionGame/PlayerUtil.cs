@@ -690,7 +690,6 @@ namespace ActionGame
     {
         public override void init_after()
         {
-            int avatarID = Actor.AvatarID;
             return;
 
         }
@@ -712,8 +711,6 @@ namespace ActionGame
 
         public override void update_action(float prevFrame, float curFrame, float elapsed)
         {
-            Vector3 yPos = Vector3.Up * 8;
-
             Actor.Collision.update_actor_collision(Actor.Matrix);
             // Pickups are only checked while no scene event runs, so a skull cannot trigger during
             // another sequence.

@@ -1063,7 +1063,6 @@ namespace ActionGame
 				mc.update( elapsed );
 				//コインと地面の当たり判定
 				if( mc.Exist ) {
-					BoundingBox box = mc.HitBox;
 					Plane plane;
 					plane.Normal = Vector3.Up;
 					plane.D = 0;
@@ -1150,8 +1149,6 @@ namespace ActionGame
 				bl.update( elapsed );
 				//ブロックと地面の当たり判定
 				if( bl.Exist ) {
-					//ブロックの箱取得
-					BoundingBox box = bl.HitBox;
 					//ステージの箱取得
 					int point = 0;
 					// On hitting the stage the block breaks, but its block-to-block pass below

@@ -41,7 +41,6 @@ namespace ActionGame
 
         public override void start_proc()
         {
-            GameCamera camera = Scene.GameCamera;
             foreach (Actor actor in Scene.Actors)
             {
                 ActionControlDokuro control = actor.ActionControl as ActionControlDokuro;
@@ -59,8 +58,6 @@ namespace ActionGame
 
         public override void update_proc(float elapsed)
         {
-            GameCamera camera = Scene.GameCamera;
-
             // Time advances by a fixed 1/60 per update whatever the real frame time, so all
             // timings here count updates.
             elapsed = 1.0f / 60.0f;

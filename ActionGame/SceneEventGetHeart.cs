@@ -32,7 +32,6 @@ namespace ActionGame
 
         override public void start_proc()
         {
-            Camera camera = Scene.GameCamera;
             foreach (Actor actor in Scene.Actors)
             {
                 // Collision is turned off on every red heart found; the last one found becomes
@@ -48,12 +47,10 @@ namespace ActionGame
         }
         override public void update_proc(float elapsed)
         {
-            Camera camera = Scene.GameCamera;
             // A fixed 1/60 s step is used, so timing counts frames: 60 updates make 1 s regardless
             // of the real elapsed time.
             elapsed = 1.0f / 60f;
             m_time += elapsed;
-            float ratio = m_time / m_timeStar;
             if (m_actorHeart.Visibility && m_time > m_timeStar)
             {
                 GameSound.PlayCue(SoundTrack.GetAvatar);

@@ -23,7 +23,6 @@ namespace ActionGame
 
         public override void start_proc()
         {
-            GameCamera camera = Scene.GameCamera;
             foreach (Actor actor in Scene.Actors)
             {
                 ActionControlOneUp control = actor.ActionControl as ActionControlOneUp;
@@ -39,15 +38,11 @@ namespace ActionGame
 
         public override void update_proc(float elapsed)
         {
-            GameCamera camera = Scene.GameCamera;
-
             // Fixed 1/60 step per update regardless of frame time, so the 0.2-second tail is about
             // 12 updates.
             elapsed = 1.0f / 60.0f;
 
             m_time += elapsed;
-
-            float rate = m_time / m_timeStar;
 
             // Runs once per event, since the pickup is hidden below.
             if (m_actorOneUp.Visibility && m_time > m_timeStar)

@@ -46,8 +46,6 @@ namespace ActionGame
 
 		public override void start_proc()
 		{
-			GameCamera camera = Scene.GameCamera;
-
 			// Every star actor loses collision, but only the last one found is kept and its
 			// transform saved.
 			foreach (Actor actor in Scene.Actors)
@@ -69,8 +67,6 @@ namespace ActionGame
 
 		public override void update_proc( float elapsed )
 		{
-			GameCamera camera = Scene.GameCamera;
-
 			// The real frame time is ignored and a fixed 1/60 s step is used, so the timings here
 			// count frames.
 			elapsed = 1.0f / 60;

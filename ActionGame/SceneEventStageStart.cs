@@ -17,8 +17,6 @@ namespace ActionGame
       {
          Scene.SceneSpeed = 0;
          m_time = 0;
-         foreach(var actor in Scene.Actors) {
-         }
       }
 
       public override void update_proc(float elapsed)

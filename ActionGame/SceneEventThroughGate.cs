@@ -40,7 +40,6 @@ namespace ActionGame
         }
         public override void start_proc()
         {
-            ActionGameCamera camera = Scene.GameCamera;
             // With several gate actors, the last one in Scene.Actors is used.
             foreach (Actor actor in Scene.Actors)
             {

@@ -212,9 +212,6 @@ namespace ActionGame
         {
             int max = m_nodes.Length;
 
-            float w = rr.s_regionMap.Width;
-            float h = rr.s_regionMap.Height;
-
             GraphicsDevice dev = LaGraphic.graphics_device;
 
 

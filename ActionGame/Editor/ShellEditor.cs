@@ -216,7 +216,6 @@ namespace ActionGame.Editor
 			diffButton.EventModifyParam += push_button_make_diff_vertex;
 
 			// エフェクター作成
-			int idEffector = 0;
 			foreach (CE_Node node in shell.CurveEffector.Effectors)
 			{
 				Window winEffector = winCurveEff.add_window(node.Name);
@@ -275,8 +274,6 @@ namespace ActionGame.Editor
 				}
 
 				winEffector.add_button("Inverse").EventModifyParam += push_button_curve_eff_inverse;
-
-				idEffector++;
 			}
 			return winCurveEff;
 		}
@@ -297,7 +294,6 @@ namespace ActionGame.Editor
 			Window winCPnt = emitter.Parent;
 			CE_Node node = winCPnt.Tag as CE_Node;
 			Window winEffList = winCPnt.Parent;
-			CurveEffector eff = winEffList.Tag as CurveEffector;
 			Window winShell = winEffList.Parent;
 
 			// 外殻を更新

@@ -134,7 +134,6 @@ namespace ActionGame.Editor
         public void push_button_all_right(object o, EventArgs e)
         {
             StageMapDrawable smd = m_scene.StageMap;
-            int[] map = smd.Map;
             int cx = smd.CountX;
             // Runs from the highest X down, so each column is copied before it is overwritten.
             // Column 0 keeps its old contents.
@@ -158,7 +157,6 @@ namespace ActionGame.Editor
         public void push_button_all_left(object o, EventArgs e)
         {
             StageMapDrawable smd = m_scene.StageMap;
-            int[] map = smd.Map;
             int cx = smd.CountX;
             // Runs from the lowest X up, so each source is read before it is overwritten. The last
             // column keeps its old contents.
