@@ -894,7 +894,7 @@ namespace ActionGame
                 if (this.Actor.CurrentPosZ == 2)
                 {
                     if (this.HasHeart && this.Actor.Scene.PlayerActor != null
-                        && this.Actor.Scene.PlayerActor.AvatarID != 8)
+                        && this.Actor.Scene.PlayerActor.AvatarID != (int)EPlayerAvatarID.Red)
                     {
                         foreach (Actor actor in this.Actor.Scene.Actors)
                         {
@@ -967,7 +967,7 @@ namespace ActionGame
 
                             // About 1 coin in 5 is a larger coin worth 500. The others are worth
                             // 100.
-                            if (LaSys.LaGraphic.random.NextDouble() < 0.20000000298023224)
+                            if (LaSys.LaGraphic.random.NextDouble() < 0.2f)
                             {
                                 this.Actor.Scene.add_coin(this.Actor, this.Actor.Center, vel, 1.5f, 500);
                             }
@@ -999,7 +999,7 @@ namespace ActionGame
                             vel.Y += 20.0f + 20.0f * (float)LaSys.LaGraphic.random.NextDouble();
                             vel += offset;
 
-                            if (LaSys.LaGraphic.random.NextDouble() < 0.20000000298023224)
+                            if (LaSys.LaGraphic.random.NextDouble() < 0.2f)
                             {
                                 this.Actor.Scene.add_coin(this.Actor, this.Actor.Center, vel, 1.5f, 500);
                             }
@@ -1031,7 +1031,7 @@ namespace ActionGame
 
         public virtual void dead_effect()
         {
-            this.Actor.Scene.add_dead_effect(7, this.Actor.Position, 1.0f, 24, -1.0f, 1.0f, 0.5f);
+            this.Actor.Scene.add_dead_effect((int)EDeadEffectID.Noropppy, this.Actor.Position, 1.0f, 24, -1.0f, 1.0f, 0.5f);
         }
 
         public virtual bool HasHeart { get { return false; } }

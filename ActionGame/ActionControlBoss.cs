@@ -24,7 +24,7 @@ namespace ActionGame
             }
             if (m_shapeWeight != null)
             {
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 // Weight 1 is only cleared when it exists, so models with a single shape weight
                 // are accepted.
                 if (m_shapeWeight.m_weight.Count > 1)
@@ -40,7 +40,7 @@ namespace ActionGame
             }
             if (m_shapeWeight2 != null)
             {
-                m_shapeWeight2.m_interpType.Value = 2;
+                m_shapeWeight2.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 if (m_shapeWeight2.m_weight.Count > 1)
                 {
                     m_shapeWeight2.m_weight[1].Value = 0.0f;
@@ -96,10 +96,10 @@ namespace ActionGame
                 Actor.IsGround = true;
                 Actor.GroundVelocity = planeVel;
 
-                // Frame event 10 marks the landing frame of the current action. If the frame is
-                // within 1.0 of it, it snaps to the event; if the frame is earlier, landing is
-                // refused and the velocity is not cancelled.
-                FrameEvent fe = Actor.ActiveAction.get_frame_event(10);
+                // The ADVANCE_FRAME event marks the landing frame of the current action. If the
+                // frame is within 1.0 of it, it snaps to the event; if the frame is earlier,
+                // landing is refused and the velocity is not cancelled.
+                FrameEvent fe = Actor.ActiveAction.get_frame_event(FrameEventType.ADVANCE_FRAME);
                 if (fe != null)
                 {
                     float vel = 1.0f;
@@ -119,9 +119,9 @@ namespace ActionGame
             }
 
 
-            // While flag 16 of the active action is set, no block breaking or velocity cancelling
-            // happens; only the position is corrected.
-            if (!ActiveAction.check(16))
+            // While the active action has an AC_COM_THROW event, no block breaking or velocity
+            // cancelling happens; only the position is corrected.
+            if (!ActiveAction.check((int)ACTION_COMMAND.AC_COM_THROW))
             {
                 // Moving up hard (combined vertical speed > 10) into a ceiling (normal Y < -0.99)
                 // breaks the tile 12 units above the boss's position.
@@ -135,7 +135,7 @@ namespace ActionGame
                     // offset 0, y 12 gives (12+4)/8 = tile 2.
                     Vector3 ofs = stage.Offset - stage.UnitSize * 0.5f;
 
-                    int value_outline = 1;
+                    int type = (int)Block.ID.Block;
                     int tz = 2;
                     // The int cast truncates toward zero, so positions just left of or below the
                     // origin also map to 0; the bounds check below only rejects indices past the
@@ -145,9 +145,9 @@ namespace ActionGame
                     bool effect = false;
                     if (0 <= tmpX && tmpX < stage.CountX
                         && 0 <= tmpY && tmpY < stage.CountY
-                        && stage.get(tmpX, tmpY, tz) == value_outline)
+                        && stage.get(tmpX, tmpY, tz) == type)
                     {
-                        stage.set_remove(tmpX, tmpY, tz, 0);
+                        stage.set_remove(tmpX, tmpY, tz, (int)Block.ID.Air);
                         effect = true;
                         stage.ModifyInstanceDrawPart = true;
                     }
@@ -203,7 +203,7 @@ namespace ActionGame
                 }
 
                 bool valid = true;
-                FrameEvent fe = Actor.ActiveAction.get_frame_event(10);
+                FrameEvent fe = Actor.ActiveAction.get_frame_event(FrameEventType.ADVANCE_FRAME);
                 if (fe != null)
                 {
                     float vel = 1.0f;
@@ -252,10 +252,10 @@ namespace ActionGame
                 int retNum = HasCoinNum;
                 if (Actor.CurrentPosZ == 2)
                 {
-                    // Drop priority: a hidden red heart (not for the Dog avatar), otherwise a
+                    // Drop priority: a hidden red heart (not for the Red avatar), otherwise a
                     // hidden 1-up, otherwise coins. Each branch reveals every hidden item of its
                     // kind.
-                    if (HasHeart && Actor.Scene.PlayerActor != null && Actor.Scene.PlayerActor.AvatarID != (int)PlayerAvatar.ID.Dog)
+                    if (HasHeart && Actor.Scene.PlayerActor != null && Actor.Scene.PlayerActor.AvatarID != (int)EPlayerAvatarID.Red)
                     {
                         foreach (Actor actor in Actor.Scene.Actors)
                         {

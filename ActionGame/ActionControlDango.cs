@@ -38,7 +38,7 @@ namespace ActionGame
             }
             if (m_shapeWeight != null)
             {
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 m_shapeWeightValue = new float[m_shapeWeight.m_weight.Count];
                 for (int i = 0; i < m_shapeWeightValue.Length; i++)
                 {

@@ -53,7 +53,7 @@ namespace ActionGame
             {
                 // Weight 1 is forced to zero, so the model needs at least two shape weights or
                 // this index throws.
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 m_shapeWeight.m_weight[1].Value = 0.0f;
                 // Mirror of the shape weights; update_scene copies it into the model each frame,
                 // so edits go here, not into m_shapeWeight.

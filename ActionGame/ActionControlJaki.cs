@@ -41,7 +41,7 @@ namespace ActionGame
 
             if (m_shapeWeight != null)
             {
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 m_shapeWeight.m_weight[1].Value = 0.0f;
 
                 m_shapeWeightValue = new float[m_shapeWeight.m_weight.Count];

@@ -124,9 +124,9 @@ namespace ActionGame
 				case 0:
 				case 1:
 					// 通常はダイヤ
-					if (stageMap.get(pos) == 0)
+					if (stageMap.get(pos) == (int)StageMapDrawable.MapStateType.MAP_BLOCK_0)
 					{
-						stageMap.set(pos, 4);
+						stageMap.set(pos, (int)StageMapDrawable.MapStateType.MAP_BLOCK_4);
 					}
 					// 最初はすぐに打たない
 					m_timeShot = ShotInterval - 3;
@@ -151,7 +151,7 @@ namespace ActionGame
 			if (m_shapeWeight != null)
 			{
 				// The null check covers a missing "model/tekiD" model.
-				m_shapeWeight.m_interpType.Value = 2;
+				m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
 			}
 
 

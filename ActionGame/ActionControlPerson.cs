@@ -152,8 +152,8 @@ namespace ActionGame
         protected ShapeWeight m_shapeWeight;
         public override void init_after()
         {
-            // Hammer blend setup: interpolation type 2, and the second weight is zeroed only when
-            // at least two weights exist.
+            // Hammer blend setup: line-symmetry interpolation, and the second weight is zeroed only
+            // when at least two weights exist.
             var modelEchp = Actor.AttachContext.find_model("hand/hammer00");
             if (modelEchp != null)
             {
@@ -161,7 +161,7 @@ namespace ActionGame
             }
             if (m_shapeWeight != null)
             {
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 if (m_shapeWeight.m_weight.Count > 1)
                 {
                     m_shapeWeight.m_weight[1].Value = 0f;
@@ -464,10 +464,10 @@ namespace ActionGame
 
                 //jump系は地面に着き始めたら着地モーションにする
                 bool land = true;
-                // Frame event 10 marks the landing part of the motion. Within one frame before its
-                // start, the motion jumps to that start; earlier than that, the actor stays
-                // airborne.
-                FrameEvent fe = Actor.ActiveAction.get_frame_event(10);
+                // The ADVANCE_FRAME event marks the landing part of the motion. Within one frame
+                // before its start, the motion jumps to that start; earlier than that, the actor
+                // stays airborne.
+                FrameEvent fe = Actor.ActiveAction.get_frame_event(FrameEventType.ADVANCE_FRAME);
                 if (fe != null)
                 {
                     float f = 1.0f;
@@ -568,7 +568,7 @@ namespace ActionGame
                 }
             }
             // A ceiling hit while rising faster than 10, and not during a throw, checks the cell
-            // 12 units above on layer 2. A block of type 1 there is broken.
+            // 12 units above on layer 2. A Block cell there is broken.
             if (!(ActiveAction.check((int)(ACTION_COMMAND.AC_COM_THROW))) && plane.Normal.Y < -0.5f)
             {
                 if (Actor.VelocityY > 10f || Actor.GroundVelocity.Y > 10f)
@@ -579,7 +579,7 @@ namespace ActionGame
                     // The half-cell offset makes the integer cast pick the cell containing the
                     // point; the bounds check rejects cells outside the map.
                     Vector3 offset = sm.Offset - sm.UnitSize * 0.5f;
-                    int type = 1;
+                    int type = (int)Block.ID.Block;
                     int height = 2;
                     int mapX = (int)((new_pos.X - offset.X) / sm.UnitSize.X);
                     int mapY = (int)((new_pos.Y - offset.Y) / sm.UnitSize.Y);
@@ -647,7 +647,7 @@ namespace ActionGame
 
                 //jump系は地面に着き始めたら着地モーションにする
                 bool land = true;
-                FrameEvent fe = Actor.ActiveAction.get_frame_event(10);
+                FrameEvent fe = Actor.ActiveAction.get_frame_event(FrameEventType.ADVANCE_FRAME);
                 if (fe != null)
                 {
                     float f = 1.0f;
@@ -701,7 +701,7 @@ namespace ActionGame
 
         public override void attack_hit(Actor yarareActor)
         {
-            // Every type-5 cell on the whole map is cleared, not just the last created one.
+            // Every Temporary cell on the whole map is cleared, not just the last created one.
             m_notCreateStone = true;
             ModelEffectNode node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.CreateRenga);
             if (node != null)
@@ -712,9 +712,9 @@ namespace ActionGame
             int type = sm.Map.Length;
             for (int i = 0; i < type; i++)
             {
-                if (sm.Map[i] == 5)
+                if (sm.Map[i] == (int)Block.ID.Temporary)
                 {
-                    sm.Map[i] = 0;
+                    sm.Map[i] = (int)Block.ID.Air;
                 }
             }
             m_createBlockFrame = 0f;
@@ -729,7 +729,7 @@ namespace ActionGame
             }
             if (m_shapeWeight != null)
             {
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 if (m_shapeWeight.m_weight.Count > 1)
                 {
                     m_shapeWeight.m_weight[1].Value = 0f;
@@ -744,12 +744,12 @@ namespace ActionGame
         public override void dead()
         {
             Scene scene = Actor.Scene;
-            // Only the scene's player reacts. Avatar 8 starts the red death event with the
+            // Only the scene's player reacts. The Red avatar starts the red death event with the
             // attacker, and the other avatars start the normal one and set HP to 0. The IsActive
             // checks stop repeated calls from restarting an event.
             if (Actor == scene.PlayerActor)
             {
-                if (Actor.AvatarID == 8)
+                if (Actor.AvatarID == (int)EPlayerAvatarID.Red)
                 {
                     if (!scene.m_sceneEventRedDead.IsActive)
                     {
@@ -779,10 +779,10 @@ namespace ActionGame
             //-岩作成ピッケル雲を消す
             {
                 StageMapDrawable sm = Actor.Scene.StageMap;
-                // Only a type-5 cell at the last created position is cleared.
-                if (sm.get(m_createdPos) == 5)
+                // Only a Temporary cell at the last created position is cleared.
+                if (sm.get(m_createdPos) == (int)Block.ID.Temporary)
                 {
-                    sm.set(m_createdPos, 0);
+                    sm.set(m_createdPos, (int)Block.ID.Air);
                 }
             }
             m_createBlockFrame = 0f;

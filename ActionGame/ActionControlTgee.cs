@@ -67,15 +67,14 @@ namespace ActionGame
                                 // Shifting the origin back half a unit makes the division below
                                 // land on the cell containing pos, not on cell boundaries.
                                 offset -= map.UnitSize * 0.5f;
-                                int num = 4;
                                 int px = (int)((pos.X - offset.X) / map.UnitSize.X);
                                 int py = (int)((pos.Y - offset.Y) / map.UnitSize.Y);
                                 int pz = (int)((pos.Z - offset.Z) / map.UnitSize.Z);
                                 // Only empty cells are filled, so existing terrain is never
-                                // overwritten with block 4.
-                                if (map.get(px, py, pz) == 0)
+                                // overwritten with MAP_BLOCK_4.
+                                if (map.get(px, py, pz) == (int)StageMapDrawable.MapStateType.MAP_BLOCK_0)
                                 {
-                                    map.set(px, py, pz, num);
+                                    map.set(px, py, pz, (int)StageMapDrawable.MapStateType.MAP_BLOCK_4);
                                 }
                             }
                         }
@@ -96,13 +95,12 @@ namespace ActionGame
                                 Vector3 pos = Actor.Position + Actor.Matrix.Right * map.UnitSize.X * (x - 2);
                                 Vector3 offset = map.Offset;
                                 offset -= map.UnitSize * 0.5f;
-                                int num = 4;
                                 int px = (int)((pos.X - offset.X) / map.UnitSize.X);
                                 int py = (int)((pos.Y - offset.Y) / map.UnitSize.Y);
                                 int pz = (int)((pos.Z - offset.Z) / map.UnitSize.Z);
-                                if (map.get(px, py, pz) == 0)
+                                if (map.get(px, py, pz) == (int)StageMapDrawable.MapStateType.MAP_BLOCK_0)
                                 {
-                                    map.set(px, py, pz, num);
+                                    map.set(px, py, pz, (int)StageMapDrawable.MapStateType.MAP_BLOCK_4);
                                 }
                             }
                         }
@@ -132,7 +130,7 @@ namespace ActionGame
             if (m_shapeWeight != null)
             {
                 // Weight 1 is forced to zero, so the model needs at least two shape weights.
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 m_shapeWeight.m_weight[1].Value = 0.0f;
 
                 m_shapeWeightValue = new float[m_shapeWeight.m_weight.Count];

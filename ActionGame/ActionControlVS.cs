@@ -26,7 +26,7 @@ namespace ActionGame
                 }
                 if (m_shapeWeight != null)
                 {
-                    m_shapeWeight.m_interpType.Value = 2;
+                    m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                     if (m_shapeWeight.m_weight.Count > 1)
                     {
                         m_shapeWeight.m_weight[1].Value = 0f;
@@ -68,9 +68,9 @@ namespace ActionGame
                 node.ClearSphere(m_createdPos, 2.5f);
             }
             StageMapDrawable sm = Actor.Scene.StageMap;
-            if (sm.get(m_createdPos) == 5)
+            if (sm.get(m_createdPos) == (int)Block.ID.Temporary)
             {
-                sm.set(m_createdPos, 0);
+                sm.set(m_createdPos, (int)Block.ID.Air);
             }
             m_createBlockFrame = 0f;
         }
@@ -96,9 +96,9 @@ namespace ActionGame
             //-岩作成ピッケル雲を消す
             {
                 StageMapDrawable sm = Actor.Scene.StageMap;
-                if (sm.get(m_createdPos) == 5)
+                if (sm.get(m_createdPos) == (int)Block.ID.Temporary)
                 {
-                    sm.set(m_createdPos, 0);
+                    sm.set(m_createdPos, (int)Block.ID.Air);
                 }
             }
             m_createBlockFrame = 0f;

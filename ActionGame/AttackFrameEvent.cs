@@ -39,7 +39,7 @@ namespace ActionGame
         /// Single-frame attack using the shared default info.
         /// </summary>
         public AttackFrameEvent(string groupName, float i_frame)
-            : base(7, i_frame, -1.0f)
+            : base((int)FrameEventID.ATTACK, i_frame, -1.0f)
         {
             m_attackGroup = groupName;
             m_attackInfo = DefaultAttackInfo;
@@ -47,13 +47,13 @@ namespace ActionGame
 
 
         public AttackFrameEvent(string groupName, float i_start, float i_end)
-            : base(7, i_start, i_end)
+            : base((int)FrameEventID.ATTACK, i_start, i_end)
         {
             m_attackGroup = groupName;
             m_attackInfo = DefaultAttackInfo;
         }
         public AttackFrameEvent(string groupName, float i_frame, AttackInfo info)
-            : base(7, i_frame, -1.0f)
+            : base((int)FrameEventID.ATTACK, i_frame, -1.0f)
         {
             m_attackGroup = groupName;
             m_attackInfo = info;
@@ -61,7 +61,7 @@ namespace ActionGame
 
 
         public AttackFrameEvent(string groupName, float i_start, float i_end, AttackInfo info)
-            : base(7, i_start, i_end)
+            : base((int)FrameEventID.ATTACK, i_start, i_end)
         {
             m_attackGroup = groupName;
             m_attackInfo = info;

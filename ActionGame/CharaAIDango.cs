@@ -122,13 +122,13 @@ namespace ActionGame
                 attack_check(m_actor.Scene.ActiveActor);
             }
 
-            // Probes one cell below and 2 units ahead; values 0, 1 or 5 there make the enemy turn
-            // back.
+            // Probes one cell below and 2 units ahead; an Air, Block or Temporary cell there makes
+            // the enemy turn back.
             Vector3 hPos = Actor.Position + Vector3.Right * m_dir * 2.0f + Vector3.Down * 2.5f;
-            int hHeight = map.get(hPos);
-            if (hHeight == 0 ||
-                hHeight == 1 ||
-                hHeight == 5)
+            int type = map.get(hPos);
+            if (type == (int)Block.ID.Air ||
+                type == (int)Block.ID.Block ||
+                type == (int)Block.ID.Temporary)
             {
                 m_dir = -m_dir;
             }
@@ -142,8 +142,8 @@ namespace ActionGame
 
             Vector3 pos1 = Actor.Position + vec * 5.0f + Vector3.Up * 2.0f;
             int obj1 = map.get(pos1);
-            // A value-1 block 5 units ahead queues an attack on it instead of turning at the wall.
-            if (obj1 == 1)
+            // A Block cell 5 units ahead queues an attack on it instead of turning at the wall.
+            if (obj1 == (int)Block.ID.Block)
             {
                 m_nextAttack = true;
                 return;

@@ -152,18 +152,18 @@ namespace ActionGame
 
             // 壁チェックして方向を変える
             {
-                // Probes 2 units ahead and 2.5 down, below the feet; tile types 0, 1 or 5 there
-                // reverse the direction.
+                // Probes 2 units ahead and 2.5 down, below the feet; an Air, Block or Temporary
+                // tile there reverses the direction.
                 Vector3 test_end = Actor.Position + Vector3.Right * m_dir * 2.0f + Vector3.Down * 2.5f;
                 int type = map.get(test_end);
-                if (type == 0 || type == 1 || type == 5)
+                if (type == (int)Block.ID.Air || type == (int)Block.ID.Block || type == (int)Block.ID.Temporary)
                 {
                     m_dir *= -1;
                 }
             }
         }
         /// <summary>
-        /// Turns toward the wall's normal, unless a type 1 tile lies 5 units ahead and 2 up, which
+        /// Turns toward the wall's normal, unless a Block tile lies 5 units ahead and 2 up, which
         /// queues a follow-up attack and keeps the direction.
         /// </summary>
         public override void hit_plane(Plane plane)
@@ -175,8 +175,7 @@ namespace ActionGame
             dir.Normalize();
             Vector3 test_end = Actor.Position + dir * 5.0f + Vector3.Up * 2.0f;
             int type = map.get(test_end);
-            int sofa = 1;
-            if (type == sofa)
+            if (type == (int)Block.ID.Block)
             {
                 m_nextAttack = true;
                 return;

@@ -15,7 +15,7 @@ namespace ActionGame
         /// Moves forward at Speed between the two frames; event ID 21.
         /// </summary>
         public FowordVelocityFrameEvent(float speed, float i_start, float i_end)
-            : base(21, i_start, i_end)
+            : base((int)FrameEventID.FOWORD_VELOCITY, i_start, i_end)
         {
             m_speed = speed;
         }

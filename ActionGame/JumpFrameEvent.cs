@@ -15,7 +15,7 @@ namespace ActionGame
         /// Starts a jump at Speed; event ID 18.
         /// </summary>
         public JumpFrameEvent(float speed, float i_start, float i_end)
-            : base(18, i_start, i_end)
+            : base((int)FrameEventID.JUMP, i_start, i_end)
         {
             m_speed = speed;
         }

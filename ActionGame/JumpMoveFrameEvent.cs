@@ -15,7 +15,7 @@ namespace ActionGame
         /// Moves at Speed during a jump; event ID 19.
         /// </summary>
         public JumpMoveFrameEvent(float speed, float i_start, float i_end)
-            : base(19, i_start, i_end)
+            : base((int)FrameEventID.JUMP_MOVE, i_start, i_end)
         {
             m_speed = speed;
         }

@@ -14,7 +14,6 @@ namespace ActionGame
             Key1 = 1,
             Star = 2,
             Red = 8,
-            Dog = Red,
         }
     }
 }

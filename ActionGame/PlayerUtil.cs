@@ -211,7 +211,7 @@ namespace ActionGame
             {
                 // The shape's second weight starts at 0 and the cached value copies it, so the
                 // first update_scene does not change the shape.
-                m_shapeWeight.m_interpType.Value = 2;
+                m_shapeWeight.m_interpType.Value = (int)LaGraphic.MORPH_INTERP_TYPE.MORPH_INTERP_LINE_SYMMETRY;
                 m_shapeWeight.m_weight[1].Value = 0;
                 m_shapeWeightValue = m_shapeWeight.m_weight[1].Value;
             }

@@ -79,7 +79,7 @@ namespace ActionGame
                         int num = map.Map[m_blocks[i].UniqueID];
                         // An empty cell regrows only when no visible actor overlaps it; otherwise
                         // it keeps retrying every frame.
-                        if (num == 0)
+                        if (num == (int)Block.ID.Air)
                         {
                             if (check_nobody(m_blocks[i].UniqueID))
                             {
@@ -92,17 +92,17 @@ namespace ActionGame
                                     effect.AddParticle(pos, Vector3.Zero);
                                 }
 
-                                // Cell value 5 is a transitional state; resetting Time to
-                                // RevivalTime starts the 0.48 s wait before it becomes solid 1.
-                                map.set_revival(m_blocks[i].UniqueID, 5);
+                                // Block.ID.Temporary is a transitional state; resetting Time to
+                                // RevivalTime starts the 0.48 s wait before it becomes a solid Block.
+                                map.set_revival(m_blocks[i].UniqueID, (int)Block.ID.Temporary);
                                 m_blocks[i].Time = RevivalTime;
                             }
                         }
-                        else if (num == 5)
+                        else if (num == (int)Block.ID.Temporary)
                         {
                             if (m_blocks[i].Time >= 10.48f)
                             {
-                                map.set_revival(m_blocks[i].UniqueID, 1);
+                                map.set_revival(m_blocks[i].UniqueID, (int)Block.ID.Block);
                                 map.ModifyInstanceDrawPart = true;
                                 m_blocks[i].Time = -1.0f;
                             }

@@ -102,7 +102,7 @@ namespace ActionGame
 			}
 		}
 
-		private List<Actor>[] m_groupActors = new List<Actor>[4];
+		private List<Actor>[] m_groupActors = new List<Actor>[(int)Actor.EGroup.Count];
         public List<Actor>[] GroupActors
         {
             get { return m_groupActors; }

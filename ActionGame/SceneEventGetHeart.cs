@@ -6,7 +6,7 @@ namespace ActionGame
 {
     /// <summary>
     /// Heart pickup event: after m_timeStar seconds, the heart vanishes and the player switches to
-    /// avatar 8.
+    /// the Red avatar.
     /// </summary>
     public class SceneEventGetHeart : SceneEvent
     {
@@ -58,11 +58,11 @@ namespace ActionGame
                 if (player.AvatarControl != null)
                 {
                     // PrevAvatarID is saved only when switching from another avatar, so a repeat
-                    // pickup cannot overwrite it with 8.
-                    if (player.AvatarID != 8)
+                    // pickup cannot overwrite it with Red.
+                    if (player.AvatarID != (int)EPlayerAvatarID.Red)
                     {
                         player.PrevAvatarID = player.AvatarID;
-                        player.ModifyAvatarID = 8;
+                        player.ModifyAvatarID = (int)EPlayerAvatarID.Red;
                     }
                     m_actorHeart.Visibility = false;
                     ModelEffectNode node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakHeart);

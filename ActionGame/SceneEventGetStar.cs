@@ -83,9 +83,9 @@ namespace ActionGame
 				{
 					player.HaveAvatar[StageAvatar] = true;
 					int avatarID = StageAvatar;
-					// For avatar id 8 the new avatar is stored as the previous id instead of the
+					// For the Red avatar the new avatar is stored as the previous id instead of the
 					// pending change.
-					if(player.AvatarID == 8) {
+					if(player.AvatarID == (int)EPlayerAvatarID.Red) {
 						player.PrevAvatarID = avatarID;
 					} else {
 						player.ModifyAvatarID = avatarID;

@@ -17,7 +17,7 @@ namespace ActionGame
         /// Sets the velocity over the range; event ID 25.
         /// </summary>
         public SetVelocityFrameEvent(Vector3 vel, float i_start, float i_end)
-            : base(25, i_start, i_end)
+            : base((int)FrameEventID.SET_VELOCITY, i_start, i_end)
         {
             m_vel = vel;
         }

@@ -47,8 +47,8 @@ namespace ActionGame
 		//--------------------------------------------------------------
 
 		/// <summary>f10でのデータ編集用のスケール</summary>
-		private LaSys.FloatObj[] m_eyeTrn = new LaSys.FloatObj[26];
-		private float[] m_defaultEyeParam = new float[26];
+		private LaSys.FloatObj[] m_eyeTrn = new LaSys.FloatObj[(int)EEyeTrn.etMax];
+		private float[] m_defaultEyeParam = new float[(int)EEyeTrn.etMax];
 		public enum EEyeTrn {
 			et0,
 			et1,

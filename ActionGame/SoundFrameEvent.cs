@@ -4,7 +4,7 @@ using LaSys;
 namespace ActionGame
 {
     /// <summary>
-    /// Plays a sound cue at a frame or over a range; event ID 13.
+    /// Plays a sound cue at a frame or over a range; event ID FrameEventID.SOUND.
     /// </summary>
     public class SoundFrameEvent : FrameEvent
     {
@@ -18,14 +18,14 @@ namespace ActionGame
         }
 
         public SoundFrameEvent(SoundTrack soundID, float i_frame)
-            : base(13, i_frame, -1.0f)
+            : base((int)FrameEventID.SOUND, i_frame, -1.0f)
         {
             m_soundID = soundID;
         }
 
 
         public SoundFrameEvent(SoundTrack soundID, float i_start, float i_end)
-            : base(13, i_start, i_end)
+            : base((int)FrameEventID.SOUND, i_start, i_end)
         {
             m_soundID = soundID;
         }

@@ -118,8 +118,8 @@ namespace ActionGame.Editor
 				winShellParam.add_button("SetReferencePos").EventModifyParam += push_button_set_reference_pose;
 				winShellParam.add_value("Select", shell.m_select);
 				winShellParam.add_value("AutoLinearShape", shell.AutoLinearShape);
-				winShellParam.add_radio_button("Linear", shell.ShapeWeight.m_interpType, 0);
-				winShellParam.add_radio_button("Weight", shell.ShapeWeight.m_interpType, 2);
+				winShellParam.add_radio_button("Linear", shell.ShapeWeight.m_interpType, (int)EShapeInterp.Linear);
+				winShellParam.add_radio_button("Weight", shell.ShapeWeight.m_interpType, (int)EShapeInterp.Weight);
 				// The upper bound is the last shape index. For example, 4 shapes give a range of 0
 				// to 3. add_shape raises this bound when a shape is added.
 				winShellParam.add_value("LinearWeight", shell.ShapeWeight.m_linearWeight, 0, shell.ShapeWeight.m_weight.Count() - 1);

@@ -190,11 +190,11 @@ namespace ActionGame.Editor
 
             if (mc.is_hold(MouseControl.EButton.Left) || mc.is_hold(MouseControl.EButton.Right))
             {
-                // The left button paints the selected ID; the right button paints 0.
+                // The left button paints the selected ID; the right button paints Block.ID.Air.
                 int id = SetID;
                 if (mc.is_hold(MouseControl.EButton.Right))
                 {
-                    id = 0;
+                    id = (int)Block.ID.Air;
                 }
                 // The edit plane sits at the depth of layer m_posZ.
                 Plane plane = new Plane(Vector3.Forward, map.Offset.Z + m_posZ.Value * map.UnitSize.Z);
