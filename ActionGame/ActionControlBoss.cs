@@ -88,7 +88,7 @@ namespace ActionGame
         public override void hit_plane(Plane plane, Vector3 hitPos, ColiRaySphere coliRay, float elapsed, Vector3 planeVel, Vector3 targetPos)
         {
             float d = Vector3.Dot(Actor.Velocity, plane.Normal);
-            bool enableLetMe = true;
+            bool valid = true;
 
             // Landing only counts while falling (VelocityY < 0) on a surface with normal Y > 0.2.
             if (plane.Normal.Y > 0.2f && this.Actor.VelocityY < 0.0f)
@@ -102,17 +102,17 @@ namespace ActionGame
                 FrameEvent fe = Actor.ActiveAction.get_frame_event(FrameEventType.ADVANCE_FRAME);
                 if (fe != null)
                 {
-                    float vel = 1.0f;
+                    float f = 1.0f;
                     if (Actor.Frame < fe.m_start)
                     {
-                        if (Actor.Frame + vel > fe.m_start)
+                        if (Actor.Frame + f > fe.m_start)
                         {
                             Actor.Frame = fe.m_start;
                         }
                         else
                         {
                             Actor.IsGround = false;
-                            enableLetMe = false;
+                            valid = false;
                         }
                     }
                 }
@@ -176,7 +176,7 @@ namespace ActionGame
                 {
                     // Unless landing was refused, speed into near-horizontal planes is cancelled;
                     // walls (|normal Y| <= 0.9) are left to hit_plane_move_pos.
-                    if (enableLetMe && Math.Abs(plane.Normal.Y) > 0.9f)
+                    if (valid && Math.Abs(plane.Normal.Y) > 0.9f)
                     {
                         Actor.Velocity -= plane.Normal * d * 1.0f;
                     }
@@ -206,10 +206,10 @@ namespace ActionGame
                 FrameEvent fe = Actor.ActiveAction.get_frame_event(FrameEventType.ADVANCE_FRAME);
                 if (fe != null)
                 {
-                    float vel = 1.0f;
+                    float f = 1.0f;
                     if (Actor.Frame < fe.m_start)
                     {
-                        if (Actor.Frame + vel > fe.m_start)
+                        if (Actor.Frame + f > fe.m_start)
                         {
                             Actor.Frame = fe.m_start;
                         }
@@ -287,11 +287,11 @@ namespace ActionGame
                     {
                         // Coins are pushed away from the player: a 15-unit push along the
                         // player-to-boss direction, unnormalised when the two are within 1 unit.
-                        Vector3 worldType = Actor.Position - Actor.Scene.PlayerActor.Position;
-                        if (worldType.Length() > 1)
+                        Vector3 push = Actor.Position - Actor.Scene.PlayerActor.Position;
+                        if (push.Length() > 1)
                         {
-                            worldType.Normalize();
-                            worldType *= 15.0f;
+                            push.Normalize();
+                            push *= 15.0f;
                         }
 
                         for (int i = 0; i < retNum; i++)
@@ -305,7 +305,7 @@ namespace ActionGame
                             pp.Y = Math.Abs(pp.Y);
                             pp.Y += 20.0f + 20.0f * (float)LaSys.LaGraphic.random.NextDouble();
 
-                            pp += worldType;
+                            pp += push;
                             // About one coin in five is the larger kind: scale 1.5, value 500
                             // instead of 100.
                             if (LaGraphic.random.NextDouble() < 0.2f)
@@ -321,11 +321,11 @@ namespace ActionGame
                 }
                 else if (retNum > 0)
                 {
-                    Vector3 worldType = Actor.Position - Actor.Scene.PlayerActor.Position;
-                    if (worldType.Length() > 1)
+                    Vector3 push = Actor.Position - Actor.Scene.PlayerActor.Position;
+                    if (push.Length() > 1)
                     {
-                        worldType.Normalize();
-                        worldType *= 15.0f;
+                        push.Normalize();
+                        push *= 15.0f;
                     }
 
                     for (int i = 0; i < retNum; i++)
@@ -337,7 +337,7 @@ namespace ActionGame
                         pp.Y = Math.Abs(pp.Y);
                         pp.Y += 20.0f + 20.0f * (float)LaSys.LaGraphic.random.NextDouble();
 
-                        pp += worldType;
+                        pp += push;
                         if (LaGraphic.random.NextDouble() < 0.2f)
                         {
                             Actor.Scene.add_coin(Actor, Actor.Center, pp, 1.5f, 500);

@@ -330,9 +330,9 @@ namespace ActionGame
                 {
                     // くりくり
                     float dot = Vector3.Dot(Actor.Velocity, plane.Normal);
-                    Vector3 m_baseDir = Actor.Velocity - plane.Normal * dot * 2;
-                    m_baseDir.Normalize();
-                    this.Actor.Velocity = m_baseDir * m_baseSpeed;
+                    Vector3 bounceDir = Actor.Velocity - plane.Normal * dot * 2;
+                    bounceDir.Normalize();
+                    this.Actor.Velocity = bounceDir * m_baseSpeed;
                     hit_plane_move_pos(plane, coliRay, elapsed, planeVel);
                 }
                 else
@@ -434,12 +434,12 @@ namespace ActionGame
 
                 GameSound.PlayCue(SoundTrack.Bound01);
 
-                ModelEffectNode target = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
-                if (target != null)
+                ModelEffectNode node = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
+                if (node != null)
                 {
                     for (int i = 0;i<1;i++)
                     {
-                        target.AddParticle(calcPos, Vector3.Zero);
+                        node.AddParticle(calcPos, Vector3.Zero);
                     }
                 }
             }

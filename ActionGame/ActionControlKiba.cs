@@ -313,11 +313,11 @@ namespace ActionGame
 					ActionControlPerson personac = attacker.ActionControl as ActionControlPerson;
 					if (personac != null)
 					{
-						float prevY = personac.Actor.Position.Y;
+						float playerY = personac.Actor.Position.Y;
 						// A stomp counts when the enemy is above the attacker's feet minus 0.4 of
 						// a cell, or when the attack points down. Other hits from a person do
 						// nothing.
-						if (Actor.Position.Y > prevY
+						if (Actor.Position.Y > playerY
 							- attacker.Scene.StageMap.UnitSize.Y * 0.4f
 							|| attackInfo.Dir == AttackDir.down )
 						{

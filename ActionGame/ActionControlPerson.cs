@@ -709,8 +709,8 @@ namespace ActionGame
                 node.Clear();
             }
             StageMapDrawable sm = Actor.Scene.StageMap;
-            int type = sm.Map.Length;
-            for (int i = 0; i < type; i++)
+            int count = sm.Map.Length;
+            for (int i = 0; i < count; i++)
             {
                 if (sm.Map[i] == (int)Block.ID.Temporary)
                 {

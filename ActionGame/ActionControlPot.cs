@@ -100,23 +100,23 @@ namespace ActionGame
                         // The rays trace the outline of a 5x5 square, one edge each: bottom,
                         // right, top, left. Direction vectors carry the edge length (5), not unit
                         // length.
-                        Ray[] toi = new Ray[4];
-                        toi[0] = new Ray(new Vector3(+2.5f, -2.5f, 0), Vector3.Left * 5);
-                        toi[1] = new Ray(new Vector3(+2.5f, +2.5f, 0), Vector3.Down * 5);
-                        toi[2] = new Ray(new Vector3(-2.5f, +2.5f, 0), Vector3.Right * 5);
-                        toi[3] = new Ray(new Vector3(-2.5f, -2.5f, 0), Vector3.Up * 5);
-                        Actor.ActorGroundCollisionLocal = toi;
+                        Ray[] ray = new Ray[4];
+                        ray[0] = new Ray(new Vector3(+2.5f, -2.5f, 0), Vector3.Left * 5);
+                        ray[1] = new Ray(new Vector3(+2.5f, +2.5f, 0), Vector3.Down * 5);
+                        ray[2] = new Ray(new Vector3(-2.5f, +2.5f, 0), Vector3.Right * 5);
+                        ray[3] = new Ray(new Vector3(-2.5f, -2.5f, 0), Vector3.Up * 5);
+                        Actor.ActorGroundCollisionLocal = ray;
                     }
                     break;
                 case ObjectType.Rock:
                     {
                         // Same outline at double size (10x10) to cover the rock's 2x2 cells.
-                        Ray[] toi = new Ray[4];
-                        toi[0] = new Ray(new Vector3(+5.0f, -5.0f, 0), Vector3.Left * 10);
-                        toi[1] = new Ray(new Vector3(+5.0f, +5.0f, 0), Vector3.Down * 10);
-                        toi[2] = new Ray(new Vector3(-5.0f, +5.0f, 0), Vector3.Right * 10);
-                        toi[3] = new Ray(new Vector3(-5.0f, -5.0f, 0), Vector3.Up * 10);
-                        Actor.ActorGroundCollisionLocal = toi;
+                        Ray[] ray = new Ray[4];
+                        ray[0] = new Ray(new Vector3(+5.0f, -5.0f, 0), Vector3.Left * 10);
+                        ray[1] = new Ray(new Vector3(+5.0f, +5.0f, 0), Vector3.Down * 10);
+                        ray[2] = new Ray(new Vector3(-5.0f, +5.0f, 0), Vector3.Right * 10);
+                        ray[3] = new Ray(new Vector3(-5.0f, -5.0f, 0), Vector3.Up * 10);
+                        Actor.ActorGroundCollisionLocal = ray;
                     }
                     break;
             }

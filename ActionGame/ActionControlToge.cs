@@ -156,10 +156,10 @@ namespace ActionGame
             }
 
             {
-                LaSys.AtModel avTest = Actor.AttachContext.find_model("model/teki_y00");
-                if (avTest != null)
+                LaSys.AtModel model = Actor.AttachContext.find_model("model/teki_y00");
+                if (model != null)
                 {
-                    m_shapeWeight = avTest.ShapeWeight;
+                    m_shapeWeight = model.ShapeWeight;
                 }
             }
 
@@ -414,9 +414,9 @@ namespace ActionGame
 
                             // Breaks the block 5 units ahead along the actor's own up axis,
                             // whatever its rotation.
-                            Vector3 vvv = Actor.Matrix.Up;
-                            Vector3 vv = Actor.Position + vvv * 5;
-                            break_block(vv, Actor, true);       //ブロックを壊す
+                            Vector3 up = Actor.Matrix.Up;
+                            Vector3 blockPos = Actor.Position + up * 5;
+                            break_block(blockPos, Actor, true);       //ブロックを壊す
                         }
                         else if (m_action == 2)
                         {
@@ -446,9 +446,9 @@ namespace ActionGame
         public override bool isAttack() { return m_isAttack; }
         public override bool hit_missile(Missile m)
         {
-            ModelEffectNode ret = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
+            ModelEffectNode effect = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BreakBlock);
             GameSound.PlayCue(SoundTrack.BrakeBlock);
-            ret.AddParticle(m.Position, Vector3.Zero);
+            effect.AddParticle(m.Position, Vector3.Zero);
 
             switch (Actor.AvatarID)
             {
@@ -463,8 +463,8 @@ namespace ActionGame
         }
         public override void dead()
         {
-            ModelEffectNode ret = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
-            ret.AddParticle(Actor.Position, Vector3.Zero);
+            ModelEffectNode effect = ParticleExecute.ModelEffectPlayer.get_effect(ModelEffectPlayer.EffectID.BrakeStar);
+            effect.AddParticle(Actor.Position, Vector3.Zero);
 
             Actor.ActiveAction = Actor.ActionControl.get_action(ActionControl.EActionID.Stand);
             Actor.CurrentPosZ = 1;
@@ -503,12 +503,12 @@ namespace ActionGame
                         ActionControlPerson ac = attacker.ActionControl as ActionControlPerson;
                         if (ac != null)
                         {
-                            float dis = ac.Actor.Position.Y;
+                            float playerY = ac.Actor.Position.Y;
                             // The stomp rule: it dies when the enemy is higher than the attacker's
                             // Y minus 0.4 of a map unit, or when the attack points downward. With
                             // a unit of 10 and the attacker at Y = 20, any enemy above Y = 16
                             // dies.
-                            if (Actor.Position.Y > (dis - (attacker.Scene.StageMap.UnitSize.Y * 0.4f)) || attackInfo.Dir == AttackDir.down)
+                            if (Actor.Position.Y > (playerY - (attacker.Scene.StageMap.UnitSize.Y * 0.4f)) || attackInfo.Dir == AttackDir.down)
                             {
                                 GameSound.PlayCue(SoundTrack.BrakeEnemy01);
 

@@ -1441,14 +1441,14 @@ namespace ActionGame
                 // instead of at the normal rate, and are never allowed past it.
                 if (Frame < evt.m_start)
                 {
-                    ActionControlPerson actor = m_actionControl as ActionControlPerson;
+                    ActionControlPerson person = m_actionControl as ActionControlPerson;
                     // 攻撃アクション中に攻撃判定が発生していなければ詰める
                     float maxSpeed = 1.0f;
-                    if (actor != null)
+                    if (person != null)
                     {
                         // 現在のフレームからオフセットヒットフレームまでの距離を取る
                         // フレームレートを60fpsに変換
-                        float floorFrame = actor.get_ground_frame(50.0f);
+                        float floorFrame = person.get_ground_frame(50.0f);
                         float speed;
                         if (floorFrame > 0)
                         {
@@ -1475,12 +1475,12 @@ namespace ActionGame
                     }
                     else
                     {
-                        ActionControlBoss bActor = m_actionControl as ActionControlBoss;
-                        if (bActor != null)
+                        ActionControlBoss boss = m_actionControl as ActionControlBoss;
+                        if (boss != null)
                         {
                             // 現在のフレームからオフセットヒットフレームまでの距離を取る
                             // フレームレートを60fpsに変換
-                            float floorFrame = bActor.get_ground_frame(50.0f);
+                            float floorFrame = boss.get_ground_frame(50.0f);
                             // Unlike the person branch, a boss with floorFrame <= 0 does not
                             // advance at all, so Frame stays put until floorFrame turns positive.
                             if (floorFrame > 0)

@@ -48,11 +48,11 @@ namespace ActionGame
                         Vector3 vec = Actor.Skeleton.DirectionScaled;
                         vec.Normalize();
                         Vector3 pos1 = Actor.Position + vec * 7.0f + Vector3.Up * 2.0f;
-                        int mapHeight = map.get(pos1);
+                        int type = map.get(pos1);
                         // A map value of 2 or 3 seven units ahead blocks the attack unless the
                         // target is within 2.5 vertically.
-                        if (mapHeight == 2 ||
-                            mapHeight == 3)
+                        if (type == 2 ||
+                            type == 3)
                         {
                             if (Math.Abs(target.Position.Y - m_actor.Position.Y) < 2.50f)
                             {
@@ -62,9 +62,9 @@ namespace ActionGame
                         else
                         {
                             Vector3 pos2 = Actor.Position + vec * 12.0f + Vector3.Up * 2.0f;
-                            mapHeight = map.get(pos2);
-                            if (mapHeight == 2 ||
-                                mapHeight == 3)
+                            type = map.get(pos2);
+                            if (type == 2 ||
+                                type == 3)
                             {
                                 if (Math.Abs(target.Position.Y - m_actor.Position.Y) < 2.50f)
                                 {

@@ -26,8 +26,8 @@ namespace ActionGame
             float rand1 = 0.98f;
             float rand2 = 0.98f;
             float rand3 = 0.98f;
-            float chaneMoveRand = 0.99f;
-            float stopRand = 0.94f;
+            float stopRand = 0.99f;
+            float chaneMoveRand = 0.94f;
             float Wait = 1.0f;
 
             switch (Actor.AvatarID)
@@ -59,7 +59,7 @@ namespace ActionGame
 
             // About 6% of frames pick a new direction toward the target, or a random one when
             // there is none.
-            if (LaGraphic.random.NextDouble() > stopRand)
+            if (LaGraphic.random.NextDouble() > chaneMoveRand)
             {
                 if (m_target != null)
                 {
@@ -141,7 +141,7 @@ namespace ActionGame
                     }
                 }
                 // About 1% of frames start a pause lasting Wait seconds.
-                if (LaGraphic.random.NextDouble() > chaneMoveRand)
+                if (LaGraphic.random.NextDouble() > stopRand)
                 {
                     m_waitTimer = Wait;
                 }

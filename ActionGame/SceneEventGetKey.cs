@@ -165,8 +165,8 @@ namespace ActionGame
 			if (m_time > m_timeKeyToTobira + 1
 				&& camera2.Target != Scene.ActiveActor)
 			{
-				float dummy = 2 / m_timeKeyToTobira;
-				camera2.change_target(dummy, 0, dummy, 0, dummy, 0, dummy, 0);
+				float time = 2 / m_timeKeyToTobira;
+				camera2.change_target(time, 0, time, 0, time, 0, time, 0);
 				Scene.CameraSpeed = 1;
 				if (camera2 != null)
 				{

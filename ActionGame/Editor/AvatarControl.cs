@@ -1014,8 +1014,8 @@ namespace ActionGame.Editor
     private void push_button_operator_scaling( object sender, EventArgs e )
     {
       var val = sender as Value;
-      var winOperator = ( val.Parent.Parent.Parent );
-      var atModel = winOperator.Tag as AtModel;
+      var winModel = ( val.Parent.Parent.Parent );
+      var atModel = winModel.Tag as AtModel;
 
       // スケーリング操作の追加
       if ( atModel != null )
@@ -1044,8 +1044,8 @@ namespace ActionGame.Editor
     private void push_button_operator_rotation( object sender, EventArgs e )
     {
       var val = sender as Value;
-      var winOperator = ( val.Parent.Parent.Parent );
-      var atModel = winOperator.Tag as AtModel;
+      var winModel = ( val.Parent.Parent.Parent );
+      var atModel = winModel.Tag as AtModel;
 
       // 回転操作の追加
       if ( atModel != null )
@@ -1074,8 +1074,8 @@ namespace ActionGame.Editor
     private void push_button_operator_position( object sender, EventArgs e )
     {
       var val = sender as Value;
-      var winOperator = ( val.Parent.Parent.Parent );
-      var atModel = winOperator.Tag as AtModel;
+      var winModel = ( val.Parent.Parent.Parent );
+      var atModel = winModel.Tag as AtModel;
 
       // 位置操作の追加
       if ( atModel != null )
@@ -1107,8 +1107,8 @@ namespace ActionGame.Editor
 
       var winOp = ( val.Parent );
       var op = winOp.Tag as LaTransformObj.TransformOp;
-      var winOperator = ( winOp.Parent.Parent );
-      var objTransform = winOperator.Tag as LaTransformObj;
+      var winTransform = ( winOp.Parent.Parent );
+      var objTransform = winTransform.Tag as LaTransformObj;
 
       objTransform.@operator -= op;
       winOp.Parent.node -= winOp;
@@ -1118,8 +1118,8 @@ namespace ActionGame.Editor
     {
       var val = sender as Value;
 
-      var winOperator = ( val.Parent.Parent.Parent );
-      var atModel = winOperator.Tag as AtModel;
+      var winModel = ( val.Parent.Parent.Parent );
+      var atModel = winModel.Tag as AtModel;
 
 
       if ( atModel != null )
@@ -1177,9 +1177,9 @@ namespace ActionGame.Editor
       var val = sender as Value;
 
       var winAttachOp = val.Parent;
-      var winAttachOpRoot = ( winAttachOp.Parent );
-      var winAtModelRoot = ( winAttachOpRoot.Parent );
-      var atModel = ( winAtModelRoot.Parent ).Tag as AtModel;
+      var winOperator = ( winAttachOp.Parent );
+      var winTransform = ( winOperator.Parent );
+      var atModel = ( winTransform.Parent ).Tag as AtModel;
 
       atModel.IsNullAt = false;
       atModel.modify_parent( m_actor.Skeleton, atModel.Parent.Name );
@@ -1190,8 +1190,8 @@ namespace ActionGame.Editor
     {
       var val = sender as Value;
 
-      var winOperator = ( val.Parent.Parent.Parent );
-      var atModel = winOperator.Tag as AtModel;
+      var winModel = ( val.Parent.Parent.Parent );
+      var atModel = winModel.Tag as AtModel;
 
       if ( atModel != null )
       {
@@ -1209,8 +1209,8 @@ namespace ActionGame.Editor
     {
       var val = sender as Value;
 
-      var winOperator = ( val.Parent.Parent.Parent );
-      var atModel = winOperator.Tag as AtModel;
+      var winModel = ( val.Parent.Parent.Parent );
+      var atModel = winModel.Tag as AtModel;
 
       if ( atModel != null )
       {
@@ -1996,8 +1996,8 @@ namespace ActionGame.Editor
         else if ( child.m_name == "PuruPuru" )
         {
           var cluster = win.Tag as ShellCluster;
-          var winCluster = ( win.Parent );
-          var winShell = ( winCluster.Parent );
+          var winClusterList = ( win.Parent );
+          var winShell = ( winClusterList.Parent );
           var lashell = ( winShell.Tag as LaShell );
           cluster.m_puru = new ShellPuruPuru();
           cluster.m_puru.init( lashell, cluster );
@@ -2009,8 +2009,8 @@ namespace ActionGame.Editor
         else if ( child.m_name == "Cloth" )
         {
           var cluster = win.Tag as ShellCluster;
-          var winCluster = ( win.Parent );
-          var winShell = ( winCluster.Parent );
+          var winClusterList = ( win.Parent );
+          var winShell = ( winClusterList.Parent );
           var lashell = ( winShell.Tag as LaShell );
           cluster.m_cloth = new ShellCloth();
           cluster.m_cloth.init( lashell, cluster );
@@ -2242,8 +2242,8 @@ namespace ActionGame.Editor
         else if ( child.m_name == "PuruPuru" )
         {
           var cluster = win.Tag as ShellCluster;
-          var winCluster = ( win.Parent );
-          var winShell = ( winCluster.Parent );
+          var winClusterList = ( win.Parent );
+          var winShell = ( winClusterList.Parent );
           var lashell = ( winShell.Tag as LaShell );
           cluster.m_puru = new ShellPuruPuru();
           cluster.m_puru.init( lashell, cluster );
@@ -2255,8 +2255,8 @@ namespace ActionGame.Editor
         else if ( child.m_name == "Cloth" )
         {
           var cluster = win.Tag as ShellCluster;
-          var winCluster = ( win.Parent );
-          var winShell = ( winCluster.Parent );
+          var winClusterList = ( win.Parent );
+          var winShell = ( winClusterList.Parent );
           var lashell = ( winShell.Tag as LaShell );
           cluster.m_cloth = new ShellCloth();
           cluster.m_cloth.init( lashell, cluster );

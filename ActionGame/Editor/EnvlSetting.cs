@@ -209,8 +209,8 @@ namespace ActionGame.Editor
          foreach (var pairdist in m_dicNearNode) {
             // Rows are 30 pixels tall from y 20 at x 800, and these bounds must match
             // draw_envl_setting.
-            var nodeName = new Rectangle(800, 20 + (idx * 30), 256, 30);
-            if(RectangleUtil.is_include(mx, my, ref nodeName)) {
+            var nodeRect = new Rectangle(800, 20 + (idx * 30), 256, 30);
+            if(RectangleUtil.is_include(mx, my, ref nodeRect)) {
                m_selectNode = pairdist.Value;
                if (!LaSys.Device.MouseControl.Instance.is_press(LaSys.Device.MouseControl.EButton.eButton_Left)) {
                   break;

@@ -255,9 +255,9 @@ namespace ActionGame.Editor
 
 					FloatObj[] param = key.ControlPointParam;
 					int i = 0;
-					foreach (FloatObj var in param)
+					foreach (FloatObj cp in param)
 					{
-						winKey.add_value("Param" + i, var, 0, 1 + param.Length);
+						winKey.add_value("Param" + i, cp, 0, 1 + param.Length);
 						i++;
 					}
 				}
@@ -333,11 +333,11 @@ namespace ActionGame.Editor
 		private void push_button_add_override_key(object sender, EventArgs e)
 		{
 			Value emitter = (Value)sender;
-			Window winCKey = emitter.Parent;
+			Window winCNode = emitter.Parent;
 
 			string keyName = emitter.Tag as string;
 
-			CE_Node curveEffectorNode = winCKey.Tag as CE_Node;
+			CE_Node curveEffectorNode = winCNode.Tag as CE_Node;
 
 			// 上書きキーを取得or作る
 			CE_Key key = curveEffectorNode.find_key(keyName);
@@ -345,14 +345,14 @@ namespace ActionGame.Editor
 			{
 				key = curveEffectorNode.add_key(keyName);
 
-				Window winKey = winCKey.add_window(key.Name);
+				Window winKey = winCNode.add_window(key.Name);
 				winKey.add_vector3("EffectorVector", key.m_effectorVector, new Vector3(-2), new Vector3(2));
 				winKey.add_vector3("RefVector", key.m_refVector, new Vector3(-2), new Vector3(2));
 				FloatObj[] param = key.ControlPointParam;
 				int i = 0;
-				foreach (FloatObj var in param)
+				foreach (FloatObj cp in param)
 				{
-					winKey.add_value("Param" + i, var, 0, 1 + param.Length);
+					winKey.add_value("Param" + i, cp, 0, 1 + param.Length);
 					i++;
 				}
 			}
@@ -764,8 +764,8 @@ namespace ActionGame.Editor
 
 			// The cluster window's parent is the cluster list, and that list's parent is the shell
 			// parameter window, whose Tag is the shell.
-			Window winClusterList = wincluster.Parent.Parent;
-			LaShell shell = winClusterList.Tag as LaShell;
+			Window winShellParam = wincluster.Parent.Parent;
+			LaShell shell = winShellParam.Tag as LaShell;
 			if (shell != null)
 			{
 				// Replaces any earlier jiggle settings on this cluster, and their window, with a
@@ -821,8 +821,8 @@ namespace ActionGame.Editor
 		{
 			Value emitter = o as Value;
 			Window winPuruPuru = emitter.Parent;
-			var winPuru = winPuruPuru.Tag as ShellPuruPuru;
-			winPuru.reset();
+			var puru = winPuruPuru.Tag as ShellPuruPuru;
+			puru.reset();
 		}
 
 		static public void push_button_remove_purupuru(object o, EventArgs e)
@@ -844,8 +844,8 @@ namespace ActionGame.Editor
 
 			ShellCluster cluster = wincluster.Tag as ShellCluster;
 
-			Window winClusterList = wincluster.Parent.Parent;
-			LaShell shell = winClusterList.Tag as LaShell;
+			Window winShellParam = wincluster.Parent.Parent;
+			LaShell shell = winShellParam.Tag as LaShell;
 			if (shell != null)
 			{
 				cluster.m_cloth = new ShellCloth();
@@ -896,8 +896,8 @@ namespace ActionGame.Editor
 		{
 			Value emitter = o as Value;
 			Window winCloth = emitter.Parent;
-			var winCloth2 =  winCloth.Tag as ShellCloth;
-			winCloth2.reset();
+			var cloth =  winCloth.Tag as ShellCloth;
+			cloth.reset();
 		}
 
 		static public void push_button_remove_cloth(object o, EventArgs e)
@@ -968,8 +968,8 @@ namespace ActionGame.Editor
 			if (winShapeParam != null)
 			{
 				Window winShell = winShapeParam.Parent;
-				var shapeWin = winShell.get_node_id(winShapeParam);
-				int shapeWindowID = shapeWin - 1;
+				int optionPos = winShell.get_node_id(winShapeParam);
+				int shapeWindowID = optionPos - 1;
 
 				LaShell shell = winShapeParam.Tag as LaShell;
 				if (shell != null)
@@ -1031,12 +1031,12 @@ namespace ActionGame.Editor
 		public void push_button_curve_eff_inverse(object o, EventArgs e)
 		{
 			Value emitter = o as Value;
-			Window win = emitter.Parent;
-			Window winEffector = win.Parent;
-			Window winCurveEffector = winEffector.Parent;
-			LaShell shell = m_actor.AttachContext.find_shell(winCurveEffector.Name);
+			Window winEffector = emitter.Parent;
+			Window winCurveEff = winEffector.Parent;
+			Window winShell = winCurveEff.Parent;
+			LaShell shell = m_actor.AttachContext.find_shell(winShell.Name);
 
-			CE_Node node = shell.CurveEffector.find_node(win.Name);
+			CE_Node node = shell.CurveEffector.find_node(winEffector.Name);
 			if (node != null)
 			{
 				node.inverse_run_vertex();
