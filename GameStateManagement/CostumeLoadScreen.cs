@@ -88,7 +88,7 @@ namespace GameStateManagement
             StorageComponent storage = Application.Storage;
 
             //---------------------------------セーブデータのロード
-            StrageSaveData _saveData = null;
+            StrageSaveData saveData = null;
             try
             {
                 // Reads only SaveDataFile1.xml in this named container.
@@ -97,7 +97,7 @@ namespace GameStateManagement
                     // ファイルパス
                     string saveFilePath = StorageComponent.GetStoragePath(container, "SaveDataFile1.xml");
                     // ファイルを読み込む
-                    _saveData = SettingsSerializer.LoadSaveData(saveFilePath);
+                    saveData = SettingsSerializer.LoadSaveData(saveFilePath);
                 }
             }
             catch (System.IO.IOException)
@@ -161,11 +161,10 @@ namespace GameStateManagement
 
             //-----------------------------データ変換
 
-            if (_saveData != null)
+            if (saveData != null)
             {
                 // Each copy takes only the overlap of the two lengths. A 5-entry save into a
                 // 7-entry array copies 5 and keeps the last 2 current values.
-                StrageSaveData saveData = _saveData;
 
                 // セーブデータ各値の読み込み
                 Array.Copy(saveData.CurrentStage, Application.m_currentStage, Math.Min(saveData.CurrentStage.Length, Application.m_currentStage.Length));

@@ -1516,7 +1516,6 @@ namespace GameStateManagement
                 // Look up inputs for the active player profile.
                 int playerIndex = (int)ControllingPlayer;
 
-                KeyboardState keyboardState = input.CurrentKeyboardStates[playerIndex];
                 GamePadState gamePadState = input.CurrentGamePadStates[playerIndex];
 
                 bool gamePadDisconnected = !gamePadState.IsConnected &&
@@ -1826,7 +1825,6 @@ namespace GameStateManagement
                 elapsedTime = Application.Scene.SceneSpeed * (1 / 60.0f);
             }
 
-            Camera camera = Application.Scene.ActiveCamera;
             ShadowMap.IsEnable = true;
             SpriteBatch sprite = LaGraphic.SpriteBatch;
 
@@ -2098,7 +2096,6 @@ namespace GameStateManagement
 
             foreach (Actor actor in Application.Scene.Actors)
             {
-                ActionNode data = actor.ActiveAction;
                 ActionControlPerson control = actor.ActionControl as ActionControlPerson;
                 if (control != null)
                 {
@@ -2339,8 +2336,6 @@ namespace GameStateManagement
                         scorePosition.X = offsetX - 150;
                         Application.draw_time_number(m_timeBonusValue, scorePosition, sprite);
                     }
-
-                    Vector2 scorePosition2 = Vector2.Zero;
 
                     // スコア表示
                     Application.draw_score(Application.Scene.SCORE, sprite);

@@ -136,7 +136,6 @@ namespace GameStateManagement
 			if (loadingIsSlow)
 			{
 				SpriteBatch spriteBatch = LaSys.LaGraphic.SpriteBatch;
-				SpriteFont font = ScreenManager.Font;
 
 				m_color.A = TransitionAlpha;
 

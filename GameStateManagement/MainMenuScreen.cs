@@ -938,8 +938,6 @@ namespace GameStateManagement
                 }
                 m_timeMark += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-                Scene l_scene = Application.Scene;
-
                 if (ScreenState != ScreenState.Active)
                 {
                     m_dispOperation = Math.Max(0, m_dispOperation - (float)gameTime.ElapsedGameTime.TotalSeconds);
@@ -1018,7 +1016,6 @@ namespace GameStateManagement
             float elapsed = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             SpriteBatch batch = LaGraphic.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
             Scene l_scene = Application.Scene;
 
             Camera camera = l_scene.SICamera;

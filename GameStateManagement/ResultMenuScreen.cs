@@ -159,7 +159,6 @@ namespace GameStateManagement
         public override void Draw(GameTime gameTime)
         {
             SpriteBatch sprite = LaSys.LaGraphic.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
 			ActionGame.Scene scene = Application.Scene;
 			LaSys.Camera camera = scene.ActiveCamera;
 

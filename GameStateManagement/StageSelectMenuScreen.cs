@@ -264,8 +264,6 @@ namespace GameStateManagement
         public override void Update(GameTime gameTime, bool otherScreenHasFocus,
                                                        bool coveredByOtherScreen)
         {
-            float elapsedTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
-
             m_time += (float)gameTime.ElapsedGameTime.TotalSeconds;
             SyriVo.Application.Scene.ActiveCamera.calc_matrix();
             // When the trial is unlocked while this screen is open, the entries are rebuilt with
@@ -289,7 +287,6 @@ namespace GameStateManagement
         public override void Draw(GameTime gameTime)
         {
             SpriteBatch s = LaGraphic.SpriteBatch;
-            SpriteFont font = ScreenManager.Font;
             Scene scene = SyriVo.Application.Scene;
             Camera camera = scene.ActiveCamera;
             // The background cube map is dimmed to half and scaled by 50. It turns at 0.1 rad/s,

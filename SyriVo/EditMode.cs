@@ -1313,10 +1313,6 @@ namespace SyriVo
 
 					if (moveB0.m_drag)
 					{
-						// matDirInv is computed but only the camera inverse feeds the movement.
-						var matDir = skel.get_global_matrix(0) * skel.CharScaling;
-						Matrix matDirInv;
-						Matrix.Invert(ref matDir, out matDirInv);
 						Matrix cameraInv;
 						Matrix.Invert(ref camMain.m_view, out cameraInv);
 						var moveDir = Vector3.Zero;
@@ -1351,9 +1347,6 @@ namespace SyriVo
 
 					if (moveB1.m_drag)
 					{
-						var matDir = skel.get_global_matrix(0) * skel.CharScaling;
-						Matrix matDirInv;
-						Matrix.Invert(ref matDir, out matDirInv);
 						Matrix cameraInv;
 						Matrix.Invert(ref camMain.m_view, out cameraInv);
 						var moveDir = Vector3.Zero;
@@ -1384,9 +1377,6 @@ namespace SyriVo
 
 					if (moveB2.m_drag)
 					{
-						var matDir = skel.get_global_matrix(0) * skel.CharScaling;
-						Matrix matDirInv;
-						Matrix.Invert(ref matDir, out matDirInv);
 						Matrix cameraInv;
 						Matrix.Invert(ref camMain.m_view, out cameraInv);
 						var moveDir = Vector3.Zero;
@@ -1417,9 +1407,6 @@ namespace SyriVo
 
 					if (moveB6.m_drag)
 					{
-						var matDir = skel.get_global_matrix(0) * skel.CharScaling;
-						Matrix matDirInv;
-						Matrix.Invert(ref matDir, out matDirInv);
 						Matrix cameraInv;
 						Matrix.Invert(ref camMain.m_view, out cameraInv);
 						var moveDir = Vector3.Zero;

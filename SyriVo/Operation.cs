@@ -240,7 +240,7 @@ namespace SyriVo
                 // ActiveAction is cleared so that update_motion drives the actor by Frame and
                 // Motion instead of by an action.
                 Operation.ActiveActor.MotionID++;
-                if (actor.MotionID >= (from _ in Scene.MotionList.List select _).Count())
+                if (actor.MotionID >= Scene.MotionList.List.Count)
                 {
                     actor.MotionID = 0;
                 }
@@ -361,9 +361,7 @@ namespace SyriVo
             // callers still play the sound and the effect.
             if (actor.AvatarControl != null)
             {
-                int type = m_avatarType;
-
-                actor.change_avatar(type);
+                actor.change_avatar(m_avatarType);
             }
         }
 
@@ -1204,8 +1202,6 @@ namespace SyriVo
 
             if (MouseControl.Instance.is_hold(MouseControl.EButton.Left))
             {
-                var center = actor.AttachContext.select_tag_center;
-
                 Vector2 pos = MouseControl.Instance.mouse_position;
                 Vector2 prev_pos = MouseControl.Instance.mouse_prev_position;
 
@@ -1221,8 +1217,8 @@ namespace SyriVo
                 {
                     if (shell.CurveEffector != null)
                     {
-                        // The same delta moves the selected effectors of every shell. The center
-                        // and form values are not used here.
+                        // The same delta moves the selected effectors of every shell. The form
+                        // value is not used here.
                         shell.CurveEffector.move_effector(val,actor.Skeleton);
                     }
                 }
@@ -1625,8 +1621,6 @@ namespace SyriVo
 
         public static void update_motion(GameTime gameTime)
         {
-            var actor = ActiveActor;
-
             float elapsed;
 
             // Scene speed scales real time, so 0 freezes frame advance and 2 doubles it.
