@@ -170,9 +170,9 @@ namespace GameStateManagement
                 Array.Copy(saveData.CurrentStage, Application.m_currentStage, Math.Min(saveData.CurrentStage.Length, Application.m_currentStage.Length));
                 Array.Copy(saveData.ClearedStage, Application.m_clearedStage, Math.Min(saveData.ClearedStage.Length, Application.m_clearedStage.Length));
                 Array.Copy(saveData.HiScore, Application.m_hiScore, Math.Min(saveData.HiScore.Length, Application.m_hiScore.Length));
-                // Only the first 7 best-time rows are read. Rows missing on either side are
-                // skipped.
-                for (int j = 0; j < 7; j++)
+                // Only the first StageMode.Count best-time rows (one per mode) are read. Rows
+                // missing on either side are skipped.
+                for (int j = 0; j < (int)StageMode.Count; j++)
                 {
                     if (saveData.BestTime.Length > j && Application.m_bestTime.Length > j)
                     {

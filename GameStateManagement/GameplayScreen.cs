@@ -830,7 +830,7 @@ namespace GameStateManagement
             Texture2D bgtex = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.BgBlockTex);
             Application.Scene.StageMap.Texture = bgtex;
 
-            (ActionGame.ParticleExecute.ModelEffectPlayer.get_effect(0) as ModelEffectBreakBlock).m_context.CharTex = tileImage;
+            (ActionGame.ParticleExecute.ModelEffectPlayer.get_effect(ActionGame.ModelEffectPlayer.EffectID.BreakBlock) as ModelEffectBreakBlock).m_context.CharTex = tileImage;
             Application.BlockRender.CharTex = tileImage;        //ブロックのタイル化
 
             Application.Scene.GameCamera.StageBBox = Application.Scene.StageMap.BBox;

@@ -837,7 +837,7 @@ namespace GameStateManagement
                     m_updateThread3.Priority = ThreadPriority.Highest;
                     m_updateThread3.Start();
 
-                    Application.Scene.m_activeCameraID.Value = 1;
+                    Application.Scene.m_activeCameraID.Value = (int)Scene.CameraID.SICamera;
                     m_spSAYING = new Sprite("SAYING");
                     m_spAStart = new Sprite("AStart");
                     m_spYHelp = new Sprite("YHelp");
@@ -1061,7 +1061,7 @@ namespace GameStateManagement
                     l_cba01.Visibility = true;
                     SyriVo.Application.Scene.CubeMap.Color = Vector3.One * 0.7f;
                     SyriVo.Application.Scene.CubeMap.Alpha = 1f;
-                    SyriVo.Application.Scene.m_activeCameraID.Value = 1;
+                    SyriVo.Application.Scene.m_activeCameraID.Value = (int)Scene.CameraID.SICamera;
                 }
                 AtModel l_stageMOJI = SyriVo.Application.ModelEditor.AttachContext.find_model("gameobj/stageMOJI");
                 if (l_stageMOJI != null)

@@ -100,8 +100,8 @@ namespace GameStateManagement
         {
             // One entry per difficulty index, 0 to 6. m_hiScore, m_modeBestTime, m_maxStage and
             // m_bestTime must each have at least 7 entries.
-            m_infoString = new InfoString[7];
-            for (int i = 0; i < 7; i++)
+            m_infoString = new InfoString[(int)StageMode.Count];
+            for (int i = 0; i < (int)StageMode.Count; i++)
             {
                 InfoString infoString = new InfoString();
                 infoString.m_score = SyriVo.Application.m_hiScore[i].ToString();

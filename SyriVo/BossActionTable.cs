@@ -39,8 +39,8 @@ namespace SyriVo
 			action = table.add_action("Run");
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["BOSS_RUN_LOOP"];
-			action.FrameEvents.Add(new FrameEvent(12, 4));
-			action.FrameEvents.Add(new FrameEvent(11, 29));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_R, 4));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_L, 29));
 			//ループ再生モーション
 			action.IsLoop = true;
 
@@ -50,7 +50,7 @@ namespace SyriVo
 			action = table.add_action("Jump");
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["BOSS_JUMP"];
-			action.FrameEvents.Add(new FrameEvent(14, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 9999));
 			//ループ再生モーション
 			action.IsLoop = true;
 
@@ -63,8 +63,8 @@ namespace SyriVo
 			action.IsCancelEnable = false;
 			// The boss's air swing plays at 0.7 speed, slower than normal.
 			action.ActionSpeed = 0.7f;
-			action.FrameEvents.Add(new FrameEvent(14, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(6, 0, 45));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameEnable, 0, 45));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 6));
 			action.FrameEvents.Add(new AttackFrameEvent("boss_attack",
 				14, 20,
@@ -117,9 +117,9 @@ namespace SyriVo
 			action.IsCancelEnable = false;
 			action.NextName = "";
 			action.CancelFrame = -1;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(10, 40));
-			action.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead, 40));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.GIRL_FALLING_DOWN, 41));
 			
 
@@ -129,7 +129,7 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DM_HF1"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
 
 
 			//***************************
@@ -138,7 +138,7 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DM_HB1"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
 
 
 			//***************************
@@ -147,8 +147,8 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DML_F1"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 			
 
 			//***************************
@@ -157,8 +157,8 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DML_B0"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 			
 
 			//***************************
@@ -168,11 +168,11 @@ namespace SyriVo
 			action.Motion = Application.Scene.MotionList["FL_DW00"];
 			action.IsCancelEnable = false;
 			action.CancelFrame = -1;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(15, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(10,32));
-			action.FrameEvents.Add(new FrameEvent(14, 0, 32));
-			action.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Muteki, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead,32));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 32));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 			action.NextName = "GetupAO";
 			//***************************
 			//ダメージモーション
@@ -181,8 +181,8 @@ namespace SyriVo
 			action.Motion = Application.Scene.MotionList["AO_GETUP_02"];
 			action.IsCancelEnable = false;
 			action.CancelFrame = 8;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(15, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Muteki, 0, 9999));
 
 			return table;
 		}

@@ -45,13 +45,13 @@ namespace SyriVo
 
 			ActionNode oAction = motion_table.add_action("Run");
             oAction.Motion = Application.Scene.MotionList["BOSS_RUN_LOOP"];
-            oAction.FrameEvents.Add(new FrameEvent(12, 4));
-            oAction.FrameEvents.Add(new FrameEvent(11, 29));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_R, 4));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_L, 29));
             oAction.IsLoop = true;
 
             oAction = motion_table.add_action("Jump");
             oAction.Motion = Application.Scene.MotionList["BOSS_JUMP"];
-            oAction.FrameEvents.Add(new FrameEvent(14, 0, 9999));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 9999));
             oAction.IsLoop = true;
 
             #region 杖構え空中
@@ -59,10 +59,10 @@ namespace SyriVo
             oAction.ActionCommand = ACTION_COMMAND.SPELL;
             oAction.Motion = Application.Scene.MotionList["RPG_JK01"];
             oAction.IsCancelEnable = false;
-            oAction.FrameEvents.Add(new FrameEvent(14, 0, 27));
-            oAction.FrameEvents.Add(new FrameEvent(4, 5));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 27));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.EscapteFrameDisable, 5));
             oAction.FrameEvents.Add(new SoundFrameEvent(SoundTrack.SELECT, 27));
-            oAction.FrameEvents.Add(new FrameEvent(10, 27));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead, 27));
             // The hit window (frames 30 to 34) opens three frames after the sound at 27, so the
             // sound lands just before contact.
             oAction.FrameEvents.Add(new AttackFrameEvent("boss_attack", 30, 34, BossAttackInfo));
@@ -145,9 +145,9 @@ namespace SyriVo
 			// death.
 			motion_table.get_action("Dead").NextName = "";
             motion_table.get_action("Dead").CancelFrame = -1;
-            motion_table.get_action("Dead").FrameEvents.Add(new FrameEvent(8, 0, 9999));
-            motion_table.get_action("Dead").FrameEvents.Add(new FrameEvent(10, 40));
-            motion_table.get_action("Dead").FrameEvents.Add(new FrameEvent(16, 0, 9999));
+            motion_table.get_action("Dead").FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+            motion_table.get_action("Dead").FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead, 40));
+            motion_table.get_action("Dead").FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 			// The shout at frame 41 comes one frame after the frame-40 event, so it fires as that
 			// event ends.
 			motion_table.get_action("Dead").FrameEvents.Add(new SoundFrameEvent(SoundTrack.SHOUT, 41));
@@ -155,35 +155,34 @@ namespace SyriVo
 			oAction = motion_table.add_action("YrrHF");
             oAction.Motion = Application.Scene.MotionList["DM_HF1"];
             oAction.IsCancelEnable = false;
-            oAction.FrameEvents.Add(new FrameEvent(8, 0, 9999));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
 			oAction = motion_table.add_action("YrrHB");
             oAction.Motion = Application.Scene.MotionList["DM_HB1"];
             oAction.IsCancelEnable = false;
-            oAction.FrameEvents.Add(new FrameEvent(8, 0, 9999));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
 
 			oAction = motion_table.add_action("YrrLowF");
             oAction.Motion = Application.Scene.MotionList["DML_F1"];
             oAction.IsCancelEnable = false;
-            oAction.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-            oAction.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 			
 			oAction = motion_table.add_action("YrrLowB");
 			oAction.Motion = Application.Scene.MotionList["DML_B0"];
 			oAction.IsCancelEnable = false;
-			oAction.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			oAction.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 
 			oAction = motion_table.add_action("YrrAir");
 			oAction.Motion = Application.Scene.MotionList["FL_DW00"];
 			oAction.IsCancelEnable = false;
 			oAction.CancelFrame = -1;
-			oAction.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			oAction.FrameEvents.Add(new FrameEvent(15, 0, 9999));
-            // The frame-32 event here and the 0 to 32 window below meet at 32, the same frame the
-            // YarareInfo entries for air hits give.
-            oAction.FrameEvents.Add(new FrameEvent(10, 32));
-			oAction.FrameEvents.Add(new FrameEvent(14, 0, 32));
-            oAction.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Muteki, 0, 9999));
+            // The frame-32 event here and the 0 to 32 window below meet at 32.
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead, 32));
+			oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 32));
+            oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
             // After the air knockdown the boss always moves on to GetupAO instead of stopping.
             oAction.NextName = "GetupAO";
 
@@ -193,8 +192,8 @@ namespace SyriVo
 			// CancelFrame 8 is the first point at which the getup can be left, unlike YrrAir and
 			// Dead, which use -1.
 			oAction.CancelFrame = 8;
-			oAction.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			oAction.FrameEvents.Add(new FrameEvent(15, 0, 9999));
+			oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			oAction.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Muteki, 0, 9999));
             #endregion
 
             #endregion

@@ -489,8 +489,8 @@ namespace SyriVo
 		private FloatObj m_mouseSizeTooth;
 
 		/// <summary>
-		/// Centre of the circle the bone-6 drag is held within; refreshed from the bone whenever it
-		/// is not being dragged.
+		/// Centre of the circle the THara (belly) bone drag is held within; refreshed from the bone
+		/// whenever it is not being dragged.
 		/// </summary>
 		private Vector3 m_editHaraCenter = Vector3.Zero;
 
@@ -1005,8 +1005,8 @@ namespace SyriVo
 
 		/// <summary>
 		/// Per-frame editor step for the main pad. Other pads drag pose bones: when the main pad is
-		/// pad Two, pad One drives bones 0/1, otherwise pad Two does; pad Three (or One, if Three
-		/// is main) drives bones 2/6.
+		/// pad Two, pad One drives the hand bones (TTeR/TTeL), otherwise pad Two does; pad Three (or
+		/// One, if Three is main) drives TKubi/THara.
 		/// </summary>
 		public void update_edit_mode(Actor actor, LaSys.Device.GamePadControl mainController)
 		{
@@ -1299,8 +1299,7 @@ namespace SyriVo
 				if (actor.PoseControl != null)
 				{
 					Camera camMain = Application.Scene.ActiveCamera;
-					LaSys.Skeleton skel = actor.Skeleton;
-					var moveB0 = actor.PoseControl.m_moveBone[0];
+					var moveB0 = actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.TTeR];
 
 					// 調整中
 					if (stateT.is_press(Buttons.LeftThumbstickDown)
@@ -1332,9 +1331,9 @@ namespace SyriVo
 
 					// Written back so the changes reach the stored element; the local is a copy if
 					// the element is a value type.
-					actor.PoseControl.m_moveBone[0] = moveB0;
+					actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.TTeR] = moveB0;
 
-					var moveB1 = actor.PoseControl.m_moveBone[1];
+					var moveB1 = actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.TTeL];
 
 					// 調整中
 					if (stateT.is_press(Buttons.RightThumbstickDown)
@@ -1362,9 +1361,9 @@ namespace SyriVo
 						moveB1.m_move = false;
 					}
 
-					actor.PoseControl.m_moveBone[1] = moveB1;
+					actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.TTeL] = moveB1;
 
-					var moveB2 = actor.PoseControl.m_moveBone[2];
+					var moveB2 = actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.TKubi];
 
 					// 調整中
 					if (stateT3.is_press(Buttons.LeftThumbstickDown)
@@ -1392,9 +1391,9 @@ namespace SyriVo
 						moveB2.m_move = false;
 					}
 
-					actor.PoseControl.m_moveBone[2] = moveB2;
+					actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.TKubi] = moveB2;
 
-					var moveB6 = actor.PoseControl.m_moveBone[6];
+					var moveB6 = actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.THara];
 
 					// 調整中
 					if (stateT3.is_press(Buttons.RightThumbstickDown)
@@ -1435,7 +1434,7 @@ namespace SyriVo
 						moveB6.m_move = false;
 					}
 
-					actor.PoseControl.m_moveBone[6] = moveB6;
+					actor.PoseControl.m_moveBone[(int)PoseControl.EMoveBone.THara] = moveB6;
 				}
 
 				if (state.is_press(Buttons.LeftTrigger))

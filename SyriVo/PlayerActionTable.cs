@@ -29,8 +29,8 @@ namespace SyriVo
 
             var run_action = action_table.add_action("Run");
             run_action.Motion = players_motion_list["RUN_LOOP_SLOW"];
-            run_action.FrameEvents.Add(new FrameEvent(12, 4));
-            run_action.FrameEvents.Add(new FrameEvent(11, 29));
+            run_action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_R, 4));
+            run_action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_L, 29));
             run_action.IsLoop = true;
             // ---------------------------
 

@@ -112,14 +112,14 @@ namespace SyriVo
 
 		public StrageSaveData()
 		{
-			// Seven per-mode slots; bestTime rows have 11 or 9 entries depending on the mode.
-			this.currentStage = new int[7];
-			this.clearedStage = new int[7];
-			this.hiScore = new int[7];
+			// One slot per StageMode; bestTime rows have 11 or 9 entries depending on the mode.
+			this.currentStage = new int[(int)ActionGame.StageMode.Count];
+			this.clearedStage = new int[(int)ActionGame.StageMode.Count];
+			this.hiScore = new int[(int)ActionGame.StageMode.Count];
 			this.bestTime = new float[7][] {
 				new float[11], new float[9], new float[9], new float[9], 
 				new float[9], new float[11], new float[11] };
-			this.modeBestTime = new float[7];
+			this.modeBestTime = new float[(int)ActionGame.StageMode.Count];
 			this.playCount = 0;
 			this.totalPlayTime = new TimeSpan();
 			this.fileName = string.Empty;

@@ -43,8 +43,8 @@ namespace SyriVo
 			action = table.add_action("Run");
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["RUN_LOOP_SLOW"];
-			action.FrameEvents.Add(new FrameEvent(12,4));
-			action.FrameEvents.Add(new FrameEvent(11,29));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_R,4));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.FOOT_L,29));
 			//ループ再生モーション
 			action.IsLoop = true;
 
@@ -67,8 +67,8 @@ namespace SyriVo
 			//モーション可視設定
 			action2.Motion = Application.Scene.MotionList["JUMP2"];
 			action2.FrameEvents.Add(new SoundFrameEvent(SoundTrack.JUMP, 4));
-			action2.FrameEvents.Add(new FrameEvent(10, 27));
-			action2.FrameEvents.Add(new FrameEvent(19, 0, 26));
+			action2.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead, 27));
+			action2.FrameEvents.Add(new FrameEvent((int)ACTION_ID.JUMP_MOVE, 0, 26));
 			action2.IsCancelEnable = false;
 			action2.CancelFrame = 0;
 
@@ -83,8 +83,8 @@ namespace SyriVo
 			action2.ActionCommand = ActionGame.ACTION_COMMAND.ACTION_COMMAND_ANSATS;
 			action2.Motion = Application.Scene.MotionList["USE_WAND_AIR"];
 			action2.IsCancelEnable = false;
-			action2.FrameEvents.Add(new FrameEvent(0, 15));
-			action2.FrameEvents.Add(new FrameEvent(6, 0, 45));
+			action2.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CREATE_STONE, 15));
+			action2.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameEnable, 0, 45));
 			// The four YarareInfo entries name the reaction moves; the two "YrrHF" and two
 			// "YrrAir" names must match actions added later in this table.
 			action2.FrameEvents.Add(new AttackFrameEvent("attack",
@@ -113,8 +113,8 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DAG_T01_AIR"];
 			// The 9999 end frame keeps these events active for the whole motion.
-			action.FrameEvents.Add(new FrameEvent(20, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(5, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.JUMP_SLOW_DOWN, 0, 9999));
 			action.FrameEvents.Add(new FowordVelocityFrameEvent(0, 0, 9999));
 			// CancelFrame -1 together with IsCancelEnable false keeps the charge from being
 			// cancelled by ordinary input; it leaves only through its own shifts or NextName.
@@ -151,8 +151,8 @@ namespace SyriVo
 			action.Motion = Application.Scene.MotionList["DAG_T01_AIR"];
 			action.CancelFrame = -1;
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(20, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(5, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.JUMP_SLOW_DOWN, 0, 9999));
 			action.FrameEvents.Add(new FowordVelocityFrameEvent(0, 0, 9999));
 			//次のモーション
 			action.NextName = "AirChargeHold";
@@ -167,10 +167,10 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["RPG_KEN_S01_AIR"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(20, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 9999));
 			// Same air-charge events as AirChargeHold, but these two stop at 120 instead of
 			// running to 9999.
-			action.FrameEvents.Add(new FrameEvent(5, 0, 120));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.JUMP_SLOW_DOWN, 0, 120));
 			action.FrameEvents.Add(new FowordVelocityFrameEvent(20, 0, 120));
 			action.ActionSpeed = 2.0f;
 			// Slash sounds every 12 frames or so (16, 28, 40 ... 92) match the long 33 to 160 hit
@@ -186,7 +186,7 @@ namespace SyriVo
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 68));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 80));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 92));
-			action.FrameEvents.Add(new FrameEvent(1,33,160));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.EscapteFrameEnable,33,160));
 
 			action2 = table.Actions["AirChargeHold"];
 			// Hold can release into the screwdriver from frame 0, so the attack is available the
@@ -201,20 +201,20 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["RPG_JK01"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(14, 0, 27));
-			action.FrameEvents.Add(new FrameEvent(4, 5));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 27));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.EscapteFrameDisable, 5));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 27));
-			action.FrameEvents.Add(new FrameEvent(20, 0, 34));
-			action.FrameEvents.Add(new FrameEvent(19, 0, 26));
-			action.FrameEvents.Add(new FrameEvent(23, 0, 26));
-			action.FrameEvents.Add(new FrameEvent(10, 27));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 34));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.JUMP_MOVE, 0, 26));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.DownsideCapture, 0, 26));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead, 27));
 			action.FrameEvents.Add(new AttackFrameEvent("attack",
 				28, 35,
 				new AttackInfo(2, 
 				new YarareInfo("YrrHF", 20, 0.5f, 0, 0.5f), new YarareInfo("YrrHB", 20, 0.5f, 0, 0.5f),
 				new YarareInfo("YrrAir", 5, 0.3f, 38, 1), new YarareInfo("YrrAir", 5, 0.3f, 38, 1))));
 			// Spans the same 28 to 35 window as the attack event above.
-			action.FrameEvents.Add(new FrameEvent(1,28,35));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.EscapteFrameEnable,28,35));
 			action.CancelFrame = 0;
 
 			//Jump -> AirNage
@@ -240,7 +240,7 @@ namespace SyriVo
 			action = table.add_action("Crouch");
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["SYAG_00"];
-			action.FrameEvents.Add(new FrameEvent(17, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Crouching, 0, 9999));
 			//ループ再生モーション
 			action.IsLoop = true;
 
@@ -254,8 +254,8 @@ namespace SyriVo
 			action.CancelFrame = -1;
 			action.IsCancelEnable = false;
 			// Covers the same 14 to 30 window as the kick attack below.
-			action.FrameEvents.Add(new FrameEvent(3, 14, 30));
-			action.FrameEvents.Add(new FrameEvent(17, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.LowEscapteFrameEnable, 14, 30));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Crouching, 0, 9999));
 			action.FrameEvents.Add(new AttackFrameEvent("attack_kick_r", 
 				14, 30,
 				new AttackInfo(1, 
@@ -275,7 +275,7 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["USE_WAND"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(0, 14));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CREATE_STONE, 14));
 			action.FrameEvents.Add(new AttackFrameEvent("attack",
 				14, 21));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH,6));
@@ -287,7 +287,7 @@ namespace SyriVo
 			action.ActionCommand = ActionGame.ACTION_COMMAND.ACTION_COMMAND_CHARGE;
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DAG_T01"];
-			action.FrameEvents.Add(new FrameEvent(20, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 9999));
 			action.ActionSpeed = 2.0f;
 			action.CancelFrame = -1;
 			action.IsCancelEnable = false;
@@ -319,7 +319,7 @@ namespace SyriVo
 			action.Motion = Application.Scene.MotionList["DAG_T01"];
 			action.CancelFrame = -1;
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(20, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 9999));
 			//次のモーション
 			action.NextName = "ChargeHold";
 			//ループ再生モーション
@@ -338,8 +338,8 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["RPG_KEN_S01"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(20, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(19, 20, 160));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.JUMP_MOVE, 20, 160));
 			action.ActionSpeed = 2.0f;
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH,16));
 			action.FrameEvents.Add(new AttackFrameEvent("attack_wand", 33, 160, new AttackInfo(1,
@@ -353,7 +353,7 @@ namespace SyriVo
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 80));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 92));
 
-			action.FrameEvents.Add(new FrameEvent(1,33,160));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.EscapteFrameEnable,33,160));
 			action2 = table.Actions["ChargeHold"];
 			// ChargeHold has two releases, this one and ScrewDriverUp below, both open from frame
 			// 0.
@@ -367,12 +367,12 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["RPG_KEN_S02"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(20, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelFrameDisable, 0, 9999));
 			action.ActionSpeed = 2.0f;
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH,16));
 			// Upward motion runs over the same 33 to 160 span as the attack.
 			action.FrameEvents.Add(new UpVelocityFrameEvent(30, 33, 160));
-			action.FrameEvents.Add(new FrameEvent(19, 150, 160));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.JUMP_MOVE, 150, 160));
 			action.FrameEvents.Add(new AttackFrameEvent("attack_wand", 
 				33, 160, new AttackInfo(1,
 				new YarareInfo("YrrHF",10,0.3f,0,0.8f),new YarareInfo("YrrHF",10,0.3f,0,0.8f)
@@ -385,7 +385,7 @@ namespace SyriVo
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 80));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.HIT_MIDDLE_SLASH, 92));
 
-			action.FrameEvents.Add(new FrameEvent(1,33,160));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.EscapteFrameEnable,33,160));
 			// After frame 170, past the 160 attack window, the rising screwdriver hands over to
 			// Jump.
 			action.add_shift(170, 9999, table.Actions["Jump"]);//スクリュードライバーUp -> Jump
@@ -411,10 +411,10 @@ namespace SyriVo
 			// follow-on move.
 			action.NextName = "";
 			action.CancelFrame = -1;
-			action.FrameEvents.Add(new FrameEvent(8,0,9999));
-			action.FrameEvents.Add(new FrameEvent(10,40));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable,0,9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead,40));
 			action.FrameEvents.Add(new SoundFrameEvent(SoundTrack.GIRL_FALLING_DOWN,41));
-			action.FrameEvents.Add(new FrameEvent(16,0,9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable,0,9999));
 
 			//***************************
 			//ダメージモーション
@@ -422,7 +422,7 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DM_HF1"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
 
 			//***************************
 			//ダメージモーション
@@ -430,7 +430,7 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DM_HB1"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
 
 
 			//***************************
@@ -439,8 +439,8 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DML_F1"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 
 			//***************************
 			//ダメージモーション
@@ -448,8 +448,8 @@ namespace SyriVo
 			//モーション可視設定
 			action.Motion = Application.Scene.MotionList["DML_B0"];
 			action.IsCancelEnable = false;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 
 
 			//***************************
@@ -459,11 +459,11 @@ namespace SyriVo
 			action.Motion = Application.Scene.MotionList["FL_DW00"];
 			action.IsCancelEnable = false;
 			action.CancelFrame = -1;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(15, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(10,32));
-			action.FrameEvents.Add(new FrameEvent(14, 0, 32));
-			action.FrameEvents.Add(new FrameEvent(16, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Muteki, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.RedDead,32));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.StopMotion, 0, 32));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.AttackFrameDisable, 0, 9999));
 			// The air knock-down always ends by getting up through GetupAO.
 			action.NextName = "GetupAO";
 			//***************************
@@ -475,8 +475,8 @@ namespace SyriVo
 			// Getting up can be cancelled from frame 8, the only damage motion here with a
 			// positive CancelFrame.
 			action.CancelFrame = 8;
-			action.FrameEvents.Add(new FrameEvent(8, 0, 9999));
-			action.FrameEvents.Add(new FrameEvent(15, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.CancelSubActionDisable, 0, 9999));
+			action.FrameEvents.Add(new FrameEvent((int)ACTION_ID.Muteki, 0, 9999));
 
 			return table;
 		}
