@@ -33,7 +33,7 @@ namespace GameStateManagement
         /// Drives Update. At 0 the save is loaded. Values 0–13 apply one costume each, 14 finishes,
         /// and -1 exits on the next active update. It starts at 0 by field default.
         /// </summary>
-        int stageID;
+        int costumeStep;
         /// <summary>
         /// Saved avatar. It is reapplied after the loop, because each step changes the player's
         /// avatar.
@@ -263,12 +263,12 @@ namespace GameStateManagement
             // exits.
             if (IsActive && ScreenState == GameStateManagement.ScreenState.Active)
             {
-                if (stageID >= 0)
+                if (costumeStep >= 0)
                 {
                     // On the first pass only: load the save and refresh the boss costume. A failed
                     // load drops the storage and leaves the screen, unless it offered another
                     // storage device: then the screen waits for SelectDeviceUsing.
-                    if (stageID == 0)
+                    if (costumeStep == 0)
                     {
                         if (m_storageAsking)
                         {
@@ -307,12 +307,12 @@ namespace GameStateManagement
 
                 Actor avatarActor = Application.Scene.PlayerActor;
 
-                if (stageID < numCostume)
+                if (costumeStep < numCostume)
                 {
                     // アバターアクターを選ぶ
-                    if (stageID >= 10)
+                    if (costumeStep >= 10)
                     {
-                        int avatar_id = stageID;
+                        int avatar_id = costumeStep;
 
                         // ボスのアバターへ
                         avatarActor = Application.Scene.get_stored_actor("boss0");
@@ -324,7 +324,7 @@ namespace GameStateManagement
                     }
                     else
                     {
-                        int avatar_id = stageID;
+                        int avatar_id = costumeStep;
 
                         // 主のアバターへ
                         if (avatar_id >= 0 && avatarActor.HaveAvatar[avatar_id])
@@ -334,11 +334,11 @@ namespace GameStateManagement
                     }
 
                     message += ".";
-                    stageID++;
+                    costumeStep++;
                 }
                 else
                 {
-                    // avatarActor is the player here. A stageID of -1 makes the next active update
+                    // avatarActor is the player here. A costumeStep of -1 makes the next active update
                     // exit.
                     avatarActor.change_avatar(m_avatarID);
                     MessageBoxScreen screen = new MessageBoxScreen("Load Completed.", false);
@@ -346,7 +346,7 @@ namespace GameStateManagement
 
                     // アニメーションをセット
                     this.ScreenManager.AddScreen(screen, ControllingPlayer);
-                    stageID = -1;
+                    costumeStep = -1;
                 }
 
 

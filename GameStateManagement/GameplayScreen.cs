@@ -813,12 +813,12 @@ namespace GameStateManagement
             Actor muro3 = Application.Scene.get_stored_actor("grD0");
 
 
-            Texture2D tilma = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.GroundTex);
-            Texture2D normg = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.GroundBump);
-            modify_texture(muro0, tilma, normg, envStage);
-            modify_texture(muro1, tilma, normg, envStage);
-            modify_texture(muro2, tilma, normg, envStage);
-            modify_texture(muro3, tilma, normg, envStage);
+            Texture2D texGround = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.GroundTex);
+            Texture2D texGroundBump = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.GroundBump);
+            modify_texture(muro0, texGround, texGroundBump, envStage);
+            modify_texture(muro1, texGround, texGroundBump, envStage);
+            modify_texture(muro2, texGround, texGroundBump, envStage);
+            modify_texture(muro3, texGround, texGroundBump, envStage);
 
 
             Texture2D tileImage = LaGraphic.ContentManagerBGCubemap.Load<Texture2D>(envStage.m_envTex.RengaTex);
@@ -1070,8 +1070,8 @@ namespace GameStateManagement
                                 // The loop keeps the time of the last actor with an
                                 // ActionControlSame; if no such actor exists both values stay 0,
                                 // which earns the largest bonus.
-                                int leftTimeInt = 0;
-                                float leftTime = 0f;
+                                int clearTimeInt = 0;
+                                float clearTime = 0f;
 
                                 foreach (Actor actor in Application.Scene.Actors)
                                 {
@@ -1079,9 +1079,8 @@ namespace GameStateManagement
 
                                     if (controlSame != null)
                                     {
-                                        int tempLeftTime = (int)controlSame.LeftTime;
-                                        leftTimeInt = (int)controlSame.Time;
-                                        leftTime = controlSame.Time;
+                                        clearTimeInt = (int)controlSame.Time;
+                                        clearTime = controlSame.Time;
                                     }
                                 }
 
@@ -1095,29 +1094,29 @@ namespace GameStateManagement
                                 int timeBonus = 0;
                                 for (int i = 0; i < bonusScoreKey.Length / 2; ++i)
                                 {
-                                    if (leftTimeInt <= bonusScoreKey[i * 2])
+                                    if (clearTimeInt <= bonusScoreKey[i * 2])
                                     {
                                         timeBonus = bonusScoreKey[i * 2 + 1];
                                         break;
                                     }
                                 }
 
-                                m_gameTimeMessage = "GAME TIME       " + leftTimeInt + " SECONDS";
+                                m_gameTimeMessage = "GAME TIME       " + clearTimeInt + " SECONDS";
                                 m_timeBonusMessage = "TIME BONUS      " + timeBonus + " POINTS";
 
                                 Application.Scene.score += timeBonus;
 
-                                m_gameTimeValue = leftTime;
+                                m_gameTimeValue = clearTime;
                                 m_timeBonusValue = timeBonus;
 
                                 // A best time of 0 or less means no record yet; otherwise the
                                 // smaller time is kept, since lower is better.
                                 if (Application.m_bestTime[(int)Application.StageMode][Application.CurrentStage] <= 0.0f)
-                                    Application.m_bestTime[(int)Application.StageMode][Application.CurrentStage] = leftTime;
-                                else if (Application.m_bestTime[(int)Application.StageMode][Application.CurrentStage] > leftTime)
-                                    Application.m_bestTime[(int)Application.StageMode][Application.CurrentStage] = leftTime;
+                                    Application.m_bestTime[(int)Application.StageMode][Application.CurrentStage] = clearTime;
+                                else if (Application.m_bestTime[(int)Application.StageMode][Application.CurrentStage] > clearTime)
+                                    Application.m_bestTime[(int)Application.StageMode][Application.CurrentStage] = clearTime;
 
-                                Application.m_clearTime[(int)Application.StageMode][Application.CurrentStage] = leftTime;
+                                Application.m_clearTime[(int)Application.StageMode][Application.CurrentStage] = clearTime;
                             }
                             else
                             {

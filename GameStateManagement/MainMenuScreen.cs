@@ -417,9 +417,9 @@ namespace GameStateManagement
                 return;
             }
 
-            MessageBoxScreen confirmSaveMessageBox = new MessageBoxScreen("Are you sure you want to load this game?");
-            confirmSaveMessageBox.Accepted += new EventHandler<PlayerIndexEventArgs>(ConfirmLoadMessageBoxAccepted);
-            ScreenManager.AddScreen(confirmSaveMessageBox, e.PlayerIndex);
+            MessageBoxScreen confirmLoadMessageBox = new MessageBoxScreen("Are you sure you want to load this game?");
+            confirmLoadMessageBox.Accepted += new EventHandler<PlayerIndexEventArgs>(ConfirmLoadMessageBoxAccepted);
+            ScreenManager.AddScreen(confirmLoadMessageBox, e.PlayerIndex);
         }
 
         void ConfirmLoadMessageBoxAccepted(object sender, PlayerIndexEventArgs e)

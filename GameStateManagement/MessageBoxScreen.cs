@@ -219,8 +219,8 @@ namespace GameStateManagement
                 {
                     // Only the fractional part of skipWait is used, so the skip prompt repeats its
                     // fade and 10 px drop once every second.
-                    int accel = (int)skipWait;
-                    float skipTime = (skipWait - accel);
+                    int wholeSeconds = (int)skipWait;
+                    float skipTime = (skipWait - wholeSeconds);
                     tempColor = Color.White;
                     tempColor.A = (byte)(LaSys.FloatUtil.zero_hermite((skipTime - 1.0f) * 2.0f) * 255);
                     m_spSkipMessage.color = tempColor;

@@ -84,16 +84,14 @@ namespace GameStateManagement
         /// </summary>
         public string make_time_string(float val)
         {
-            float floatVal = val;
             // The hundredths are the fractional part times 100, truncated: 0.379 gives 37.
-            int iVal = (int)(floatVal * 100)%100;
-            // Despite its name, iHour holds whole seconds. After the next two lines it holds the
-            // seconds left over within the minute.
-            int iHour = (int)floatVal;
-            int iMin = iHour / 60;
-            iHour -= iMin * 60;
+            int iVal = (int)(val * 100)%100;
+            // Whole seconds; after the next two lines, the seconds left over within the minute.
+            int iSec = (int)val;
+            int iMin = iSec / 60;
+            iSec -= iMin * 60;
             return string.Format("{0:00}:{1:00}:{2:00}",
-                                 iMin, iHour, iVal);
+                                 iMin, iSec, iVal);
 
         }
         void init_info_string()
@@ -136,54 +134,54 @@ namespace GameStateManagement
         void menu_entry()
         {
             MenuEntries.Clear();
-            MenuEntry pm = new MenuEntry("TUTORIAL", "MENU_PRACTICE");
-            pm.Selected += PlayGameMenuEntrySelected;
-            MenuEntries.Add(pm);
+            MenuEntry tutorialEntry = new MenuEntry("TUTORIAL", "MENU_PRACTICE");
+            tutorialEntry.Selected += PlayGameMenuEntrySelected;
+            MenuEntries.Add(tutorialEntry);
             // A difficulty counts as fully cleared when its cleared stage count reaches its stage
             // count. Such an entry is marked Special.
             if( SyriVo.Application.m_clearedStage[(int)StageMode.tutorial] >= SyriVo.Application.m_maxStage[(int)StageMode.tutorial])
             {
-                pm.Special = true;
+                tutorialEntry.Special = true;
             }
-            MenuEntry ev = new MenuEntry("EASY", "MENU_EASY");
-            ev.Selected += PlayGameMenuEntrySelected;
-            MenuEntries.Add(ev);
+            MenuEntry easyEntry = new MenuEntry("EASY", "MENU_EASY");
+            easyEntry.Selected += PlayGameMenuEntrySelected;
+            MenuEntries.Add(easyEntry);
             if (SyriVo.Application.m_clearedStage[(int)StageMode.easy] >= SyriVo.Application.m_maxStage[(int)StageMode.easy])
             {
-                ev.Special = true;
+                easyEntry.Special = true;
             }
-            MenuEntry hz = new MenuEntry("NORMAL", "MENU_NORMAL");
-            hz.Selected += PlayGameMenuEntrySelected;
-            MenuEntries.Add(hz);
+            MenuEntry normalEntry = new MenuEntry("NORMAL", "MENU_NORMAL");
+            normalEntry.Selected += PlayGameMenuEntrySelected;
+            MenuEntries.Add(normalEntry);
             if (SyriVo.Application.m_clearedStage[(int)StageMode.normal] >= SyriVo.Application.m_maxStage[(int)StageMode.normal])
             {
-                hz.Special = true;
+                normalEntry.Special = true;
             }
             else if (Guide.IsTrialMode)
             {
-                hz.Selectable = false;
+                normalEntry.Selectable = false;
             }
-            MenuEntry ce = new MenuEntry("HARD", "MENU_HARD");
-            ce.Selected += PlayGameMenuEntrySelected;
-            MenuEntries.Add(ce);
+            MenuEntry hardEntry = new MenuEntry("HARD", "MENU_HARD");
+            hardEntry.Selected += PlayGameMenuEntrySelected;
+            MenuEntries.Add(hardEntry);
             if (SyriVo.Application.m_clearedStage[(int)StageMode.hard] >= SyriVo.Application.m_maxStage[(int)StageMode.hard])
             {
-                ce.Special = true;
+                hardEntry.Special = true;
             }
             else if (Guide.IsTrialMode)
             {
-                ce.Selectable = false;
+                hardEntry.Selectable = false;
             }
-            MenuEntry pk = new MenuEntry("EXTRA", "MENU_EXTRA_STAGE");
-            pk.Selected += PlayGameMenuEntrySelected;
-            MenuEntries.Add(pk);
+            MenuEntry extraEntry = new MenuEntry("EXTRA", "MENU_EXTRA_STAGE");
+            extraEntry.Selected += PlayGameMenuEntrySelected;
+            MenuEntries.Add(extraEntry);
             if (SyriVo.Application.m_clearedStage[(int)StageMode.extra] >= SyriVo.Application.m_maxStage[(int)StageMode.extra])
             {
-                pk.Special = true;
+                extraEntry.Special = true;
             }
             else if (SyriVo.Application.m_clearedStage[(int)StageMode.hard] < SyriVo.Application.m_maxStage[(int)StageMode.hard])
             {
-                pk.Selectable = false;
+                extraEntry.Selectable = false;
             }
         }
 

@@ -33,7 +33,7 @@ namespace SyriVo
 
 
 		/// <summary>
-		/// The worker thread is pinned to this hardware thread index.
+		/// Kept from when the worker was pinned to this hardware thread index; nothing pins it now.
 		/// </summary>
 		private static int[]	m_useThread = new int[]{3};
 		//スレッドの管理 

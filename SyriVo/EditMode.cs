@@ -727,10 +727,10 @@ namespace SyriVo
 				Window windowHairB = windowHair.find_window("hair/w_hairB");
 				if (windowHairB != null)
 				{
-					Window windowShapeHairA = windowHairB.find_window("polymsh46");
-					if (windowShapeHairA != null)
+					Window windowShapeHairB = windowHairB.find_window("polymsh46");
+					if (windowShapeHairB != null)
 					{
-						m_editHairColor2 = windowShapeHairA.find_value("DIFFUSE");
+						m_editHairColor2 = windowShapeHairB.find_value("DIFFUSE");
 					}
 				}
 			}
